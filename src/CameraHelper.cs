@@ -1,0 +1,62 @@
+using UnityEngine;
+
+public class CameraHelper
+{
+    private const float HORZ_EDGE_THRESHOLD = 0.2f;
+
+    private const float VERT_EDGE_THRESHOLD = 0.2f;
+
+    private const float VIEW_HORZ_EDGE_THRESHOLD = 0.08f;
+
+    private const float VIEW_VERT_EDGE_THRESHOLD = 0.08f;
+
+    private const float CAMERA_DRAG_SPEED = 0.2f;
+
+    /// <summary>
+    /// Returns 0 inside the middle 60% band. Past the 20% margins it returns the overshoot × 0.2.
+    /// Example: x at 10% of width with y centred gives (0.2-0.1)×0.2=0.02. The corner (0,0) gives
+    /// 0.08.
+    /// </summary>
+    public static float AtEdgeOfScreen(Vector2 screenPos)
+    {
+        float pixelHeight = (float)Camera.main.pixelHeight;
+        float pixelWidth = (float)Camera.main.pixelWidth;
+        float num = 0f;
+        if (screenPos.x / pixelWidth < 0.2f)
+        {
+            num += 0.2f - screenPos.x / pixelWidth;
+        }
+        else if (screenPos.x / pixelWidth > 0.8f)
+        {
+            num += 0.2f + screenPos.x / pixelWidth - 1f;
+        }
+        if (screenPos.y / pixelHeight < 0.2f)
+        {
+            num += 0.2f - screenPos.y / pixelHeight;
+        }
+        else if (screenPos.y / pixelHeight > 0.8f)
+        {
+            num += 0.2f + screenPos.y / pixelHeight - 1f;
+        }
+        return num * 0.2f;
+    }
+
+    public static bool CanSeeQuick(Bounds b, Camera camToCheck)
+    {
+        return CameraHelper.CanSeeQuick(b.center, camToCheck);
+    }
+
+    public static bool CanSeeQuick(Vector3 pos, Camera camToCheck)
+    {
+        // A disabled camera never counts as seeing anything.
+        if (!camToCheck.enabled)
+        {
+            return false;
+        }
+        Vector3 vector = camToCheck.WorldToViewportPoint(pos);
+        // z>0 rejects points behind the camera. Only the inner 84% of the viewport counts. The
+        // Bounds overload tests only the centre, so a large, partly visible object can return
+        // false.
+        return vector.z > 0f && vector.x >= 0.08f && vector.x <= 0.92f && vector.y >= 0.08f && vector.y <= 0.92f;
+    }
+}

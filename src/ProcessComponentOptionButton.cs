@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ProcessComponentOptionButton : MonoBehaviour {
+
+	/// <summary>
+	/// Invoking this has no effect.
+	/// </summary>
+	public void SelectOption() {
+	}
+}
