@@ -103,7 +103,7 @@ public class ActivityManager : MonoBehaviour {
 
     private List<DialogueManager.SubType> CheckSeenProps () {
         List<DialogueManager.SubType> typesSeen = new List<DialogueManager.SubType>();
-        GameObject[] triples = TripleObjectManager.instance.GetAvailableTriples();
+        List<GameObject> triples = TripleObjectManager.instance.GetAvailableTriples();
         foreach (GameObject triple in triples) {
             if (!CameraHelper.CanSeeQuick(triple.transform.position, MainCameraController.instance.cam)) {
                 continue;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Pathfinding.Serialization.JsonFx;
-using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// Holds the current count and the max for one object type.

@@ -3,7 +3,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using UnitySampleAssets.ImageEffects;
 
 [System.Serializable]
 public class UnlockPosition {

@@ -94,7 +94,7 @@ public class GridLocation : MonoBehaviour, IComparable<GridLocation> {
 	}
 
 	public void UpdateAdjacent () {
-		List<GridLocation> adjacent = GridManager.instance.GetAdjacent(this);
+		GridLocation[] adjacent = GridManager.instance.GetAdjacent(this);
 		foreach (GridLocation currGridLoc in adjacent) {
 			// If we aren't an edge and have an occupier, update them
 			if (currGridLoc != null && currGridLoc.IsOccupied()) {

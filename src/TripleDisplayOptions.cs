@@ -130,7 +130,7 @@ public class TripleDisplayOptions : MonoBehaviour {
         List<GridLocation> locs = new List<GridLocation>();
         if (tripler.GetComponent<GridObject>() == null) { return locs; }
         foreach (GridLocation loc in tripler.GetComponent<GridObject>().GetGridLocation()) {
-            List<GridLocation> adjacent = GridManager.instance.GetAdjacent(loc);
+            GridLocation[] adjacent = GridManager.instance.GetAdjacent(loc);
             foreach (GridLocation adjLoc in adjacent) {
                 if (adjLoc != null && !locs.Contains(adjLoc) && !adjLoc.IsOccupied(null) && adjLoc.IsAvailable()) {
                     locs.Add(adjLoc);

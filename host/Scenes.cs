@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// The scene table: the main menu (index 0) and the gameplay scene, which the game loads as "BuildProto".
+/// </summary>
+public static class Scenes
+{
+    public const string MainMenu = "MainMenu";
+    public const string Gameplay = "BuildProto";
+
+    /// <summary>A fresh start of the game with its data in the given folder: the main menu loaded.</summary>
+    public static void Start(string dataFolder)
+    {
+        Engine.Reset();
+        Application.persistentDataPath = dataFolder;
+        Application.identifier = "com.example.snowglobe";
+        Application.version = "1.0";
+        Engine.RegisterScene(MainMenu, MainMenuScene.Build);
+        Engine.RegisterScene(Gameplay, GameplayScene.Build);
+        Engine.LoadScene(MainMenu);
+    }
+}

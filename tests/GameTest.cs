@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh start of the game for each test: its own data folder, the main menu loaded through the host's
+/// scene table, the game's log captured, and the host's input commands to play it.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "snowglobe-test-" + Guid.NewGuid().ToString("N"));
+    protected readonly InputScript Player = new InputScript(TextWriter.Null);
+    private readonly TextWriter console = Console.Out;
+    private readonly StringWriter log = new StringWriter();
+
+    protected GameTest()
+    {
+        Console.SetOut(log);
+        Directory.CreateDirectory(DataFolder);
+        Scenes.Start(DataFolder);
+    }
+
+    /// <summary>What the game has written to its log so far.</summary>
+    protected string Log
+    {
+        get { return log.ToString(); }
+    }
+
+    /// <summary>Runs input-script commands, one a line.</summary>
+    protected void Play(params string[] commands)
+    {
+        foreach (string command in commands)
+        {
+            Player.Do(command);
+        }
+    }
+
+    protected static T Find<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault();
+    }
+
+    protected static GameObject Named(string path)
+    {
+        return InputScript.Find(path);
+    }
+
+    /// <summary>Restarts the program on the same data, as a player closing and opening the app would.</summary>
+    protected void Restart()
+    {
+        Scenes.Start(DataFolder);
+    }
+
+    public virtual void Dispose()
+    {
+        Engine.Reset();
+        Console.SetOut(console);
+        Directory.Delete(DataFolder, true);
+        Assert.Empty(Engine.Errors);
+    }
+}
