@@ -9,5 +9,6 @@ public static class GameplayScene
     {
         SceneKit.Camera("Main Camera", new Vector3(0f, 20f, -20f), new Vector3(45f, 0f, 0f));
         SceneKit.EventSystem();
+        SceneKit.Obj("AstarPath", null, typeof(AstarPath));
     }
 }

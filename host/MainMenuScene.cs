@@ -9,6 +9,9 @@ public static class MainMenuScene
     {
         SceneKit.Camera("Main Camera", new Vector3(0f, 1f, -10f), Vector3.zero);
         SceneKit.EventSystem();
-        SceneKit.Canvas("Menu");
+        Canvas menu = SceneKit.Canvas("Menu");
+        SceneKit.Add<SetBundleVersionText>(SceneKit.Label("VersionText", menu.transform, 920f, 20f).gameObject);
+        var website = SceneKit.Button("WebsiteButton", menu.transform, 80f, 30f, 120f, 40f);
+        website.onClick.AddListener(SceneKit.Add<ShowWebsite>(website.gameObject).Show);
     }
 }

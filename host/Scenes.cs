@@ -15,6 +15,7 @@ public static class Scenes
         Application.persistentDataPath = dataFolder;
         Application.identifier = "com.example.snowglobe";
         Application.version = "1.0";
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Engine.RegisterScene(MainMenu, MainMenuScene.Build);
         Engine.RegisterScene(Gameplay, GameplayScene.Build);
         Engine.LoadScene(MainMenu);

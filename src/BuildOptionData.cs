@@ -32,6 +32,7 @@ public class BuildOptionData
 	public BuildOptionData(string buildPath)
 	{
 		project = DetermineProjectFromBundle(buildPath);
+		premiumApp = project.ToString().EndsWith("Premium");
 		productName = DetermineName();
 		sku = DetermineSKUFromBundle(project,buildPath);
 
