@@ -1,14 +1,118 @@
 using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
 
 /// <summary>
-/// The main menu scene, built as the scene file would hold it: its camera, the event system and the menu canvas.
+/// The main menu scene, built as the scene file would hold it: its camera, the event system, the menu canvas, and
+/// the snow globes, settings and store.
 /// </summary>
 public static class MainMenuScene
 {
     public static void Build()
     {
         SceneKit.Camera("Main Camera", new Vector3(0f, 1f, -10f), Vector3.zero);
+        SnowglobesSettingsAndStore();
         SceneKit.EventSystem();
         SceneKit.Canvas("Menu");
+    }
+
+    /// <summary>
+    /// The managers with their audio, the snow globe slots with the delete panel, the settings switches and the
+    /// store menu with a button per package.
+    /// </summary>
+    private static void SnowglobesSettingsAndStore()
+    {
+        GameObject music = SceneKit.Obj("MusicManager", null, typeof(AudioSource));
+        music.GetComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = new AudioMixer() };
+        SceneKit.Add<MusicManager>(music, m => { m.menuMusic = SceneKit.Clip("MenuMusic", 60f); m.gameMusic = SceneKit.Clip("GameMusic", 60f); });
+        SceneKit.Add<SoundManager>(SceneKit.Obj("SoundManager", null, typeof(AudioSource)));
+        SceneKit.Add<DialogueManager>(SceneKit.Obj("DialogueManager", null, typeof(AudioSource)), d => d.entries = new[]
+        {
+            Line(DialogueManager.Type.MainMenuReturn), Line(DialogueManager.Type.EditSnowglobe),
+            Line(DialogueManager.Type.DeleteConfirmation), Line(DialogueManager.Type.IapPurchase)
+        });
+        SceneKit.Add<LevelLoadListener>(SceneKit.Obj("LevelLoadListener"), l => l.levelToTest = "Snow Globe 1");
+
+        Transform menu = SceneKit.Canvas("Snowglobes").transform;
+        SceneKit.Add<CommentOnUnlock>(menu.gameObject);
+        GameObject managers = SceneKit.Obj("MainMenuManager");
+        MainMenuManager mainMenu = SceneKit.Add<MainMenuManager>(managers, m => { m.usedSlotSprite = SceneKit.Sprite("UsedSlot"); m.unusedSlotSprite = SceneKit.Sprite("UnusedSlot"); });
+        SaveSlotManager slots = SceneKit.Add<SaveSlotManager>(managers, s =>
+        {
+            s.snowglobeSprites = new[] { SceneKit.Sprite("Snowglobe1"), SceneKit.Sprite("Snowglobe2"), SceneKit.Sprite("Snowglobe3") };
+            s.createSaveSprite = SceneKit.Sprite("CreateSnowglobe");
+        });
+        for (int i = 1; i <= 3; i++)
+        {
+            SaveSlot(menu, i, 256f * i);
+        }
+        slots.deleteSnowglobePanel = DeletePanel();
+
+        Setting(menu, "MusicButton", "id_music_and_sound_on", 890f);
+        Setting(menu, "NarrationButton", "id_narration_on", 960f);
+        mainMenu.storeMenu = StoreMenu(menu.gameObject);
+        SceneKit.Button("StoreButton", menu, 90f, 710f, 140f, 60f, mainMenu.storeMenu.Open);
+    }
+
+    private static void Setting(Transform menu, string name, string key, float x)
+    {
+        Button button = SceneKit.Button(name, menu, x, 710f, 60f, 60f);
+        button.onClick.AddListener(SceneKit.Add<PlayerPrefsButton>(button.gameObject, p => { p.preferenceKey = key; p.onSprite = SceneKit.Sprite("On"); p.offSprite = SceneKit.Sprite("Off"); }).Toggle);
+    }
+
+    private static DialogueEntry Line(DialogueManager.Type type)
+    {
+        return new DialogueEntry { type = type, clips = new[] { SceneKit.Clip(type.ToString(), 2f) }, subTypeClips = new SubTypeSound[0] };
+    }
+
+    /// <summary>A slot: its globe image (tapped to load), its name field below and its delete button above.</summary>
+    private static void SaveSlot(Transform menu, int slotNum, float x)
+    {
+        GameObject go = SceneKit.Ui("SaveSlot" + slotNum, menu, x, 450f, 200f, 200f, typeof(Image));
+        SaveSlotObject slot = SceneKit.Add<SaveSlotObject>(go, s => { s.slotNum = slotNum; s.image = go.GetComponent<Image>(); });
+        InputField field = SceneKit.Ui("Name", go.transform, x, 320f, 200f, 40f, typeof(Image), typeof(InputField), typeof(Button)).GetComponent<InputField>();
+        field.textComponent = SceneKit.Label("Text", field.transform, x, 320f);
+        field.onEndEdit.AddListener(slot.UpdateText);
+        field.GetComponent<Button>().onClick.AddListener(slot.SelectText);
+        slot.nameField = field;
+        slot.deleteButton = SceneKit.Button("DeleteButton", go.transform, x + 80f, 580f, 40f, 40f, slot.AttemptDelete).gameObject;
+        slot.emailButton = SceneKit.Button("EmailButton", go.transform, x - 80f, 580f, 40f, 40f, slot.EmailLevel).gameObject;
+    }
+
+    /// <summary>The panel that asks before a globe is deleted; its yes button deletes it and reloads the menu.</summary>
+    private static DeleteSnowglobePanel DeletePanel()
+    {
+        Transform panel = SceneKit.Canvas("DeletePanel", 2).transform;
+        DeleteSnowglobePanel delete = SceneKit.Add<DeleteSnowglobePanel>(panel.gameObject);
+        SceneKit.Ui("Background", panel, 512f, 384f, 1024f, 768f, typeof(Image));
+        delete.snowglobeName = SceneKit.Label("SnowglobeName", panel, 512f, 450f);
+        Button yes = SceneKit.Button("YesButton", panel, 412f, 300f, 120f, 60f, delete.ConfirmDelete);
+        yes.onClick.AddListener(SceneKit.Add<ReloadScene>(yes.gameObject).Reload);
+        SceneKit.Button("NoButton", panel, 612f, 300f, 120f, 60f, delete.Close);
+        panel.gameObject.SetActive(false);
+        return delete;
+    }
+
+    /// <summary>The store, in front of the menu it covers, with a buy button per package and its popups.</summary>
+    private static CanvasMenu StoreMenu(GameObject coveredMenu)
+    {
+        Transform store = SceneKit.Canvas("Store", 1).transform;
+        SceneKit.Ui("Background", store, 512f, 384f, 1024f, 768f, typeof(Image));
+        int i = 0;
+        foreach (StoreManager.IAP iap in System.Enum.GetValues(typeof(StoreManager.IAP)))
+        {
+            Button button = SceneKit.Button(iap == StoreManager.IAP.BuyAll ? "BuyAll" : "Buy" + iap, store, 200f + 208f * i++, 400f, 180f, 240f);
+            button.onClick.AddListener(SceneKit.Add<BuyIAPButton>(button.gameObject, b => b.iap = iap).Buy);
+        }
+        GameObject allBought = SceneKit.Label("AllBought", store, 512f, 600f, "Everything is bought").gameObject;
+        GameObject purchasing = SceneKit.Label("PurchasingPopup", store, 512f, 200f, "Purchasing").gameObject;
+        GameObject restoring = SceneKit.Label("RestoringPopup", store, 512f, 160f, "Restoring").gameObject;
+        StoreCanvasMenu menu = SceneKit.Add<StoreCanvasMenu>(store.gameObject, m => { m.coveredMenu = coveredMenu; m.allBought = allBought; m.purchasingPopup = purchasing; m.restoringPopup = restoring; });
+        SceneKit.Button("CloseButton", store, 960f, 710f, 60f, 60f, menu.Close);
+        foreach (GameObject go in new[] { allBought, purchasing, restoring, store.gameObject })
+        {
+            go.SetActive(false);
+        }
+        return menu;
     }
 }

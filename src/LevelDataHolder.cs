@@ -37,7 +37,7 @@ public class LevelDataHolder : MonoBehaviour
 	{
 	    // The first holder wins and persists. Later ones, including those arriving with a new
 	    // scene, destroy themselves.
-	    if(instance == null)
+	    if(instance == null || instance == this)
         {
             instance = this;
             DontDestroyOnLoad(gameObject);

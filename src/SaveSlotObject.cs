@@ -127,8 +127,8 @@ public class SaveSlotObject : MonoBehaviour, IPointerClickHandler
 	{
 		if (newText == string.Empty)
 		{
-			// An empty name falls back to "Snow GlobeN", without a space before the number.
-			newText = "Snow Globe" + slotNum.ToString(); 
+			// An empty name falls back to the default, "Snow Globe N".
+			newText = "Snow Globe " + slotNum.ToString(); 
 		}
 
         PlayerPrefs.SetString("id_" + saveSlotName + "_name", newText);
