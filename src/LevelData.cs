@@ -25,6 +25,9 @@ public class LevelData
     [XmlElement("levels")]
     public List<AreaData> levels = new List<AreaData>();
 
+    [XmlElement("tutorialFinished")]
+    public bool tutorialFinished;
+
     #region Constructors
     /// <summary>
     /// Scans the whole scene. XmlSerializer also calls this constructor when loading, so the scan
@@ -51,17 +54,19 @@ public class LevelData
             else if (save.GetComponent<LevelReward>() != null)
                 levels.Add(new AreaData(save.gameObject));
         }
+        tutorialFinished = TutorialManager.instance.Finished;
     }
 
     #endregion
 
     #region Public Methods
     /// <summary>
-    /// Areas are unlocked first, then buildings, characters and triplers, with one frame between
-    /// groups.
+    /// Whether the tutorial is finished comes back first; areas are unlocked next, then buildings,
+    /// characters and triplers, with one frame between groups.
     /// </summary>
     public IEnumerator BuildObjects(Dictionary<string, GameObject> referenceMap)
     {
+        TutorialManager.instance.Finished = tutorialFinished;
         //go through the areas and make sure they are unlocked properly
         foreach(AreaData obj in levels)
         {

@@ -150,7 +150,8 @@ public class QuestRequest
         // complete the request.
         if (ProcessBuildStages.activeProcessBuild == null)
         {
-            return QuestHelper.CheckFilled(gridLocations, diameter, requestId);
+            finished = QuestHelper.CheckFilled(gridLocations, diameter, requestId);
+            return finished;
         }
         return false;
     }

@@ -106,6 +106,7 @@ public class SelectionManager : MonoBehaviour {
         destructionButton.SetActive(!destructionOn && uiOn);
         mainMenuButton.SetActive(!destructionOn && uiOn);
         destructionExitButton.SetActive(destructionOn && uiOn);
+        DestructionManager.instance.SetDestructionMode(destructionOn);
     }
 
     public void SelectGridObject (GridObject newSelection) {
