@@ -37,7 +37,7 @@ public class DecorationAttachPointAdder : MonoBehaviour
             }
 
             // Currently in progress
-            if (stage == ProcessBuildStages.activeProcessBuild)
+            if (stage == ProcessBuildStages.activeProcessBuild.currentBuildStage)
             {
                 continue;
             }

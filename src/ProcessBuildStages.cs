@@ -112,9 +112,7 @@ public class ProcessBuildStages : MonoBehaviour {
 
 	private void SetupCelebration () {
 		Debug.Log("Casting celebration from " + transform.position.ToString("G3"));
-		// The last argument is used as a layer mask, but NameToLayer returns a layer index rather
-		// than a bit mask.
-		Collider[] colliders = Physics.OverlapSphere(transform.position, 50f, LayerMask.NameToLayer("Character"));
+		Collider[] colliders = Physics.OverlapSphere(transform.position, 50f, 1 << LayerMask.NameToLayer("Character"));
 		foreach (Collider col in colliders) {
 			Debug.Log("Found a collider in celebration range " + col.gameObject.name);
 			CharacterAnimator anim = col.GetComponent<CharacterAnimator>();
