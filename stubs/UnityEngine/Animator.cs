@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.Animator and AnimatorStateInfo (Unity cannot run here): nothing is animated. The
 // animator keeps the parameters the game sets and the state it last played; a state's fullPathHash is
 // StringToHash("Base." + state). What the animator controller would hold is set by the host: the state the
-// animator starts in, and how long each one-shot state plays before it goes back to that state (a state with no
-// length loops until another is played).
+// animator starts in, how long each one-shot state plays before it goes back to that state (a state with no
+// length loops until another is played), the state each trigger leads to, and the animation event (a message to
+// the animator's object) that a state's clip sends at its end.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +13,33 @@ namespace UnityEngine
     {
         public string defaultState;
         public Dictionary<string, float> stateLengths = new Dictionary<string, float>();
+        public Dictionary<string, string> triggerStates = new Dictionary<string, string>();
+        public Dictionary<string, string> stateEvents = new Dictionary<string, string>();
+
+        private static readonly List<Animator> waitingForEvent = new List<Animator>();
+
+        static Animator()
+        {
+            Engine.EarlyUpdate += SendEndEvents;
+        }
+
+        private static void SendEndEvents()
+        {
+            foreach (Animator animator in waitingForEvent.ToArray())
+            {
+                string ended = animator.state;
+                if (animator != null && animator.currentState == ended)
+                {
+                    continue;
+                }
+                waitingForEvent.Remove(animator);
+                string message;
+                if (animator != null && ended != null && animator.gameObject.activeInHierarchy && animator.stateEvents.TryGetValue(ended, out message))
+                {
+                    animator.SendMessage(message, null, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
 
         [NonSerialized]
         private string state;
@@ -41,6 +69,10 @@ namespace UnityEngine
             {
                 state = stateName;
                 stateStart = Time.time;
+                if (stateEvents.ContainsKey(stateName) && !waitingForEvent.Contains(this))
+                {
+                    waitingForEvent.Add(this);
+                }
             }
         }
 
@@ -53,6 +85,12 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             bools[name] = true;
+            string next;
+            if (triggerStates.TryGetValue(name, out next))
+            {
+                bools[name] = false;
+                Play(next);
+            }
         }
 
         public void ResetTrigger(string name)
