@@ -105,9 +105,9 @@ public class EnterSceneController : MonoBehaviour {
 		if (LevelDataHolder.instance.useDrone) {
 			// Don't normalize rotation or position
 			MainCameraController.instance.GetComponent<ScriptedCameraController> ().SetCameraPos (
-				flybyCamera.GetComponentInChildren<Camera> ().transform.position,
-				flybyCamera.GetComponentInChildren<Camera> ().transform.rotation,
-				flybyCamera.GetComponentInChildren<Camera> ().fieldOfView
+				flybyCamera.GetComponentInChildren<Camera> (true).transform.position,
+				flybyCamera.GetComponentInChildren<Camera> (true).transform.rotation,
+				flybyCamera.GetComponentInChildren<Camera> (true).fieldOfView
 			);
 		} else {
 			// The current camera pose is kept before the camera is moved to worldCam;

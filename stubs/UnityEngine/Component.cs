@@ -58,6 +58,11 @@ namespace UnityEngine
             return owner.GetComponentInChildren<T>();
         }
 
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            return owner.GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        }
+
         public T[] GetComponentsInChildren<T>()
         {
             return owner.GetComponentsInChildren<T>(false);

@@ -574,6 +574,9 @@ namespace UnityEngine
                 c.done = true;
                 return;
             }
+            // As in Unity, waiting coroutines resume in the order they yielded, not the order they started.
+            coroutines.Remove(c);
+            coroutines.Add(c);
             object current = c.routine.Current;
             c.waitingOn = null;
             c.resumeAt = Time.time;

@@ -1,0 +1,148 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The gameplay scene's buildings: what the build menu offers (CreationConfig), the crystals, how a building
+/// goes up stage by stage (ProcessConfig), the tray and its canvas, the process-building panel and the managers
+/// behind them.
+/// </summary>
+public static partial class GameplayScene
+{
+    static partial void Buildings()
+    {
+        GameObject crystal = Prefab("Crystal", typeof(BoxCollider), typeof(BuildBlockGridObject), typeof(BuildBlockTouchHandler));
+        SceneKit.Add<PreviewObjectData>(crystal, d => { d.previewType = PreviewObjectData.PreviewType.BuildingMaterial; d.scale = 30f; });
+        GameObject house = Building("House", crystal);
+        SceneKit.Add<CreationConfig>(managers, c =>
+        {
+            c.creationOptions = new List<ObjectGroupData> { new ObjectGroupData { isDefaultIncluded = true, unlockables = new[] { house } } };
+            c.characterPrefabs = new List<GameObject>();
+            c.decorationSnapRange = c.componentSnapRange = c.characterSnapRange = 1.5f;
+        });
+        SceneKit.Add<ProcessConfig>(managers, p =>
+        {
+            p.blockLocationPrefab = Prefab("BlockLocation", typeof(BlockLocation), typeof(BoxCollider));
+            p.ghostPrefab = SceneKit.Prefab("Ghost");
+            p.revealParticlePrefab = SceneKit.Prefab("RevealParticles", typeof(ParticleSystem));
+            p.highlightPrefab = SceneKit.Prefab("PointHighlight", typeof(Pulse));
+            p.buildBlockScaleSize = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+            p.plankDropSpeed = 2f;
+            p.componentRevealCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            p.componentRevealTime = 0.3f;
+            p.snapShiftTowardsMouse = AnimationCurve.Linear(0f, 0f, 1f, 0f);
+            p.characterRevealTime = 0.5f;
+            p.endZoomOutTime = 0.5f;
+            p.cameraRigOffset = Vector3.one;
+            p.placeBaseClip = SceneKit.Clip("PlaceBase");
+        });
+        SceneKit.Add<ProcessManager>(managers);
+
+        Transform tray = SceneKit.Canvas("Tray", 1).transform;
+        GameObject strip = SceneKit.Ui("Strip", tray, 512f, 60f, 800f, 120f, typeof(Image), typeof(ScrollRect));
+        ScrollRect scroll = strip.GetComponent<ScrollRect>();
+        scroll.content = (RectTransform)SceneKit.Ui("Content", strip.transform, 512f, 60f, 800f, 120f).transform;
+        scroll.vertical = false;
+        SceneKit.Add<PreviewCanvas>(tray.gameObject, c => { c.scrollRect = scroll; c.distanceToCreate = 0.2f; c.percentToStopMovement = 0.3f; c.scaleOverDrag = AnimationCurve.Linear(0f, 1f, 1f, 1.5f); });
+        GameObject slot = SceneKit.Prefab("Slot", typeof(RectTransform), typeof(Image), typeof(PreviewParentTouchHandler));
+        ((RectTransform)slot.transform).sizeDelta = new Vector2(100f, 100f);
+        GameObject maxPanel = SceneKit.Ui("MaxObjectsPanel", hud, 512f, 384f, 300f, 200f, typeof(Image));
+        maxPanel.SetActive(false);
+        SceneKit.Add<PreviewManager>(managers, p => { p.slotPrefab = slot; p.slotSpacing = 110f; p.aspectRatioScaler = AnimationCurve.Linear(0f, 1f, 2f, 1f); p.MaxObjectsPanel = maxPanel; });
+        GameObject storePrompt = SceneKit.Ui("StorePrompt", hud, 512f, 384f, 300f, 200f, typeof(Image));
+        MenuButton("StorePromptButton", storePrompt.transform, 512f, 340f, true);
+        storePrompt.SetActive(false);
+        SceneKit.Add<CreationManager>(managers, c => { c.limits = new Limit[0]; c.storePrompt = storePrompt; });
+        Camera blockCamera = SceneKit.Camera("BlockCamera", new Vector3(100f, 100f, 100f), Vector3.zero, "Untagged");
+        blockCamera.gameObject.SetActive(false);
+        SceneKit.Add<BlockPreviewManager>(managers, b => { b.cam = blockCamera; b.blockMoveSpeed = b.blockSizeChange = 10f; });
+
+        GameObject creation = SceneKit.Ui("CreationPanel", hud, 900f, 200f, 10f, 10f);
+        CreationDataController controller = SceneKit.Add<CreationDataController>(creation);
+        GameObject panel = SceneKit.Ui("ProcessPanel", hud, 512f, 700f, 200f, 60f);
+        ProcessBuildingUI processUi = SceneKit.Add<ProcessBuildingUI>(panel, u =>
+        {
+            u.nextDecorationButton = SceneKit.Button("NextButton", panel.transform, 600f, 700f, 80f, 40f, () => u.FinishDecoration()).gameObject;
+            u.closeButton = SceneKit.Button("CloseButton", panel.transform, 400f, 700f, 80f, 40f, () => selection.Backout()).gameObject;
+        });
+        SceneKit.Add<Pulse>(processUi.nextDecorationButton);
+        panel.SetActive(false);
+        selection.creationPanel = creation;
+        selection.buildButton = SceneKit.Button("BuildButton", hud, 960f, 200f, 80f, 80f, controller.TurnOn).gameObject;
+        selection.processBuildingUI = processUi;
+    }
+
+    /// <summary>
+    /// A 2 by 2 building on the Building layer that goes up in four stages: its base, a structure with two
+    /// options (the one not chosen is removed), a decoration stage with one point for its lantern, and a seat
+    /// for a hero. Four crystals build it, one per material.
+    /// </summary>
+    static GameObject Building(string name, GameObject crystal)
+    {
+        GameObject building = Prefab(name, typeof(BoxCollider), typeof(ProcessGridObject), typeof(ProcessBlockHandler), typeof(GridObjectTouchHandler));
+        building.layer = LayerMask.NameToLayer("Building");
+        building.GetComponent<BoxCollider>().size = new Vector3(2f, 1f, 2f);
+        building.GetComponent<ProcessGridObject>().width = building.GetComponent<ProcessGridObject>().height = 2;
+        SceneKit.Add<SaveableObject>(building, s => s.saveId = name);
+        SceneKit.Add<PreviewObjectData>(building, d => { d.previewType = PreviewObjectData.PreviewType.Model; d.scale = 20f; });
+
+        ProcessBaseBuildStage baseStage = SceneKit.Add<ProcessBaseBuildStage>(SceneKit.Obj("Base", building.transform));
+        baseStage.toDisplay = new GameObject[0];
+        baseStage.objectsToColor = new[] { new ColorChoice { target = Part("Floor", baseStage.transform, Vector3.zero) } };
+
+        ProcessStructureBuildStage structure = SceneKit.Add<ProcessStructureBuildStage>(SceneKit.Obj("Structure", building.transform));
+        structure.objectChoices = new[] { "RoofA", "RoofB" }.Select(roof =>
+        {
+            GameObject option = Part(roof, structure.transform, new Vector3(0f, 1f, 0f));
+            SceneKit.Add<PreviewObjectData>(option, d => { d.previewType = PreviewObjectData.PreviewType.ModelComponent; d.scale = 20f; });
+            return option;
+        }).ToArray();
+        structure.objectsToColor = structure.objectChoices.Select(o => new ColorChoice { target = o, materialChoice = 1 }).ToArray();
+
+        GameObject lantern = SceneKit.Prefab("Lantern", typeof(MeshFilter), typeof(MeshRenderer));
+        lantern.GetComponent<MeshFilter>().sharedMesh = new Mesh { name = "Lantern" };
+        lantern.GetComponent<MeshRenderer>().sharedMaterial = SceneKit.Material("Lantern");
+        SceneKit.Add<PreviewObjectData>(lantern, d => { d.previewType = PreviewObjectData.PreviewType.Decoration; d.scale = 30f; });
+        ProcessDecorationBuildStage decoration = SceneKit.Add<ProcessDecorationBuildStage>(SceneKit.Obj("Decorations", building.transform));
+        GameObject point = SceneKit.Obj("LanternPoint", decoration.transform, typeof(DecorationAttachPoint));
+        point.transform.localPosition = new Vector3(1f, 0.5f, -1f);
+        decoration.decorationPoints = new[] { point };
+        decoration.decorationPrefabs = new[] { lantern };
+        decoration.destructionLogic = new DecorationPointCull[0];
+        decoration.objectsToColor = new[] { new ColorChoice { target = lantern, materialChoice = 2 } };
+
+        ProcessCharacterBuildStage residents = SceneKit.Add<ProcessCharacterBuildStage>(SceneKit.Obj("Residents", building.transform));
+        GameObject seat = SceneKit.Obj("Seat", residents.transform, typeof(HeroCharacterAttachPoint), typeof(DecorationAttachPoint));
+        seat.transform.localPosition = new Vector3(-1f, 0.5f, -1f);
+        seat.GetComponent<HeroCharacterAttachPoint>().animationNameToTrigger = "Sit";
+        residents.heroAttachPoints = new[] { seat };
+        residents.targetedDecorationPoint = seat;
+        residents.destructionLogic = new CharacterPointCull[0];
+        residents.objectsToColor = new ColorChoice[0];
+
+        SceneKit.Add<ProcessBuildStages>(building, s =>
+        {
+            s.stages = new ProcessBuildStage[] { baseStage, structure, decoration, residents };
+            s.objectMaterials = Enumerable.Range(0, 4).Select(i => SceneKit.Material(name + "Material" + i)).ToArray();
+            s.cutoutReplacements = new Material[0];
+            s.pathingColliders = new List<GameObject> { building };
+            s.buildBlocks = Enumerable.Range(0, 4).Select(i => new BuildBlockData { prefab = crystal, choice = i }).ToArray();
+            s.materialChoices = new int[4];
+            s.constructionOffsets = new[] { -Vector3.right, Vector3.right, Vector3.up, -Vector3.up };
+            s.constructionSize = 0.5f;
+            s.zoomOutDistance = 1f;
+            s.destructionChoices = Enumerable.Range(0, 2).Select(i => new BuildingDestructionLogic { structureStage = structure, choice = i, toDestroy = new[] { structure.objectChoices[1 - i] } }).ToArray();
+        });
+        return building;
+    }
+
+    /// <summary>A part of a model: a blank renderer at a local position.</summary>
+    static GameObject Part(string name, Transform parent, Vector3 local)
+    {
+        GameObject go = SceneKit.Obj(name, parent, typeof(MeshRenderer));
+        go.transform.localPosition = local;
+        go.GetComponent<MeshRenderer>().sharedMaterial = SceneKit.Material(name);
+        return go;
+    }
+}

@@ -1,0 +1,192 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The gameplay scene's jobs: entering a snow globe, saving it, loading it back, its areas, and leaving it.
+/// </summary>
+public class GameplayTests : GameTest
+{
+    private const string Turn = "<XmlQuaternion><x>0</x><y>0</y><z>0</z><w>1</w></XmlQuaternion>";
+    /// <summary>A saved house on cells (1..2, 3..4) with its second roof and its lantern, Elsa, and a mountain.</summary>
+    private const string Saved = "<buildings><position><x>1.5</x><y>0.05</y><z>3.5</z></position>" + Turn + "<prefabName>House</prefabName>"
+        + "<gridLocations><x>1</x><y>3</y></gridLocations><gridLocations><x>1</x><y>4</y></gridLocations><gridLocations><x>2</x><y>3</y></gridLocations><gridLocations><x>2</x><y>4</y></gridLocations>"
+        + "<materials>0</materials><materials>1</materials><materials>2</materials><materials>3</materials><choices>1</choices>"
+        + "<decorations><stage>Decorations</stage><prefabIndex>0</prefabIndex><locationIndex>0</locationIndex></decorations><version>2</version></buildings>"
+        + "<characters><position><x>3</x><y>1.05</y><z>5</z></position>" + Turn + "<prefabName>Elsa</prefabName></characters>"
+        + "<triplers><position><x>4</x><y>0.05</y><z>6</z></position>" + Turn + "<prefabName>Mountain0</prefabName><gridLocations><x>4</x><y>6</y></gridLocations></triplers>";
+
+    private string SaveFile
+    {
+        get { return Path.Combine(DataFolder, "levelData1.xml"); }
+    }
+
+    /// <summary>Slot 1's globe after its tutorial: the starting area unlocked (and the second if asked), and the given objects.</summary>
+    private void Globe(string objects = "", string second = "False")
+    {
+        File.WriteAllText(SaveFile, "<LevelData>" + objects + "<levels><name>StartArea</name><locked>True</locked></levels><levels><name>SecondArea</name><locked>"
+            + second + "</locked></levels><tutorialFinished>true</tutorialFinished></LevelData>");
+    }
+
+    /// <summary>From the main menu into slot 1's globe.</summary>
+    private void Enter(int frames = 60)
+    {
+        Play("wait 2", "tap @SaveSlot1", "wait " + frames);
+    }
+
+    private static GridLocation Cell(int x, int y)
+    {
+        return GridManager.instance.GetGridLocation(x, y);
+    }
+
+    /// <summary>Drags from a tray slot to where the camera shows a world point.</summary>
+    private void DragFromTray(int slot, Vector3 world)
+    {
+        Vector3 to = Camera.main.WorldToScreenPoint(world);
+        Player.Drag(InputScript.PointOf(PreviewManager.instance.previewObjects.Where(o => o != null && o.GetComponent<PreviewParentTouchHandler>() != null).ElementAt(slot)), new Vector3(to.x, to.y, 0f), 30);
+    }
+
+    [Fact]
+    public void ANewGlobeLoadsTheDefaultLevelFadesInAndStartsTheTutorialUnsaved()
+    {
+        Play("wait 2", "tap @SaveSlot1", "wait 20");
+        Assert.Equal(Scenes.Gameplay, Application.loadedLevelName);
+        Assert.True(LevelDataManager.instance.levelFinishedLoading);
+        float alpha = Named("LoadingScreen/Background").GetComponent<Image>().color.a;
+        Assert.InRange(alpha, 0.01f, 0.99f);
+        Play("wait 30", "pause");
+        Assert.Null(Named("LoadingScreen"));
+        Assert.Equal(12 * 10, GridManager.instance.grid.Length);
+        Assert.Equal(new[] { true, false }, TerrainManager.instance.rewards.Select(r => r.IsUnlocked()));
+        Assert.Equal(new Vector3(2.5f, 0f, 4f), MainCameraController.instance.transform.position);
+        Assert.Contains("Audio: TutorialIntro", Log);
+        Assert.False(File.Exists(SaveFile));
+    }
+
+    [Fact]
+    public void OnlyCellsOverUnlockedGroundOffTheRiverRocksAndUnboughtZonesAreForBuilding()
+    {
+        Play("wait 2", "tap @SaveSlot1", "wait 60");
+        Cell(1, 9).CheckOverValidGround();
+        Assert.True(Cell(2, 4).IsAvailable() && Cell(5, 8).IsAvailable());
+        Assert.False(Cell(6, 4).IsAvailable(), "a locked area");
+        Assert.False(Cell(1, 9).IsAvailable(), "outside the ground");
+        Assert.True(Cell(2, 7).isWater && !Cell(2, 7).IsAvailable() && Cell(2, 7).IsAvailableForCharacter(), "the river");
+        Assert.False(Cell(4, 2).IsAvailable(), "a rock");
+        Assert.True(Cell(1, 1).iapLocked && !Cell(1, 1).IsAvailable() && !Cell(2, 1).iapLocked, "Anna's zone");
+    }
+
+    [Fact]
+    public void FinishingABuildingUnlocksTheNextArea()
+    {
+        Globe();
+        Enter();
+        Vector3 inSecondArea = new Vector3(10f, 0f, 4f);
+        Assert.NotEqual(inSecondArea, TerrainManager.instance.ConstrainedMoveCamera(inSecondArea));
+        Play("tap @BuildButton", "wait 3");
+        DragFromTray(0, new Vector3(2.5f, 0f, 4.5f));
+        Play("wait 5");
+        ProcessBuildStages house = Find<ProcessBuildStages>();
+        foreach (BlockLocation block in house.GetComponent<ProcessBlockHandler>().blockLocations)
+        {
+            DragFromTray(0, block.transform.position);
+            Play("wait 20");
+        }
+        Play("wait 150");
+        DragFromTray(1, ((ProcessStructureBuildStage)house.currentBuildStage).objectChoices[1].transform.position);
+        Play("wait 60");
+        Assert.False(TerrainManager.instance.rewards[1].IsUnlocked());
+        DragFromTray(0, ((ProcessDecorationBuildStage)house.currentBuildStage).decorationPoints[0].transform.position);
+        Play("wait 60");
+        DragFromTray(0, ((ProcessCharacterBuildStage)house.currentBuildStage).heroAttachPoints[0].transform.position);
+        Play("wait 100");
+        Assert.True(house.finishedBuild);
+        Assert.True(TerrainManager.instance.rewards[1].IsUnlocked());
+        Assert.Null(Named("Fence"));
+        Assert.True(Cell(8, 4).IsAvailable());
+        Assert.Equal(inSecondArea, TerrainManager.instance.ConstrainedMoveCamera(inSecondArea));
+    }
+
+    [Fact]
+    public void AFinishedGlobeSavesOnPauseOnTheAutosaveAndWhenLeavingForTheMenu()
+    {
+        Globe(Saved);
+        Enter();
+        File.Delete(SaveFile);
+        Play("pause");
+        Assert.Equal(new[] { "House", "Elsa", "Mountain0" }, Regex.Matches(File.ReadAllText(SaveFile), "<prefabName>(.*)</prefabName>").Select(m => m.Groups[1].Value));
+        LevelOverviewData overview = LevelDataManager.LoadLevelOverviewData(Path.Combine(DataFolder, "levelData1Overview.xml"));
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { overview.buildingNum, overview.characterNum, overview.level });
+
+        File.Delete(SaveFile);
+        Play("wait 1790");
+        Assert.False(File.Exists(SaveFile));
+        Play("wait 30");
+        Assert.True(File.Exists(SaveFile));
+
+        File.Delete(SaveFile);
+        Play("tap @MenuButton", "wait 40");
+        Assert.True(File.Exists(SaveFile));
+        Assert.Equal(Scenes.MainMenu, Application.loadedLevelName);
+        Assert.Equal("MenuMusic", MusicManager.Instance.GetComponent<AudioSource>().clip.name);
+        Assert.Contains("Audio: MainMenuReturn", Log);
+    }
+
+    [Fact]
+    public void ASavedGlobeComesBackAsItWasSkippingWhatItNoLongerHasAndRoundTrips()
+    {
+        Globe(Saved + "<buildings><position><x>3</x><y>0</y><z>3</z></position>" + Turn + "<prefabName>Gone</prefabName><choices>0</choices></buildings>", "True");
+        Enter(12);
+        ProcessStructureBuildStage roof = Find<ProcessStructureBuildStage>();
+        Assert.Equal(1, roof.objectChoice);
+        Assert.True(roof.objectChoices[0] == null && roof.objectChoices[1] != null);
+        Assert.NotNull(Named("House(Clone)/Decorations/Lantern(Clone)"));
+        Assert.Equal(roof.GetComponentInParent<ProcessGridObject>(), GridManager.instance.GetGridOccupier(new Vector2(2f, 4f)));
+        Assert.Equal("Elsa(Clone)", Find<HeroCharacter>().name);
+        Assert.Equal("Mountain0(Clone)", GridManager.instance.GetGridOccupier(new Vector2(4f, 6f)).name);
+        Assert.True(TerrainManager.instance.rewards[1].IsUnlocked());
+
+        Play("pause");
+        string saved = File.ReadAllText(SaveFile);
+        Restart();
+        Enter(12);
+        Play("pause");
+        Assert.Equal(saved, File.ReadAllText(SaveFile));
+    }
+
+    [Fact]
+    public void EverySixthEntryShowsThePopupWhoseStoreSellsAnAreaThatTheNextEntryShows()
+    {
+        Globe();
+        PlayerPrefs.SetInt("number_of_times_entered", 5);
+        Enter();
+        Assert.NotNull(Named("IapPopup"));
+        Assert.True(Cell(1, 1).iapLocked);
+
+        Play("tap @IapPopup/StoreButton", "wait 40");
+        Assert.NotNull(Named("Store"));
+        Billing.MarkOwnedForTest("anna");
+        Play("tap @BuyAnna", "tap @Store/CloseButton", "wait 2");
+        Assert.Contains("Audio: IapPurchase", Log);
+
+        Enter();
+        Assert.Null(Named("IapPopup"));
+        Assert.Equal(new Vector3(0.5f, 0f, 0.5f), MainCameraController.instance.transform.position);
+        Assert.False(Cell(1, 1).iapLocked);
+        Assert.Contains("Audio: EnterGameAfterIapPurchase", Log);
+    }
+
+    [Fact]
+    public void WithTheDroneTheFlyByCameraStartsInsteadOfTheGame()
+    {
+        Globe();
+        Play("wait 2");
+        MainMenuManager.instance.LoadSpecificLevel("levelData1", true);
+        Play("wait 60");
+        Assert.NotNull(Named("FlybyCamera"));
+        Assert.False(SelectionManager.instance.uiOn);
+    }
+}
