@@ -19,9 +19,13 @@ public static partial class GameplayScene
     static Transform hud;
     static SelectionManager selection;
 
+    /// <summary>CreationConfig, ProcessConfig, the tray and the building managers; SelectionManager's build controls.</summary>
     static partial void Buildings();
+    /// <summary>TripleConfig with the props and the snowflake, TripleObjectManager; SelectionManager's combine panel.</summary>
     static partial void Props();
+    /// <summary>CharacterConfig, CharacterManager, the hero prefabs (CreationConfig.characterPrefabs) and the wander spots.</summary>
     static partial void Characters();
+    /// <summary>TutorialManager with its lines and hints, offering what the parts above made.</summary>
     static partial void Tutorial();
 
     public static void Build()
@@ -34,6 +38,8 @@ public static partial class GameplayScene
         managers = SceneKit.Obj("Managers");
         // First, so that its Start (where it takes its instance) runs before EnterSceneController's waits on it.
         SceneKit.Add<LevelDataManager>(managers, l => l.defaultLevel = ((TextAsset)Resources.Load("DefaultLevel")).text);
+        // For a direct start; the holder that comes from the main menu wins, and this one then destroys itself.
+        SceneKit.Add<LevelDataHolder>(SceneKit.Obj("LevelDataHolder"), h => h.levelSaveName = "_default");
         Ground();
         Grid();
         CameraRig();
