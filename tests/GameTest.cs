@@ -49,6 +49,36 @@ public abstract class GameTest : IDisposable
         return InputScript.Find(path);
     }
 
+    protected string SaveFile
+    {
+        get { return Path.Combine(DataFolder, "levelData1.xml"); }
+    }
+
+    /// <summary>Slot 1's globe after its tutorial: the starting area unlocked (and the second if asked), and the given objects.</summary>
+    protected void Globe(string objects = "", string second = "False")
+    {
+        File.WriteAllText(SaveFile, "<LevelData>" + objects + "<levels><name>StartArea</name><locked>True</locked></levels><levels><name>SecondArea</name><locked>"
+            + second + "</locked></levels><tutorialFinished>true</tutorialFinished></LevelData>");
+    }
+
+    /// <summary>From the main menu into slot 1's globe.</summary>
+    protected void Enter(int frames = 60)
+    {
+        Play("wait 2", "tap @SaveSlot1", "wait " + frames);
+    }
+
+    protected static GridLocation Cell(int x, int y)
+    {
+        return GridManager.instance.GetGridLocation(x, y);
+    }
+
+    /// <summary>Drags from a tray slot to where the camera shows a world point.</summary>
+    protected void DragFromTray(int slot, Vector3 world)
+    {
+        Vector3 to = Camera.main.WorldToScreenPoint(world);
+        Player.Drag(InputScript.PointOf(PreviewManager.instance.previewObjects.Where(o => o != null && o.GetComponent<PreviewParentTouchHandler>() != null).ElementAt(slot)), new Vector3(to.x, to.y, 0f), 30);
+    }
+
     /// <summary>Restarts the program on the same data, as a player closing and opening the app would.</summary>
     protected void Restart()
     {

@@ -19,36 +19,6 @@ public class GameplayTests : GameTest
         + "<characters><position><x>3</x><y>1.05</y><z>5</z></position>" + Turn + "<prefabName>Elsa</prefabName></characters>"
         + "<triplers><position><x>4</x><y>0.05</y><z>6</z></position>" + Turn + "<prefabName>Mountain0</prefabName><gridLocations><x>4</x><y>6</y></gridLocations></triplers>";
 
-    private string SaveFile
-    {
-        get { return Path.Combine(DataFolder, "levelData1.xml"); }
-    }
-
-    /// <summary>Slot 1's globe after its tutorial: the starting area unlocked (and the second if asked), and the given objects.</summary>
-    private void Globe(string objects = "", string second = "False")
-    {
-        File.WriteAllText(SaveFile, "<LevelData>" + objects + "<levels><name>StartArea</name><locked>True</locked></levels><levels><name>SecondArea</name><locked>"
-            + second + "</locked></levels><tutorialFinished>true</tutorialFinished></LevelData>");
-    }
-
-    /// <summary>From the main menu into slot 1's globe.</summary>
-    private void Enter(int frames = 60)
-    {
-        Play("wait 2", "tap @SaveSlot1", "wait " + frames);
-    }
-
-    private static GridLocation Cell(int x, int y)
-    {
-        return GridManager.instance.GetGridLocation(x, y);
-    }
-
-    /// <summary>Drags from a tray slot to where the camera shows a world point.</summary>
-    private void DragFromTray(int slot, Vector3 world)
-    {
-        Vector3 to = Camera.main.WorldToScreenPoint(world);
-        Player.Drag(InputScript.PointOf(PreviewManager.instance.previewObjects.Where(o => o != null && o.GetComponent<PreviewParentTouchHandler>() != null).ElementAt(slot)), new Vector3(to.x, to.y, 0f), 30);
-    }
-
     [Fact]
     public void ANewGlobeLoadsTheDefaultLevelFadesInAndStartsTheTutorialUnsaved()
     {
