@@ -21,43 +21,58 @@ public static partial class GameplayScene
             t.colorChoices = new[] { Color.white, Color.blue };
             t.tripleSelectionHighlightPrefab = SceneKit.Prefab("TripleSelectionHighlight");
             t.tripleZoomTime = 1f;
+            // The mountain's player picks the subtype and colour of a level-1 prop and the colour of a level-2
+            // one; the snow merges into the majority's at once, its level-2 prop being the marshmallow.
             t.levelData = new[]
             {
-                new TripleLevelData
-                {
-                    isDefaultIncluded = true,
-                    type = TripleHandler.Type.Mountain,
-                    level1Objects = new[] { Prop("Mountain0", 0, 0, 1) },
-                    level2Objects = new[] { Prop("Mountain1", 1, 0, 2) },
-                    level3Objects = new[] { Prop("Mountain2", 2, 0, 3) },
-                    chooseColors = new bool[3],
-                    chooseTypes = new bool[3],
-                    previewObjects = new GameObject[0]
-                }
+                PropType(TripleHandler.Type.Mountain, DialogueManager.SubType.Mountain, new[] { false, true }, new[] { false, true, true }),
+                PropType(TripleHandler.Type.Snow, DialogueManager.SubType.Snow, new bool[0], new bool[0])
             };
         });
         SceneKit.Add<TripleObjectManager>(managers);
         GameObject combine = SceneKit.Ui("CombinePanel", hud, 512f, 384f, 300f, 200f, typeof(TripleSelectionUI));
+        SceneKit.Button("CloseButton", combine.transform, 512f, 300f, 80f, 40f, () => selection.Backout());
         combine.SetActive(false);
         selection.tripleSelectionUI = combine.GetComponent<TripleSelectionUI>();
     }
 
-    /// <summary>A mountain prop of a level and subtype, size cells square, saved under its name.</summary>
-    static GameObject Prop(string name, int level, int subType, int size)
+    /// <summary>A prop type of two subtypes at each of the three levels; chooseTypes and chooseColors by the level made.</summary>
+    static TripleLevelData PropType(TripleHandler.Type type, DialogueManager.SubType dialogue, bool[] chooseTypes, bool[] chooseColors)
     {
+        GameObject[][] levels = Enumerable.Range(0, 3).Select(l => Enumerable.Range(0, 2).Select(s => Prop(type, dialogue, l, s)).ToArray()).ToArray();
+        return new TripleLevelData
+        {
+            isDefaultIncluded = true,
+            type = type,
+            level1Objects = levels[0],
+            level2Objects = levels[1],
+            level3Objects = levels[2],
+            chooseColors = chooseColors,
+            chooseTypes = chooseTypes,
+            previewObjects = new GameObject[0]
+        };
+    }
+
+    /// <summary>A prop of a type, level and subtype, level + 1 cells square, saved under its name (e.g. Mountain0, Snow2B).</summary>
+    static GameObject Prop(TripleHandler.Type type, DialogueManager.SubType dialogue, int level, int subType)
+    {
+        string name = type.ToString() + level + (subType > 0 ? "B" : "");
+        int size = level + 1;
         GameObject prop = SceneKit.Prefab(name, typeof(BoxCollider), typeof(TripleGridObject), typeof(TripleHandler), typeof(GridObjectTouchHandler), typeof(GridObjectHighlight), typeof(TripleDisplayOptions), typeof(TripleAnalyticsHandler), typeof(DestructibleObject));
         prop.layer = LayerMask.NameToLayer("Prop");
         prop.GetComponent<BoxCollider>().size = new Vector3(size, 1f, size);
         prop.GetComponent<TripleGridObject>().width = prop.GetComponent<TripleGridObject>().height = size;
         TripleHandler handler = prop.GetComponent<TripleHandler>();
-        handler.type = TripleHandler.Type.Mountain;
+        handler.type = type;
         handler.level = level;
         handler.subType = subType;
-        handler.dialogueType = DialogueManager.SubType.Mountain;
+        handler.dialogueType = dialogue;
         prop.GetComponent<GridObjectHighlight>().renderersToColor = new Renderer[0];
         SceneKit.Add<SaveableObject>(prop, s => s.saveId = name);
-        GameObject model = Part("Model", prop.transform, Vector3.zero);
-        model.AddComponent<Animator>().defaultState = "Idle";
+        SceneKit.Add<PreviewObjectData>(prop, d => { d.previewType = PreviewObjectData.PreviewType.Triple; d.scale = 20f; });
+        Animator animator = Part("Model", prop.transform, Vector3.zero).AddComponent<Animator>();
+        animator.defaultState = "Idle";
+        animator.stateLengths["Unmelt"] = 1f;
         return prop;
     }
 }
