@@ -17,7 +17,7 @@ public static partial class GameplayScene
         CreationConfig creation = managers.GetComponent<CreationConfig>();
         SceneKit.Add<TutorialManager>(tutorial, t =>
         {
-            t.previewObjectsForTutorial = creation.creationOptions[0].unlockables;
+            t.previewObjectsForTutorial = new[] { creation.creationOptions[0].unlockables[0] };
             t.characterObjectsForTutorial = new[] { creation.characterPrefabs[0] };
             t.tutorialTriples = managers.GetComponent<TripleConfig>().levelData;
             t.tripleOffsets = new[] { new Vector2(-1f, 0f), new Vector2(2f, 0f), new Vector2(0f, 2f), new Vector2(1f, 2f) };
