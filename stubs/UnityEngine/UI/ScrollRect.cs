@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine.UI.ScrollRect (Unity cannot run here): a drag moves the content by the pointer's
-// movement; the content's speed is measured while dragged and, with inertia, carries on after release and slows
-// down by decelerationRate per second. A horizontal scrollbar, if set, follows the content and moves it when its
+// Stand-in for UnityEngine.UI.ScrollRect (Unity cannot run here): as in Unity, a drag puts the content where it was
+// when the drag began, moved by the pointer's offset from where it began (the same event passed twice moves it
+// once); the content's speed is measured while dragged and, with inertia, carries on after release and slows
+// down by decelerationRate per second. Content out of its bounds springs back once released (Unity's default
+// Elastic movement), where a content narrower than the view keeps its pivot's place in it. A horizontal scrollbar, if set, follows the content and moves it when its
 // value is changed.
 using System;
 using UnityEngine.EventSystems;
@@ -15,12 +17,17 @@ namespace UnityEngine.UI
         public bool vertical = true;
         public bool inertia = true;
         public float decelerationRate = 0.135f;
+        public float elasticity = 0.1f;
         public Scrollbar horizontalScrollbar;
 
         [NonSerialized]
         private bool dragging;
         [NonSerialized]
         private Vector3 lastPosition;
+        [NonSerialized]
+        private Vector3 contentStart;
+        [NonSerialized]
+        private Vector2 pointerStart;
         [NonSerialized]
         private float lastBarValue = -1f;
 
@@ -35,9 +42,10 @@ namespace UnityEngine.UI
             }
             dragging = true;
             velocity = Vector2.zero;
+            pointerStart = eventData.position;
             if (content != null)
             {
-                lastPosition = content.position;
+                lastPosition = contentStart = content.position;
             }
         }
 
@@ -47,8 +55,8 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            Vector2 delta = eventData.delta;
-            content.position += new Vector3(horizontal ? delta.x : 0f, vertical ? delta.y : 0f, 0f);
+            Vector2 offset = eventData.position - pointerStart;
+            content.position = contentStart + new Vector3(horizontal ? offset.x : 0f, vertical ? offset.y : 0f, 0f);
         }
 
         public virtual void OnEndDrag(PointerEventData eventData)
@@ -85,6 +93,25 @@ namespace UnityEngine.UI
             return view.screenRect;
         }
 
+        /// <summary>How far the content must move to lie within its bounds, as Unity's ScrollRect bounds it.</summary>
+        private Vector2 Offset()
+        {
+            Rect view = ViewRect();
+            Rect area = content.screenRect;
+            return new Vector2(horizontal ? Offset(area.xMin, area.width, view.xMin, view.width, content.pivot.x) : 0f,
+                vertical ? Offset(area.yMin, area.height, view.yMin, view.height, content.pivot.y) : 0f);
+        }
+
+        private static float Offset(float min, float size, float viewMin, float viewSize, float pivot)
+        {
+            if (size < viewSize)
+            {
+                min -= (viewSize - size) * pivot;
+                size = viewSize;
+            }
+            return min > viewMin ? viewMin - min : min + size < viewMin + viewSize ? viewMin + viewSize - min - size : 0f;
+        }
+
         private void LateUpdate()
         {
             if (content == null)
@@ -102,6 +129,12 @@ namespace UnityEngine.UI
                 {
                     velocity = (Vector2)((content.position - lastPosition) / dt);
                 }
+            }
+            else if (Offset() != Vector2.zero)
+            {
+                Vector3 speed = velocity;
+                content.position = Vector3.SmoothDamp(content.position, content.position + (Vector3)Offset(), ref speed, elasticity);
+                velocity = speed.magnitude < 1f ? Vector2.zero : (Vector2)speed;
             }
             else if (inertia && velocity != Vector2.zero)
             {
