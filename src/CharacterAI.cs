@@ -73,6 +73,7 @@ public class CharacterAI : MonoBehaviour {
     if (target.GetComponent<Character>() != null) {
       target.GetComponent<CharacterAI>().OverrideDesireForReaction(currentDesire);
     }
+    target.InteractWith(character.state, character);
 
     GetComponent<CharacterAnimator>().PlayAnimationForDesire(currentDesire, target);
   }

@@ -52,10 +52,10 @@ public class CharacterPathfinder : AIPath {
 
 	void Update () {
 		base.Update();
-		// An enabled satisfier's target follows its transform every frame, so a moving satisfier
+		// An enabled satisfier's target follows its satisfaction point every frame, so a moving satisfier
 		// such as another character can be chased.
 		if (targetDesire != null && targetDesire.enabled) {
-			target.position = targetDesire.transform.position;
+			target.position = targetDesire.GetSatisfactionPoint(character);
 		}
 
 		//Force reevaluation of target.

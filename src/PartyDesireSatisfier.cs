@@ -36,7 +36,8 @@ public class PartyDesireSatisfier : DesireSatisfier {
 	public void SetToPartying (HeroCharacter character) {
 		if (!partying.Contains(character)) {
 			partying.Add(character);
-			character.GetComponent<CharacterAnimator>().ChangeState(Character.State.Dancing);
+			character.ChangeDesire(this, true);
+			character.GetComponent<CharacterAnimator>().PlayAnimationForDesire(Desire.Type.Dance, this);
 		}
 	}
 

@@ -1,0 +1,203 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The characters' jobs: heroes living by their desires, moving a character, sitting on a building, parties
+/// and snowgies; and the rules they rest on.
+/// </summary>
+public class CharacterTests : GameTest
+{
+    private const string Turn = "<XmlQuaternion><x>0</x><y>0</y><z>0</z><w>1</w></XmlQuaternion>";
+    /// <summary>A finished house on cells (1..2, 3..4), its seat at (0.5, 2.5).</summary>
+    private const string House = "<buildings><position><x>1.5</x><y>0.05</y><z>3.5</z></position>" + Turn + "<prefabName>House</prefabName>"
+        + "<gridLocations><x>1</x><y>3</y></gridLocations><gridLocations><x>1</x><y>4</y></gridLocations><gridLocations><x>2</x><y>3</y></gridLocations><gridLocations><x>2</x><y>4</y></gridLocations>"
+        + "<materials>0</materials><materials>1</materials><materials>2</materials><materials>3</materials><choices>1</choices><version>2</version></buildings>";
+
+    private static string Saved(string name, float x, float z)
+    {
+        return "<characters><position><x>" + x + "</x><y>1</y><z>" + z + "</z></position>" + Turn + "<prefabName>" + name + "</prefabName></characters>";
+    }
+
+    private static HeroCharacter Hero(Character.Type type)
+    {
+        return Object.FindObjectsOfType<HeroCharacter>().Single(h => h.characterType == type);
+    }
+
+    private void DragTo(Character character, Vector3 world)
+    {
+        Vector3 to = Camera.main.WorldToScreenPoint(world);
+        Player.Drag(InputScript.PointOf(character.gameObject), new Vector3(to.x, to.y, 0f), 20);
+    }
+
+    private static Vector3 Ground(Component c)
+    {
+        return CharacterPathfinder.GroundVector(c.transform.position);
+    }
+
+    [Fact]
+    public void HeroesWalkToWhatTheyDesireTalkBackCarryARiderAndSwimInTheRiver()
+    {
+        Globe(Saved("Elsa", 3, 5) + Saved("Anna", 2, 4) + Saved("Kristoff", 4, 4) + Saved("Olaf", 2, 7) + Saved("Sven", 3, 3));
+        Enter();
+        SvenRide sven = Find<SvenRide>();
+        Animator olaf = Hero(Character.Type.Olaf).GetComponentInChildren<Animator>();
+        bool ridden = false, swam = false, walked = false, talked = false;
+        for (int i = 0; i < 60 && !(ridden && swam && walked && talked); i++)
+        {
+            Play("wait 15");
+            ridden |= sven.rider != null && sven.rider.transform.parent == sven.transform;
+            swam |= olaf.currentState == "Swim" && olaf.transform.localPosition.y < 0f;
+            walked |= Vector3.Distance(new Vector3(3f, 0f, 5f), Ground(Hero(Character.Type.Elsa))) > 0.5f;
+            talked = Regex.Matches(Log, @"(\w+)\(Clone\) is Talking").Select(m => m.Groups[1].Value).Distinct().Count() >= 2;
+        }
+        Assert.True(ridden, "Sven carries a rider");
+        Assert.True(swam, "Olaf swims in the river");
+        Assert.True(walked, "Elsa walks");
+        Assert.True(talked, "a talked-to hero talks back");
+    }
+
+    [Fact]
+    public void ADraggedHeroFollowsTheFingerAndLandsAnchoredWhereItIsDroppedButNotInShatterMode()
+    {
+        Globe(Saved("Elsa", 4, 5) + Saved("Anna", 3, 3));
+        Enter();
+        HeroCharacter elsa = Hero(Character.Type.Elsa);
+        Play("tap @ShatterButton", "wait 5");
+        DragTo(elsa, Cell(2, 6).transform.position);
+        Assert.DoesNotContain("dropping: Elsa", Log);
+        Play("tap @ShatterExitButton", "wait 5");
+
+        Vector3 to = Camera.main.WorldToScreenPoint(Cell(2, 6).transform.position);
+        Vector3 from = InputScript.PointOf(elsa.gameObject);
+        Player.Down(from);
+        Player.Move(Vector3.Lerp(from, to, 0.5f));
+        Player.Move(to);
+        Play("wait 10");
+        Assert.True(elsa.pickedUp && !elsa.GetComponent<CharacterAI>().enabled);
+        Assert.Equal(new Vector3(2f, 3f, 6f), elsa.transform.position);
+        Player.Up();
+        Play("wait 25");
+        Assert.False(elsa.pickedUp);
+        Assert.True(elsa.GetComponent<CharacterAI>().enabled && elsa.GetComponent<CharacterPathfinder>().enabled);
+        Assert.True(Vector3.Distance(new Vector3(2f, 0f, 6f), Ground(elsa)) < 0.1f && elsa.transform.position.y < 1.1f, "landed on the cell " + elsa.transform.position);
+        Assert.Equal(Ground(elsa), CharacterPathfinder.GroundVector(elsa.FindBoundsWithinAnchor(new Bounds()).center));
+    }
+
+    [Fact]
+    public void AHeroDroppedOnABuildingSitsOnItsSeatUntilPickedUp()
+    {
+        Globe(House + Saved("Elsa", 4, 5));
+        Enter();
+        HeroCharacter elsa = Hero(Character.Type.Elsa);
+        HeroCharacterAttachPoint seat = Find<HeroCharacterAttachPoint>();
+        DragTo(elsa, Cell(2, 3).transform.position);
+        Play("wait 60");
+        Assert.Equal(elsa, seat.occupier);
+        Assert.Equal(seat, elsa.home);
+        Assert.Equal(seat.transform.position, elsa.transform.position);
+        Assert.Equal("Sit", elsa.GetComponentInChildren<Animator>().currentState);
+        Assert.True(elsa.GetComponent<Rigidbody>().isKinematic && !elsa.GetComponent<CharacterAI>().enabled);
+        Assert.Contains("attach_character, House, Elsa", Log);
+
+        DragTo(elsa, Cell(4, 5).transform.position);
+        Play("wait 10");
+        Assert.Null(seat.occupier);
+        Assert.Null(elsa.home);
+        Assert.True(!elsa.GetComponent<Rigidbody>().isKinematic && elsa.GetComponent<CharacterAI>().enabled);
+    }
+
+    [Fact]
+    public void AHeroDroppedByTwoOthersStartsADancePartyAndASnowgieBothersHeroesAndSaysOof()
+    {
+        Globe(House + Saved("Elsa", 4, 1) + Saved("Anna", 3.5f, 4) + Saved("Kristoff", 4.5f, 4));
+        Enter();
+        HeroCharacter[] heroes = Object.FindObjectsOfType<HeroCharacter>();
+        HeroCharacter anna = Hero(Character.Type.Anna), kristoff = Hero(Character.Type.Kristoff);
+        DragTo(Hero(Character.Type.Elsa), (Ground(anna) + Ground(kristoff)) / 2f + Vector3.back);
+        PartyDesireSatisfier party = Find<PartyDesireSatisfier>();
+        Assert.NotNull(party);
+        Assert.All(heroes, h => Assert.StartsWith("Dance", h.GetComponentInChildren<Animator>().currentState));
+        Play("wait 60");
+        Assert.True(party != null && heroes.All(h => h.GetComponent<CharacterAI>().userSetSatisfier == party), "the party lasts while three dance");
+        DragTo(Hero(Character.Type.Elsa), (Ground(anna) + Ground(kristoff)) / 2f + Vector3.back);
+        Play("wait 3");
+        Assert.True(party == null, "the guests left for the new party");
+        Assert.Single(Object.FindObjectsOfType<PartyDesireSatisfier>());
+
+        CharacterManager.instance.SpawnSnowgie(Ground(anna) + new Vector3(1.5f, 1f, -1.5f));
+        for (int i = 0; i < 40 && !Log.Contains("Audio: SnowgieBother"); i++)
+        {
+            Play("wait 15");
+        }
+        Assert.Contains("Audio: SnowgieBother", Log);
+        SnowgieCharacter snowgie = Find<SnowgieCharacter>();
+        DragTo(snowgie, Cell(2, 4).transform.position);
+        Play("wait 20");
+        Assert.Null(GridManager.instance.GetGridLocationAtWorldPoint(snowgie.transform.position).Occupier);
+        Assert.Equal("Oof", snowgie.GetComponentInChildren<Animator>().currentState);
+    }
+
+    [Fact]
+    public void ACharacterMeetsASatisfierByItsReactionStateInRangeAndFacingIt()
+    {
+        Globe(Saved("Anna", 2, 4) + Saved("Elsa", 2, 2) + Saved("Sven", 3, 4));
+        Enter();
+        HeroCharacter anna = Hero(Character.Type.Anna);
+        CharacterAI ai = anna.GetComponent<CharacterAI>();
+        CharacterDesireSatisfier sven = Hero(Character.Type.Sven).GetComponent<CharacterDesireSatisfier>(), elsa = Hero(Character.Type.Elsa).GetComponent<CharacterDesireSatisfier>();
+        anna.transform.position = sven.transform.position - Vector3.right;
+        Assert.Equal(new[] { Character.State.Talking, Character.State.Dancing, Character.State.Riding, Character.State.Talking },
+            new[] { Desire.Type.Talk, Desire.Type.Dance, Desire.Type.Ride, Desire.Type.Look }.Select(d => { ai.currentDesire = d; return sven.DetermineReactionState(anna); }));
+        anna.transform.position = elsa.transform.position - Vector3.right;
+        Assert.Equal(Character.State.Talking, elsa.DetermineReactionState(anna));
+        PartyDesireSatisfier party = Object.Instantiate(CharacterConfig.instance.partyPrefab, anna.transform.position + Vector3.right * 7f, Quaternion.identity).GetComponent<PartyDesireSatisfier>();
+        Assert.Equal(Character.State.Playing, party.DetermineReactionState(anna));
+        DesireSatisfier lookout = Named("Lookout").GetComponent<DesireSatisfier>();
+        anna.transform.position = lookout.transform.position + Vector3.back * 0.9f;
+        Assert.Equal(Character.State.Looking, lookout.DetermineReactionState(anna));
+        anna.transform.position += Vector3.back * 9f;
+        Assert.Equal(new[] { Character.State.Walking, Character.State.Walking, Character.State.Walking },
+            new DesireSatisfier[] { sven, party, lookout }.Select(s => s.DetermineReactionState(anna)));
+
+        anna.transform.rotation = Quaternion.identity;
+        CharacterPathfinder facing = anna.GetComponent<CharacterPathfinder>();
+        Assert.True(facing.CheckFacing(Quaternion.Euler(0f, 15f, 0f) * Vector3.forward, 20));
+        Assert.False(facing.CheckFacing(Quaternion.Euler(0f, -25f, 0f) * Vector3.forward, 20));
+        anna.state = Character.State.Running;
+        Assert.True(facing.CheckFacing(Quaternion.Euler(0f, 80f, 0f) * Vector3.forward, 20));
+        Assert.False(facing.CheckFacing(Quaternion.Euler(0f, 100f, 0f) * Vector3.forward, 20));
+    }
+
+    [Fact]
+    public void AHeldCharacterIsNoSatisfierAndIsLetGoAtItsTopSpeedAtMost()
+    {
+        Globe(Saved("Anna", 2, 4) + Saved("Elsa", 3, 4));
+        Enter();
+        HeroCharacter anna = Hero(Character.Type.Anna);
+        CharacterSensor sensor = Hero(Character.Type.Elsa).GetComponent<CharacterSensor>();
+        Assert.Contains(anna.GetComponent<DesireSatisfier>(), sensor.GetSatisfactionNearby());
+        Vector3 from = InputScript.PointOf(anna.gameObject);
+        Player.Down(from);
+        Player.Move(from + new Vector3(30f, 0f, 0f));
+        Play("wait 10");
+        Assert.True(anna.pickedUp);
+        Assert.DoesNotContain(anna.GetComponent<DesireSatisfier>(), sensor.GetSatisfactionNearby());
+        anna.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 10f);
+        Player.Up();
+        Assert.Equal(CharacterConfig.instance.maxHeroVelocity, anna.GetComponent<Rigidbody>().velocity.magnitude, 3);
+        Assert.Contains(anna.GetComponent<DesireSatisfier>(), sensor.GetSatisfactionNearby());
+    }
+
+    [Fact]
+    public void CharacterManagerKeepsOneCharacterOfEachType()
+    {
+        Globe(Saved("Elsa", 1, 3) + Saved("Elsa", 4, 5) + Saved("Anna", 2, 6));
+        Enter();
+        HeroCharacter elsa = Hero(Character.Type.Elsa);
+        Assert.Equal(new Vector3(4f, 1f, 5f), elsa.FindBoundsWithinAnchor(new Bounds()).center);
+        Assert.Equal(elsa, CharacterManager.instance.characterDict[Character.Type.Elsa]);
+        Assert.Equal(2, CharacterManager.instance.characterDict.Count);
+    }
+}
