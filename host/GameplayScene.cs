@@ -187,8 +187,9 @@ public static partial class GameplayScene
         SceneKit.Add<SoundManager>(SceneKit.Obj("SoundManager", null, typeof(AudioSource)));
         SceneKit.Add<SoundConfig>(managers, s =>
         {
-            s.dropSounds = s.dropBlockSounds = s.buildingCompleteSounds = s.pickupSounds = s.pickupBuildingSounds = s.destructionTriggers = s.decorationSounds = s.consumeCrystalSounds = new[] { SceneKit.Clip("Sound") };
-            s.failSound = s.uiPopSound = s.characterPlace = s.destructionEnter = s.destructionLeave = s.crystalsPlacedAllSound = s.pickupCharacterSound = s.dropCharacterSound = s.questTapSound = SceneKit.Clip("Sound");
+            s.dropSounds = s.dropBlockSounds = s.buildingCompleteSounds = s.pickupSounds = s.pickupBuildingSounds = s.decorationSounds = s.consumeCrystalSounds = new[] { SceneKit.Clip("Sound") };
+            s.failSound = s.uiPopSound = s.characterPlace = s.crystalsPlacedAllSound = s.pickupCharacterSound = s.dropCharacterSound = s.questTapSound = SceneKit.Clip("Sound");
+            s.destructionEnter = SceneKit.Clip("ShatterEnter"); s.destructionLeave = SceneKit.Clip("ShatterLeave"); s.destructionTriggers = new[] { SceneKit.Clip("Shatter") };
         });
         SceneKit.Add<DialogueManager>(SceneKit.Obj("DialogueManager", null, typeof(AudioSource)), d => d.entries = Enum.GetValues(typeof(DialogueManager.Type)).Cast<DialogueManager.Type>()
             .Select(t => new DialogueEntry { type = t, clips = new[] { SceneKit.Clip(t.ToString(), 2f) }, subTypeClips = new SubTypeSound[0], idle = t.ToString().EndsWith("Idle"), idleTime = 10f }).ToArray());
@@ -216,7 +217,7 @@ public static partial class GameplayScene
     {
         hud = SceneKit.Canvas("Hud").transform;
         GameObject shatterExit = SceneKit.Button("ShatterExitButton", hud, 960f, 60f, 80f, 80f, () => selection.EnterDestructionMode(false)).gameObject;
-        SceneKit.Add<IdleDialogueOnEnable>(shatterExit, i => i.type = DialogueManager.Type.ShatterModeIdle);
+        SceneKit.Add<IdleDialogueOnEnable>(shatterExit, i => { i.type = DialogueManager.Type.ShatterModeIdle; i.timeToWait = 10f; i.suppressors = new GameObject[0]; });
         selection = SceneKit.Add<SelectionManager>(managers, s =>
         {
             s.mainMenuButton = MenuButton("MenuButton", hud, 60f, 710f, false);

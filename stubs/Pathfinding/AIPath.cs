@@ -16,11 +16,8 @@ namespace Pathfinding
         public float turningSpeed = 5f;
         protected bool targetReached;
 
-        Rigidbody body;
-
         protected virtual void Awake()
         {
-            body = GetComponent<Rigidbody>();
         }
 
         protected virtual void Update()
@@ -30,7 +27,7 @@ namespace Pathfinding
                 return;
             }
             Vector3 step = CalculateVelocity(GetFeetPosition());
-            if (body == null && step != Vector3.zero)
+            if (GetComponent<Rigidbody>() == null && step != Vector3.zero)
             {
                 Quaternion toTarget = Quaternion.LookRotation(step);
                 transform.rotation = Quaternion.Slerp(transform.rotation, toTarget, turningSpeed * Time.deltaTime);
