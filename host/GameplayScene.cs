@@ -49,6 +49,7 @@ public static partial class GameplayScene
         Props();
         Characters();
         Tutorial();
+        Ambience();
     }
 
     /// <summary>
@@ -145,7 +146,7 @@ public static partial class GameplayScene
         {
             m.cam = cam;
             m.shadowCam = shadow;
-            m.cameraDragMod = 10f;
+            m.cameraDragMod = 300f;
             m.zoomCurve = AnimationCurve.Linear(0f, 0f, 1f, 20f);
             m.zoomPosCurve = AnimationCurve.Linear(0f, 1f, 1f, 2f);
             m.zoomDragCurve = AnimationCurve.Linear(0f, 1f, 1f, 2f);

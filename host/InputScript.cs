@@ -128,7 +128,7 @@ public class InputScript
         int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / Engine.FrameStep));
         for (int i = 0; i < frames; i++)
         {
-            Input.SetTouches(new Touch { position = at, pressure = 1f, maximumPossiblePressure = 1f });
+            Input.SetTouches(new Touch { position = at, pressure = 3f, maximumPossiblePressure = 3f });
             Wait(1);
         }
         Input.SetTouches();

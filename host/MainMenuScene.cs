@@ -10,13 +10,32 @@ public static class MainMenuScene
 {
     public static void Build()
     {
-        SceneKit.Camera("Main Camera", new Vector3(0f, 1f, -10f), Vector3.zero);
+        Camera camera = SceneKit.Camera("Main Camera", new Vector3(0f, 1f, -10f), Vector3.zero);
         SnowglobesSettingsAndStore();
         SceneKit.EventSystem();
         Canvas menu = SceneKit.Canvas("Menu");
         SceneKit.Add<SetBundleVersionText>(SceneKit.Label("VersionText", menu.transform, 920f, 20f).gameObject);
         var website = SceneKit.Button("WebsiteButton", menu.transform, 80f, 30f, 120f, 40f);
         website.onClick.AddListener(SceneKit.Add<ShowWebsite>(website.gameObject).Show);
+        SmallComponents(camera, menu.transform, website.gameObject);
+    }
+
+    /// <summary>
+    /// The small components of the menu: its lone camera clears to a colour and keeps the aspect; the first start
+    /// marks the intro movie played (the movie itself ships with the iOS edition), the rating prompt and the ad
+    /// wait their time; the movie button is an iPhone one, and the website button has nothing to show there.
+    /// </summary>
+    private static void SmallComponents(Camera camera, Transform menu, GameObject website)
+    {
+        camera.gameObject.AddComponent<SelectCameraClearMode>();
+        camera.gameObject.AddComponent<ScaleCameraBasedOnAspectRatio>();
+        GameObject intro = SceneKit.Obj("IntroMovie", null, typeof(PlayIntroMovieOnce));
+        SceneKit.Add<DestroyOnSku>(intro, d => d.validTypes = new[] { Sku.Type.IOS });
+        GameObject managers = Object.FindObjectsOfType<MainMenuManager>()[0].gameObject;
+        managers.AddComponent<PromptForRatingThenDestroy>();
+        managers.AddComponent<ShowAddAfterTime>();
+        SceneKit.Ui("MovieButton", menu, 220f, 30f, 120f, 40f, typeof(Image), typeof(ShowMovieOnClick));
+        SceneKit.Add<PerPlatformObjectDestroyer>(website, p => { p.supportedPlatform = RuntimePlatform.IPhonePlayer; p.invert = true; });
     }
 
     /// <summary>
@@ -27,7 +46,7 @@ public static class MainMenuScene
     {
         GameObject music = SceneKit.Obj("MusicManager", null, typeof(AudioSource));
         music.GetComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = new AudioMixer() };
-        SceneKit.Add<MusicManager>(music, m => { m.menuMusic = SceneKit.Clip("MenuMusic", 60f); m.gameMusic = SceneKit.Clip("GameMusic", 60f); });
+        SceneKit.Add<MusicManager>(music, m => { m.menuMusic = SceneKit.Clip("MenuMusic", 60f); m.gameMusic = SceneKit.Clip("GameMusic", 60f); m.questStinger = SceneKit.Clip("QuestStinger"); m.buildingStinger = SceneKit.Clip("BuildingStinger"); });
         SceneKit.Add<SoundManager>(SceneKit.Obj("SoundManager", null, typeof(AudioSource)));
         SceneKit.Add<DialogueManager>(SceneKit.Obj("DialogueManager", null, typeof(AudioSource)), d => d.entries = new[]
         {
@@ -96,15 +115,24 @@ public static class MainMenuScene
         return delete;
     }
 
-    /// <summary>The store, in front of the menu it covers, with a buy button per package and its popups.</summary>
+    /// <summary>
+    /// The store, in front of the menu it covers, with its popups and a row of buy buttons, one per package, that
+    /// scrolls and keeps the package nearest its first place there, and goes back to its start when the store shuts.
+    /// </summary>
     private static CanvasMenu StoreMenu(GameObject coveredMenu)
     {
         Transform store = SceneKit.Canvas("Store", 1).transform;
         SceneKit.Ui("Background", store, 512f, 384f, 1024f, 768f, typeof(Image));
+        GameObject packages = SceneKit.Ui("Packages", store, 200f, 400f, 832f, 240f, typeof(Image), typeof(ScrollRect));
+        ((RectTransform)packages.transform).pivot = new Vector2(90f / 832f, 0.5f);
+        Transform row = SceneKit.Ui("Row", packages.transform, 200f, 400f, 832f, 240f, typeof(ScrollSnapOnEnable)).transform;
+        packages.GetComponent<ScrollRect>().content = (RectTransform)row;
+        packages.GetComponent<ScrollRect>().vertical = false;
+        SceneKit.Add<HorizontalScrollSnap>(packages, h => h.itemsParent = row);
         int i = 0;
         foreach (StoreManager.IAP iap in System.Enum.GetValues(typeof(StoreManager.IAP)))
         {
-            Button button = SceneKit.Button(iap == StoreManager.IAP.BuyAll ? "BuyAll" : "Buy" + iap, store, 200f + 208f * i++, 400f, 180f, 240f);
+            Button button = SceneKit.Button(iap == StoreManager.IAP.BuyAll ? "BuyAll" : "Buy" + iap, row, 200f + 208f * i++, 400f, 180f, 240f);
             button.onClick.AddListener(SceneKit.Add<BuyIAPButton>(button.gameObject, b => b.iap = iap).Buy);
         }
         GameObject allBought = SceneKit.Label("AllBought", store, 512f, 600f, "Everything is bought").gameObject;

@@ -15,6 +15,7 @@ public class DayNightController : MonoBehaviour
     private void Awake()
     {
         this.sunInitialIntensity = this.sun.intensity;
+        base.StartCoroutine(this.ProgressDay());
     }
 
     /// <summary>

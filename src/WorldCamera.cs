@@ -209,7 +209,7 @@ public class WorldCamera : MonoBehaviour
 		{
 			// Rebuilt once after each transition. After that, only hero icons follow their heroes
 			// each frame.
-			if(heroIcons.Length == 0)
+			if(heroIcons.Length == 0 && regionIcons.Count == 0)
 			{
 				SetupHeroIcons();
 				CheckIAPRegions();
