@@ -38,9 +38,11 @@ public static partial class GameplayScene
         bool snowgie = type == Character.Type.Snowgie;
         GameObject go = SceneKit.Prefab(name, typeof(CharacterController), typeof(Rigidbody));
         go.layer = LayerMask.NameToLayer("Character");
-        Character character = snowgie ? (Character)go.AddComponent<SnowgieCharacter>() : SceneKit.Add<HeroCharacter>(go, h => h.rideOffset = 1f);
+        go.GetComponent<CharacterController>().center = Vector3.up;
+        Character character = snowgie ? (Character)go.AddComponent<SnowgieCharacter>() : SceneKit.Add<HeroCharacter>(go, h => { h.rideOffset = 1f; h.dialogueType = (DialogueManager.SubType)System.Enum.Parse(typeof(DialogueManager.SubType), name); });
         character.characterType = type;
         character.isHero = !snowgie;
+        character.isFemale = type == Character.Type.Elsa || type == Character.Type.Anna;
         if (!snowgie)
         {
             SceneKit.Add<SaveableObject>(go, s => s.saveId = name);
@@ -48,6 +50,7 @@ public static partial class GameplayScene
         }
         GameObject model = Part("Model", go.transform, Vector3.zero);
         SceneKit.Add<Animator>(model, a => { a.defaultState = "Idle"; foreach (string state in new[] { "Land", "Wiggle", "Look", "Jump", "Talk", "Dance" }) a.stateLengths[state] = 1f; });
+        SceneKit.Add<CameraTransformParameters>(go, c => { c.cameraTransform = new Vector3(0f, 4f, -5f); c.cameraFocusOffset = Vector3.up; c.followSpeed = 2f; });
         SceneKit.Add<CharacterAI>(go, a => a.desires = new[] { Desire.Type.Wander });
         SceneKit.Add<CharacterPathfinder>(go, p => p.sleepVelocity = 0.01f);
         SceneKit.Add<CharacterAnimator>(go, a => a.idleAnims = new[] { new CharacterAnimator.IdleAnimation { animName = "Idle" } });
@@ -60,6 +63,7 @@ public static partial class GameplayScene
         }
         GameObject touch = SceneKit.Obj("TouchCollider", go.transform, typeof(SphereCollider), typeof(TouchCollider));
         touch.layer = LayerMask.NameToLayer("Touch");
+        touch.transform.localPosition = Vector3.up;
         return go;
     }
 }

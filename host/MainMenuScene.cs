@@ -27,7 +27,7 @@ public static class MainMenuScene
     {
         GameObject music = SceneKit.Obj("MusicManager", null, typeof(AudioSource));
         music.GetComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = new AudioMixer() };
-        SceneKit.Add<MusicManager>(music, m => { m.menuMusic = SceneKit.Clip("MenuMusic", 60f); m.gameMusic = SceneKit.Clip("GameMusic", 60f); });
+        SceneKit.Add<MusicManager>(music, m => { m.menuMusic = SceneKit.Clip("MenuMusic", 60f); m.gameMusic = SceneKit.Clip("GameMusic", 60f); m.questStinger = SceneKit.Clip("QuestStinger"); m.buildingStinger = SceneKit.Clip("BuildingStinger"); });
         SceneKit.Add<SoundManager>(SceneKit.Obj("SoundManager", null, typeof(AudioSource)));
         SceneKit.Add<DialogueManager>(SceneKit.Obj("DialogueManager", null, typeof(AudioSource)), d => d.entries = new[]
         {

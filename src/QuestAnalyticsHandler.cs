@@ -15,7 +15,7 @@ public class QuestAnalyticsHandler : MonoBehaviour {
     public static void RecordFinishedQuest(Character character, string buildingId)
     {
         Analytics.DMOAnalyticsGameAction("quest",
-                            "accept_quest",
+                            "finish_quest",
                             buildingId,
                             character.characterType.ToString());
     }

@@ -163,19 +163,25 @@ public class QuestManager : MonoBehaviour
     {
         Character character = currentRequest.character;
         QuestAnalyticsHandler.RecordFinishedQuest(character, currentRequest.requestId);
+        // Ended first, so that the hero let go from the quest point celebrates.
+        EndRequest();
         ParticleManager.instance.QuestCompleted(character.transform.position);
         character.QuestCompleted();
-        EndRequest();
     }
 
     private void EndRequest()
     {
         DialogueManager.instance.StopDialogue(DialogueManager.Type.MissionIdle);
         currentRequest.Cleanup();
-        // The quest desire locks the hero's AI; a celebration lets it go, any other end does so here.
+        // The quest desire locks the hero's AI, and the quest point holds the hero; both let it go here.
         Character character = currentRequest.character;
         if (character != null && character.GetComponent<CharacterAI>().currentDesire == Desire.Type.Quest)
         {
+            HeroCharacterAttachPoint home = character.GetComponent<HeroCharacter>().home;
+            if (home != null && home.GetComponent<DesireSatisfier>() != null)
+            {
+                home.Release();
+            }
             character.GetComponent<CharacterAI>().currentDesire = Desire.Type.Wander;
             character.GetComponent<CharacterAI>().DetermineTarget();
         }

@@ -87,9 +87,10 @@ public abstract class GameTest : IDisposable
 
     public virtual void Dispose()
     {
+        Exception[] errors = Engine.Errors.ToArray();
         Engine.Reset();
         Console.SetOut(console);
         Directory.Delete(DataFolder, true);
-        Assert.Empty(Engine.Errors);
+        Assert.Empty(errors);
     }
 }

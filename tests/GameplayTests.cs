@@ -16,7 +16,7 @@ public class GameplayTests : GameTest
         + "<gridLocations><x>1</x><y>3</y></gridLocations><gridLocations><x>1</x><y>4</y></gridLocations><gridLocations><x>2</x><y>3</y></gridLocations><gridLocations><x>2</x><y>4</y></gridLocations>"
         + "<materials>0</materials><materials>1</materials><materials>2</materials><materials>3</materials><choices>1</choices>"
         + "<decorations><stage>Decorations</stage><prefabIndex>0</prefabIndex><locationIndex>0</locationIndex></decorations><version>2</version></buildings>"
-        + "<characters><position><x>3</x><y>1.05</y><z>5</z></position>" + Turn + "<prefabName>Elsa</prefabName></characters>"
+        + "<characters><position><x>3</x><y>0.05</y><z>5</z></position>" + Turn + "<prefabName>Elsa</prefabName></characters>"
         + "<triplers><position><x>4</x><y>0.05</y><z>6</z></position>" + Turn + "<prefabName>Mountain0</prefabName><gridLocations><x>4</x><y>6</y></gridLocations></triplers>";
 
     [Fact]

@@ -122,12 +122,15 @@ namespace UnityEngine
             v = Freeze(v);
             List<Collider> own = OwnColliders();
             Bounds before = OwnBounds(own);
+            float startY = transform.position.y;
             transform.position += v * dt;
             Bounds after = OwnBounds(own);
             float support = Support(before, own, solids);
             if (after.min.y < support)
             {
-                transform.position += new Vector3(0f, support - after.min.y, 0f);
+                // A body already resting there keeps its height exactly, as a sleeping body does.
+                Vector3 p = transform.position;
+                transform.position = Mathf.Abs(before.min.y - support) < 1e-4f ? new Vector3(p.x, startY, p.z) : p + new Vector3(0f, support - after.min.y, 0f);
                 if (v.y < 0f)
                 {
                     v.y = 0f;
