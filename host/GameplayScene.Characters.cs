@@ -67,6 +67,7 @@ public static partial class GameplayScene
         GameObject go = SceneKit.Prefab(name, typeof(CharacterController), typeof(Rigidbody));
         go.layer = LayerMask.NameToLayer("Character");
         go.GetComponent<CharacterController>().radius = 0.3f;
+        go.GetComponent<CharacterController>().center = Vector3.up;
         go.GetComponent<Rigidbody>().drag = 2f;
         Character character = snowgie ? (Character)go.AddComponent<SnowgieCharacter>() : SceneKit.Add<HeroCharacter>(go, h =>
         {
@@ -103,6 +104,7 @@ public static partial class GameplayScene
         GameObject touch = SceneKit.Obj("TouchCollider", go.transform, typeof(SphereCollider), typeof(TouchCollider));
         touch.GetComponent<SphereCollider>().isTrigger = true;
         touch.layer = LayerMask.NameToLayer("Touch");
+        touch.transform.localPosition = Vector3.up;
         return go;
     }
 }
