@@ -128,6 +128,8 @@ public static class MainMenuScene
         Transform row = SceneKit.Ui("Row", packages.transform, 200f, 400f, 832f, 240f, typeof(ScrollSnapOnEnable)).transform;
         packages.GetComponent<ScrollRect>().content = (RectTransform)row;
         packages.GetComponent<ScrollRect>().vertical = false;
+        // The snap keeps the row within its items itself.
+        packages.GetComponent<ScrollRect>().movementType = ScrollRect.MovementType.Unrestricted;
         SceneKit.Add<HorizontalScrollSnap>(packages, h => h.itemsParent = row);
         int i = 0;
         foreach (StoreManager.IAP iap in System.Enum.GetValues(typeof(StoreManager.IAP)))

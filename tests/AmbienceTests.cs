@@ -73,11 +73,12 @@ public class AmbienceTests : GameTest
         Assert.Equal(hero, Named("DroneButton") != null);
         Play("wait 10");
         Transform icons = Named("MapCanvas/Icons").transform;
-        Assert.Equal(hero ? 2 : 1, icons.childCount);
+        Assert.Equal(hero ? 3 : 2, icons.childCount);
         Assert.Equal(1f, icons.GetChild(0).localScale.x, 2);
         Assert.Equal(1024f / 768f * 4f / 3f, icons.localScale.x, 3);
-        Vector3 region = world.WorldToViewportPoint(Named("AnnaZone").GetComponent<Renderer>().bounds.center + new Vector3(-15f, 0f, -5f));
-        Assert.Equal((Vector2)region, icons.Cast<Transform>().Last().GetComponent<RectTransform>().anchorMin);
+        // Anna's and Kristoff's zones, neither bought, after the hero's icon.
+        Vector2[] regions = new[] { "AnnaZone", "TrollArea" }.Select(z => (Vector2)world.WorldToViewportPoint(Named(z).GetComponent<Renderer>().bounds.center + new Vector3(-15f, 0f, -5f))).ToArray();
+        Assert.Equal(regions, icons.Cast<Transform>().Skip(hero ? 1 : 0).Select(t => t.GetComponent<RectTransform>().anchorMin));
 
         Vector3 spot = new Vector3(1f, 0f, 6f);
         Player.Tap(world.WorldToScreenPoint(spot));

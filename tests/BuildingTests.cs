@@ -27,7 +27,7 @@ public class BuildingTests : GameTest
     {
         Play("tap @BuildButton", "wait 3");
         DragFromTray(slot, world);
-        Play("wait 5");
+        Play("wait 40"); // the camera comes to the house
         ProcessBuildStages house = ProcessBuildStages.activeProcessBuild;
         BlockLocation[] slots = house.GetComponent<ProcessBlockHandler>().blockLocations;
         for (int i = 0; i < 4; i++)
@@ -53,12 +53,12 @@ public class BuildingTests : GameTest
         Play("tap @StorePrompt/CloseButton");
         Assert.Contains("Kristoff_package, store_screen", Log);
         DragFromTray(1, middle);
-        Assert.Null(ProcessBuildStages.activeProcessBuild);
+        Assert.True(ProcessBuildStages.activeProcessBuild == null);
 
         GridObjectCounter.Instance.Add(1000);
         DragFromTray(0, middle);
         Play("tap @MaxObjectsPanel/CloseButton");
-        Assert.Null(ProcessBuildStages.activeProcessBuild);
+        Assert.True(ProcessBuildStages.activeProcessBuild == null);
         GridObjectCounter.Instance.Subtract(1000);
         DragFromTray(0, middle);
         Play("wait 5");
@@ -88,7 +88,7 @@ public class BuildingTests : GameTest
             return;
         }
         Assert.Contains("Audio: " + refusal, Log);
-        Assert.Null(ProcessBuildStages.activeProcessBuild);
+        Assert.True(ProcessBuildStages.activeProcessBuild == null);
         Assert.False(Cell(x, y).Occupier is ProcessGridObject);
         Assert.True(PreviewCanvas.instance.GetComponent<Canvas>().enabled);
     }
@@ -147,7 +147,7 @@ public class BuildingTests : GameTest
         Play("wait 60");
         Assert.Equal(new[] { "LanternPoint" }, ((ProcessDecorationBuildStage)house.currentBuildStage).decorationPoints.Select(p => p.name));
         Play("tap @ProcessPanel/CloseButton", "wait 2");
-        Assert.Null(ProcessBuildStages.activeProcessBuild);
+        Assert.True(ProcessBuildStages.activeProcessBuild == null);
         Assert.True(house == null);
         Assert.DoesNotContain(Object.FindObjectsOfType<Pulse>(), p => p.name.StartsWith("PointHighlight"));
         Assert.All(new[] { Cell(1, 3), Cell(1, 4), Cell(2, 3), Cell(2, 4) }, cell => Assert.True(cell.IsAvailable() && !cell.IsOccupied()));

@@ -143,13 +143,13 @@ public class PropTests : GameTest
     {
         Globe(P("Mountain0", 6, 0) + P("Mountain0", 7, 0) + P("Mountain0", 6, 1) + P("Mountain0", 7, 1) // a square
             + P("Mountain0", 9, 0) + P("Mountain0", 10, 0) + P("Mountain0", 11, 0) + P("Mountain0", 11, 1) // an L
-            + string.Concat(Enumerable.Range(6, 5).Select(x => P("Mountain0", x, 3))) // five in a row
+            + string.Concat(Enumerable.Range(3, 5).Select(y => P("Mountain0", 11, y))) // five in a line (clear of Kristoff's zone)
             + P("Mountain0", 0, 3) + P("Mountain0", 1, 3) + P("Mountain0", 0, 4) // three
             + P("Mountain0", 1, 6) + P("Mountain0", 2, 6) + P("Mountain0", 3, 6) + P("Mountain0", 3, 5) + P("Snow0", 2, 5) // an L whose merged prop would cover the snow
             + P("Mountain0", 2, 0) + P("Mountain0", 3, 0) + P("Mountain0", 2, 1) + P("Snow0", 3, 1) // another type
             + P("Mountain0", 6, 5) + P("Mountain0", 7, 5) + P("Mountain0", 6, 6) + P("Mountain1", 7, 6), "True"); // another level
         Enter();
-        int[] chains = new[] { At(6, 0), At(9, 0), At(6, 3), At(0, 3), At(1, 6), At(2, 0), At(6, 5) }
+        int[] chains = new[] { At(6, 0), At(9, 0), At(11, 3), At(0, 3), At(1, 6), At(2, 0), At(6, 5) }
             .Select(p => (p.GetComponent<TripleHandler>().FindNonSquareCombination() ?? new TripleGridObject[0]).Distinct().Count()).ToArray();
         Assert.Equal(new[] { 4, 4, 4, 0, 0, 0, 0 }, chains);
         Play("wait 2");

@@ -38,6 +38,8 @@ public class ShatterTests : GameTest
     {
         Globe(Saved);
         Enter();
+        // Elsa stands still, so that only a drag could move her.
+        Find<CharacterAI>().enabled = Find<CharacterPathfinder>().enabled = false;
         Vector3[] before = { Named("Mountain0(Clone)").transform.position, Named("Elsa(Clone)").transform.position };
         Play("tap @BuildButton", "wait 3", "tap @ShatterButton", "wait 3");
         Assert.True(DestructionManager.instance.destructionMode);
@@ -73,7 +75,8 @@ public class ShatterTests : GameTest
         Assert.True(snowgie.velocity.x > 0f && snowgie.velocity.y > 0f, "knocked away");
         Assert.True(elsa != null && elsa.home == null && elsa.GetComponent<CharacterAI>().enabled && !elsa.GetComponent<Rigidbody>().isKinematic);
 
-        Play("tap @ShatterExitButton", "tap @BuildButton", "wait 3");
+        // The camera has followed Elsa since she sat down: the tray's drag waits until it lets go.
+        Play("tap @ShatterExitButton", "wait 80", "tap @BuildButton", "wait 3");
         DragFromTray(0, new Vector3(2f, 0f, 4f));
         Play("wait 5");
         Assert.Equal("House(Clone)", GridManager.instance.GetGridOccupier(new Vector2(1f, 3f)).name);

@@ -25,7 +25,7 @@ public class TutorialTests : GameTest
         Play("tap @BuildButton", "wait 2");
         at("PlaceBuilding");
         DragFromTray(0, new Vector3(2f, 0f, 4f));
-        Play("wait 2");
+        Play("wait 40"); // the camera comes to the house
         at("PlaceCrystals");
         ProcessBuildStages house = Find<ProcessBuildStages>();
         foreach (BlockLocation block in house.GetComponent<ProcessBlockHandler>().blockLocations)
@@ -78,7 +78,7 @@ public class TutorialTests : GameTest
         Assert.Equal(4, snowflakes.Count);
         Assert.True(snowflakes.SetEquals(hinted), "a hint over each snowflake");
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<TutorialDisplay>());
-        Assert.Equal(Enumerable.Repeat("Mountain0(Clone)", 4), new[] { new Vector2(0f, 3f), new Vector2(3f, 3f), new Vector2(1f, 5f), new Vector2(2f, 5f) }.Select(c => GridManager.instance.GetGridOccupier(c).name));
+        Assert.Equal(new[] { "Mountain0(Clone)", "Mountain0B(Clone)", "Mountain0(Clone)", "Mountain0B(Clone)" }, new[] { new Vector2(0f, 3f), new Vector2(3f, 3f), new Vector2(1f, 5f), new Vector2(2f, 5f) }.Select(c => GridManager.instance.GetGridOccupier(c).name));
         Assert.NotNull(Find<HeroCharacter>().home);
         Assert.True(TutorialManager.instance.Finished);
     }
@@ -100,7 +100,7 @@ public class TutorialTests : GameTest
             "Intro 00000 000 ",
             "OpenBuildMenu 00001 101 ",
             "PlaceBuilding 01001 000 House",
-            "PlaceCrystals 00000 000 Crystal,Crystal,Crystal,Crystal",
+            "PlaceCrystals 00000 000 Crystal0,Crystal1,Crystal2,Crystal3",
             "Build 00000 000 ",
             "AttachCharacter 00000 000 Elsa",
             "TapSnowflakes 00100 000 ",

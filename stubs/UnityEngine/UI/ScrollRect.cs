@@ -2,8 +2,8 @@
 // when the drag began, moved by the pointer's offset from where it began (the same event passed twice moves it
 // once); the content's speed is measured while dragged and, with inertia, carries on after release and slows
 // down by decelerationRate per second. Content out of its bounds springs back once released (Unity's default
-// Elastic movement), where a content narrower than the view keeps its pivot's place in it. A horizontal scrollbar, if set, follows the content and moves it when its
-// value is changed.
+// Elastic movement; Unrestricted content stays where it is left), where a content narrower than the view keeps its
+// pivot's place in it. A horizontal scrollbar, if set, follows the content and moves it when its value is changed.
 using System;
 using UnityEngine.EventSystems;
 
@@ -11,6 +11,9 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
+        public enum MovementType { Unrestricted, Elastic }
+
+        public MovementType movementType = MovementType.Elastic;
         public RectTransform content;
         public RectTransform viewport;
         public bool horizontal = true;
@@ -130,7 +133,7 @@ namespace UnityEngine.UI
                     velocity = (Vector2)((content.position - lastPosition) / dt);
                 }
             }
-            else if (Offset() != Vector2.zero)
+            else if (movementType != MovementType.Unrestricted && Offset() != Vector2.zero)
             {
                 Vector3 speed = velocity;
                 content.position = Vector3.SmoothDamp(content.position, content.position + (Vector3)Offset(), ref speed, elasticity);
