@@ -115,6 +115,8 @@ public static partial class GameplayScene
         SceneKit.Add<StarsHit>(triples.tripleSelectionHighlightPrefab);
 
         ParticleConfig particles = managers.GetComponent<ParticleConfig>();
+        // The drop's own effect rises and goes; the others that shared its prefab stay where they are made.
+        particles.droppedPrefab = SceneKit.Prefab("DropParticles", typeof(ParticleSystem));
         SceneKit.Add<MoveOverTime>(particles.droppedPrefab, m => { m.yPos = AnimationCurve.Linear(0f, 0f, 2f, 1f); m.timeToDestroy = 2f; });
         SceneKit.Add<RandomParticleStartColour>(particles.droppedPrefab, r => r.colours = new[] { Color.white, Color.blue, new Color(0.6f, 0.8f, 1f, 1f) });
         SceneKit.Add<CFX_Demo_Translate>(SceneKit.Obj("Spark", particles.droppedPrefab.transform), t => { t.speed = 1f; t.axis = Vector3.up; });

@@ -41,8 +41,9 @@ public static partial class GameplayScene
         WanderGridDesireSatisfier wander = Satisfier<WanderGridDesireSatisfier>(SceneKit.Obj("Wander", new Vector3(2.5f, 0f, 4f), null, typeof(SphereCollider)), 20f, Desire.Type.Wander);
         wander.wanderDistance = 2f;
         wander.satisfactionRange = 0.3f;
-        Satisfier<DesireSatisfier>(SceneKit.Obj("Lookout", new Vector3(4.5f, 1f, 5.5f), null, typeof(SphereCollider)), 0.5f, Desire.Type.Look).satisfactionRange = 1f;
-        Satisfier<DesireSatisfier>(SceneKit.Obj("IcePatch", new Vector3(1.5f, 1f, 6f), null, typeof(SphereCollider)), 0.5f, Desire.Type.Ice).satisfactionRange = 1f;
+        // On the ground, where a hero's feet are: their range is measured from there in three dimensions.
+        Satisfier<DesireSatisfier>(SceneKit.Obj("Lookout", new Vector3(4.5f, 0f, 5.5f), null, typeof(SphereCollider)), 0.5f, Desire.Type.Look).satisfactionRange = 1f;
+        Satisfier<DesireSatisfier>(SceneKit.Obj("IcePatch", new Vector3(1.5f, 0f, 6f), null, typeof(SphereCollider)), 0.5f, Desire.Type.Ice).satisfactionRange = 1f;
     }
 
     /// <summary>A satisfier of one desire on the object, whose sphere is a trigger of the given radius on the Character layer.</summary>

@@ -136,6 +136,9 @@ public class CharacterTests : GameTest
         DragTo(snowgie, Cell(2, 4).transform.position);
         Play("wait 20");
         Assert.Null(GridManager.instance.GetGridLocationAtWorldPoint(snowgie.transform.position).Occupier);
+        // A hero dropped onto it.
+        DragTo(kristoff, snowgie.transform.position);
+        Play("wait 20");
         Assert.Equal("Oof", snowgie.GetComponentInChildren<Animator>().currentState);
     }
 

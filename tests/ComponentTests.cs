@@ -22,7 +22,7 @@ public class ComponentTests : GameTest
         Quaternion turn = flake.rotation;
         GameObject highlight = Object.Instantiate(TripleConfig.instance.tripleSelectionHighlightPrefab);
         ParticleManager.instance.DropObject(Vector3.zero);
-        GameObject burst = Named("Particles(Clone)");
+        GameObject burst = Named("DropParticles(Clone)");
         Find<ProcessBuildStages>().GetComponentInChildren<RevealParticles>().PlayRevealParticles();
         Assert.NotNull(Named("RevealParticles(Clone)"));
         Play("wait 15");

@@ -24,13 +24,28 @@ public class QuestTests : GameTest
     {
         Globe(globe);
         Enter();
-        QuestManager.instance.buildingRequestChance = building ? 1f : 0f;
+        Ask(building);
         Play("wait 900");
         QuestRequest request = QuestManager.instance.currentRequest;
+        for (int i = 0; i < 60 && !request.CharacterAtQuestPoint(); i++)
+        {
+            Play("wait 10");
+        }
         Player.Tap(InputScript.PointOf(request.character.gameObject));
+        Assert.True(request.hasShownRequest);
         // The camera follows the hero for three seconds.
         Play("wait 120");
         return request;
+    }
+
+    /// <summary>Has the next request ask for the house (not Kristoff's troll house) or else a level-2 mountain.</summary>
+    private static void Ask(bool building)
+    {
+        QuestManager.instance.buildingRequestChance = building ? 1f : 0f;
+        CreationConfig.instance.creationOptions.RemoveAll(g => !g.isDefaultIncluded);
+        TripleLevelData mountain = TripleConfig.instance.levelData[0];
+        mountain.level2Objects = mountain.level3Objects = mountain.level2Objects.Take(1).ToArray();
+        TripleConfig.instance.levelData = new[] { mountain };
     }
 
     /// <summary>Builds the house from the tray on cells (x - 1 .. x, z - 1 .. z), Anna dragged to its seat when asked.</summary>
@@ -86,7 +101,7 @@ public class QuestTests : GameTest
     {
         Globe(Hero("Elsa"));
         Enter();
-        QuestManager.instance.buildingRequestChance = 1f;
+        Ask(true);
         Play("wait 840");
         Assert.Null(QuestManager.instance.currentRequest);
         Play("wait 60");

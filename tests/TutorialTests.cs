@@ -45,7 +45,9 @@ public class TutorialTests : GameTest
         at("TapSnowflakes");
         foreach (GameObject snowflake in GameObject.FindGameObjectsWithTag("Snowflake"))
         {
-            Player.Tap(InputScript.PointOf(snowflake));
+            // Left of its middle: Elsa, seated at the house's corner, covers the middle of the one beside her.
+            Vector3 point = Camera.main.WorldToScreenPoint(snowflake.transform.position - new Vector3(0.3f, 0f, 0f));
+            Player.Tap(new Vector3(point.x, point.y, 0f));
         }
         Play("wait 100");
         at("Done");
