@@ -8,18 +8,8 @@ using Xunit;
 /// </summary>
 public class AmbienceTests : GameTest
 {
-    private const string Turn = "<XmlQuaternion><x>0</x><y>0</y><z>0</z><w>1</w></XmlQuaternion>";
-
-    /// <summary>A finished house on the 2 by 2 cells from (x, y).</summary>
-    public static string House(int x, int y)
-    {
-        string cells = string.Concat(new[] { 0, 1 }.SelectMany(i => new[] { 0, 1 }.Select(j => "<gridLocations><x>" + (x + i) + "</x><y>" + (y + j) + "</y></gridLocations>")));
-        return "<buildings><position><x>" + (x + 0.5f) + "</x><y>0.05</y><z>" + (y + 0.5f) + "</z></position>" + Turn + "<prefabName>House</prefabName>" + cells
-            + "<materials>0</materials><materials>1</materials><materials>2</materials><materials>3</materials><choices>1</choices><version>2</version></buildings>";
-    }
-
-    public static readonly string Elsa = "<characters><position><x>3</x><y>1.05</y><z>6</z></position>" + Turn + "<prefabName>Elsa</prefabName></characters>";
-    public static readonly string Mountain = "<triplers><position><x>4</x><y>0.05</y><z>5</z></position>" + Turn + "<prefabName>Mountain0</prefabName><gridLocations><x>4</x><y>5</y></gridLocations></triplers>";
+    public static readonly string Elsa = SavedCharacter("Elsa", 3, 6);
+    public static readonly string Mountain = SavedProp("Mountain0", 4, 5);
 
     [Fact]
     public void OneFingerPansTwoPinchOrPanTheWheelZoomsTheAreasHoldItASelectionIsFollowedAndAHardPressFlies()
@@ -63,7 +53,7 @@ public class AmbienceTests : GameTest
     [InlineData(false)]
     public void TheWorldViewShowsAnIconPerHeroAndUnboughtRegionAndATapTakesTheCameraThere(bool hero)
     {
-        Globe(House(1, 3) + (hero ? Elsa + House(3, 3) : ""));
+        Globe(SavedHouse(1, 3) + (hero ? Elsa + SavedHouse(3, 3) : ""));
         Enter();
         Play("tap @WorldViewButton", "wait 40");
         Camera world = Named("WorldView/WorldCamera").GetComponent<Camera>();

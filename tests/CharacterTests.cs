@@ -9,16 +9,8 @@ using Xunit;
 /// </summary>
 public class CharacterTests : GameTest
 {
-    private const string Turn = "<XmlQuaternion><x>0</x><y>0</y><z>0</z><w>1</w></XmlQuaternion>";
     /// <summary>A finished house on cells (1..2, 3..4), its seat at (0.5, 2.5).</summary>
-    private const string House = "<buildings><position><x>1.5</x><y>0.05</y><z>3.5</z></position>" + Turn + "<prefabName>House</prefabName>"
-        + "<gridLocations><x>1</x><y>3</y></gridLocations><gridLocations><x>1</x><y>4</y></gridLocations><gridLocations><x>2</x><y>3</y></gridLocations><gridLocations><x>2</x><y>4</y></gridLocations>"
-        + "<materials>0</materials><materials>1</materials><materials>2</materials><materials>3</materials><choices>1</choices><version>2</version></buildings>";
-
-    private static string Saved(string name, float x, float z)
-    {
-        return "<characters><position><x>" + x + "</x><y>1</y><z>" + z + "</z></position>" + Turn + "<prefabName>" + name + "</prefabName></characters>";
-    }
+    private static readonly string House = SavedHouse(1, 3);
 
     private static HeroCharacter Hero(Character.Type type)
     {
@@ -39,7 +31,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void HeroesWalkToWhatTheyDesireTalkBackCarryARiderAndSwimInTheRiver()
     {
-        Globe(Saved("Elsa", 3, 5) + Saved("Anna", 2, 4) + Saved("Kristoff", 4, 4) + Saved("Olaf", 2, 7) + Saved("Sven", 3, 3));
+        Globe(SavedCharacter("Elsa", 3, 5) + SavedCharacter("Anna", 2, 4) + SavedCharacter("Kristoff", 4, 4) + SavedCharacter("Olaf", 2, 7) + SavedCharacter("Sven", 3, 3));
         Enter();
         SvenRide sven = Find<SvenRide>();
         Animator olaf = Hero(Character.Type.Olaf).GetComponentInChildren<Animator>();
@@ -61,7 +53,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void ADraggedHeroFollowsTheFingerAndLandsAnchoredWhereItIsDroppedButNotInShatterMode()
     {
-        Globe(Saved("Elsa", 4, 5) + Saved("Anna", 3, 3));
+        Globe(SavedCharacter("Elsa", 4, 5) + SavedCharacter("Anna", 3, 3));
         Enter();
         HeroCharacter elsa = Hero(Character.Type.Elsa);
         Play("tap @ShatterButton", "wait 5");
@@ -88,7 +80,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void AHeroDroppedOnABuildingSitsOnItsSeatUntilPickedUp()
     {
-        Globe(House + Saved("Elsa", 4, 5));
+        Globe(House + SavedCharacter("Elsa", 4, 5));
         Enter();
         HeroCharacter elsa = Hero(Character.Type.Elsa);
         HeroCharacterAttachPoint seat = Find<HeroCharacterAttachPoint>();
@@ -111,7 +103,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void AHeroDroppedByTwoOthersStartsADancePartyAndASnowgieBothersHeroesAndSaysOof()
     {
-        Globe(House + Saved("Elsa", 4, 1) + Saved("Anna", 3.5f, 4) + Saved("Kristoff", 4.5f, 4));
+        Globe(House + SavedCharacter("Elsa", 4, 1) + SavedCharacter("Anna", 3.5f, 4) + SavedCharacter("Kristoff", 4.5f, 4));
         Enter();
         HeroCharacter[] heroes = Object.FindObjectsOfType<HeroCharacter>();
         HeroCharacter anna = Hero(Character.Type.Anna), kristoff = Hero(Character.Type.Kristoff);
@@ -145,7 +137,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void ACharacterMeetsASatisfierByItsReactionStateInRangeAndFacingIt()
     {
-        Globe(Saved("Anna", 2, 4) + Saved("Elsa", 2, 2) + Saved("Sven", 3, 4));
+        Globe(SavedCharacter("Anna", 2, 4) + SavedCharacter("Elsa", 2, 2) + SavedCharacter("Sven", 3, 4));
         Enter();
         HeroCharacter anna = Hero(Character.Type.Anna);
         CharacterAI ai = anna.GetComponent<CharacterAI>();
@@ -176,7 +168,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void AHeldCharacterIsNoSatisfierAndIsLetGoAtItsTopSpeedAtMost()
     {
-        Globe(Saved("Anna", 2, 4) + Saved("Elsa", 3, 4));
+        Globe(SavedCharacter("Anna", 2, 4) + SavedCharacter("Elsa", 3, 4));
         Enter();
         HeroCharacter anna = Hero(Character.Type.Anna);
         CharacterSensor sensor = Hero(Character.Type.Elsa).GetComponent<CharacterSensor>();
@@ -196,10 +188,10 @@ public class CharacterTests : GameTest
     [Fact]
     public void CharacterManagerKeepsOneCharacterOfEachType()
     {
-        Globe(Saved("Elsa", 1, 3) + Saved("Elsa", 4, 5) + Saved("Anna", 2, 6));
+        Globe(SavedCharacter("Elsa", 1, 3) + SavedCharacter("Elsa", 4, 5) + SavedCharacter("Anna", 2, 6));
         Enter();
         HeroCharacter elsa = Hero(Character.Type.Elsa);
-        Assert.Equal(new Vector3(4f, 1f, 5f), elsa.FindBoundsWithinAnchor(new Bounds()).center);
+        Assert.Equal(new Vector3(4f, 0.05f, 5f), elsa.FindBoundsWithinAnchor(new Bounds()).center);
         Assert.Equal(elsa, CharacterManager.instance.characterDict[Character.Type.Elsa]);
         Assert.Equal(2, CharacterManager.instance.characterDict.Count);
     }

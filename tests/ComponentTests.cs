@@ -12,7 +12,7 @@ public class ComponentTests : GameTest
     [Fact]
     public void SnowflakesSpinInSparklesEffectsRiseAndGoMarkersFaceTheCameraAndPanelsSwingTurnAndSlide()
     {
-        Globe(AmbienceTests.House(1, 3) + AmbienceTests.Elsa);
+        Globe(SavedHouse(1, 3) + AmbienceTests.Elsa);
         Enter();
         TripleObjectManager.instance.SpawnTripleObjects(Find<ProcessGridObject>(), 1f);
         Play("wait 20");
@@ -63,7 +63,7 @@ public class ComponentTests : GameTest
     [Fact]
     public void TouchesOpenAndCloseWhatTheySayTheTabClicksItselfAndTheRowsScroll()
     {
-        Globe(AmbienceTests.House(1, 3) + AmbienceTests.House(3, 3));
+        Globe(SavedHouse(1, 3) + SavedHouse(3, 3));
         Play("wait 2", "tap @StoreButton", "wait 40");
         Transform row = Named("Packages/Row").transform;
         Assert.Equal("BuyAnna", Find<HorizontalScrollSnap>().centeredObject.name);

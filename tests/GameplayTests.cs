@@ -10,14 +10,8 @@ using Xunit;
 /// </summary>
 public class GameplayTests : GameTest
 {
-    private const string Turn = "<XmlQuaternion><x>0</x><y>0</y><z>0</z><w>1</w></XmlQuaternion>";
     /// <summary>A saved house on cells (1..2, 3..4) with its second roof and its lantern, Elsa, and a mountain.</summary>
-    private const string Saved = "<buildings><position><x>1.5</x><y>0.05</y><z>3.5</z></position>" + Turn + "<prefabName>House</prefabName>"
-        + "<gridLocations><x>1</x><y>3</y></gridLocations><gridLocations><x>1</x><y>4</y></gridLocations><gridLocations><x>2</x><y>3</y></gridLocations><gridLocations><x>2</x><y>4</y></gridLocations>"
-        + "<materials>0</materials><materials>1</materials><materials>2</materials><materials>3</materials><choices>1</choices>"
-        + "<decorations><stage>Decorations</stage><prefabIndex>0</prefabIndex><locationIndex>0</locationIndex></decorations><version>2</version></buildings>"
-        + "<characters><position><x>3</x><y>0.05</y><z>5</z></position>" + Turn + "<prefabName>Elsa</prefabName></characters>"
-        + "<triplers><position><x>4</x><y>0.05</y><z>6</z></position>" + Turn + "<prefabName>Mountain0</prefabName><gridLocations><x>4</x><y>6</y></gridLocations></triplers>";
+    private static readonly string Saved = SavedHouse(1, 3, true) + SavedCharacter("Elsa", 3, 5) + SavedProp("Mountain0", 4, 6);
 
     [Fact]
     public void ANewGlobeLoadsTheDefaultLevelFadesInAndStartsTheTutorialUnsaved()
@@ -56,23 +50,8 @@ public class GameplayTests : GameTest
         Enter();
         Vector3 inSecondArea = new Vector3(10f, 0f, 4f);
         Assert.NotEqual(inSecondArea, TerrainManager.instance.ConstrainedMoveCamera(inSecondArea));
-        Play("tap @BuildButton", "wait 3");
-        DragFromTray(0, new Vector3(2.5f, 0f, 4.5f));
-        Play("wait 5");
-        ProcessBuildStages house = Find<ProcessBuildStages>();
-        foreach (BlockLocation block in house.GetComponent<ProcessBlockHandler>().blockLocations)
-        {
-            DragFromTray(0, block.transform.position);
-            Play("wait 20");
-        }
-        Play("wait 150");
-        DragFromTray(1, ((ProcessStructureBuildStage)house.currentBuildStage).objectChoices[1].transform.position);
-        Play("wait 60");
         Assert.False(TerrainManager.instance.rewards[1].IsUnlocked());
-        DragFromTray(0, ((ProcessDecorationBuildStage)house.currentBuildStage).decorationPoints[0].transform.position);
-        Play("wait 60");
-        DragFromTray(0, ((ProcessCharacterBuildStage)house.currentBuildStage).heroAttachPoints[0].transform.position);
-        Play("wait 100");
+        ProcessBuildStages house = BuildHouse(new Vector3(2.5f, 0f, 4.5f));
         Assert.True(house.finishedBuild);
         Assert.True(TerrainManager.instance.rewards[1].IsUnlocked());
         Assert.Null(Named("Fence"));
@@ -108,7 +87,7 @@ public class GameplayTests : GameTest
     [Fact]
     public void ASavedGlobeComesBackAsItWasSkippingWhatItNoLongerHasAndRoundTrips()
     {
-        Globe(Saved + "<buildings><position><x>3</x><y>0</y><z>3</z></position>" + Turn + "<prefabName>Gone</prefabName><choices>0</choices></buildings>", "True");
+        Globe(Saved + SavedHouse(6, 3).Replace(">House<", ">Gone<"), "True");
         Enter(12);
         ProcessStructureBuildStage roof = Find<ProcessStructureBuildStage>();
         Assert.Equal(1, roof.objectChoice);

@@ -9,22 +9,9 @@ using Xunit;
 public class PropTests : GameTest
 {
     /// <summary>A saved prop with its south-west cell at (x, y), as many cells square as its level plus one.</summary>
-    private static string P(string name, int x, int y)
-    {
-        int size = name.First(char.IsDigit) - '0' + 1;
-        return "<triplers><position><x>0</x><y>0</y><z>0</z></position><XmlQuaternion><x>0</x><y>0</y><z>0</z><w>1</w></XmlQuaternion><prefabName>" + name + "</prefabName>"
-            + string.Concat(Enumerable.Range(0, size * size).Select(i => "<gridLocations><x>" + (x + i / size) + "</x><y>" + (y + i % size) + "</y></gridLocations>")) + "</triplers>";
-    }
-
     private static GridObject At(int x, int y)
     {
         return GridManager.instance.GetGridOccupier(new Vector2(x, y));
-    }
-
-    private static Vector3 Screen(float x, float z)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
-        return new Vector3(p.x, p.y, 0f);
     }
 
     private static Color Tint(GridObject prop)
@@ -37,22 +24,7 @@ public class PropTests : GameTest
     {
         Globe();
         Enter();
-        Play("tap @BuildButton", "wait 3");
-        DragFromTray(0, new Vector3(2.5f, 0f, 4.5f));
-        Play("wait 5");
-        ProcessBuildStages house = Find<ProcessBuildStages>();
-        foreach (BlockLocation block in house.GetComponent<ProcessBlockHandler>().blockLocations)
-        {
-            DragFromTray(0, block.transform.position);
-            Play("wait 20");
-        }
-        Play("wait 150");
-        DragFromTray(1, ((ProcessStructureBuildStage)house.currentBuildStage).objectChoices[1].transform.position);
-        Play("wait 60");
-        DragFromTray(0, ((ProcessDecorationBuildStage)house.currentBuildStage).decorationPoints[0].transform.position);
-        Play("wait 60");
-        DragFromTray(0, ((ProcessCharacterBuildStage)house.currentBuildStage).heroAttachPoints[0].transform.position);
-        Play("wait 120");
+        BuildHouse(new Vector3(2.5f, 0f, 4.5f));
         RewardObjectTouchHandler[] flakes = Object.FindObjectsOfType<RewardObjectTouchHandler>();
         Vector2[] cells = flakes.Select(f => f.GetComponent<GridObject>().GetGridLocation()[0].GridCoord).ToArray();
         // The house stands on (2..3, 4..5); the snowflakes fall on free cells up to two cells from it.
@@ -70,7 +42,7 @@ public class PropTests : GameTest
     [Fact]
     public void APropDroppedOnAnotherGoesBackAndOneDroppedNearItsKindIsGuidedToCompleteTheirChain()
     {
-        Globe(P("Mountain0", 1, 3) + P("Mountain0B", 2, 3) + P("Mountain0", 1, 4) + P("Mountain0", 5, 6) + P("Snow0", 5, 0));
+        Globe(SavedProp("Mountain0", 1, 3) + SavedProp("Mountain0B", 2, 3) + SavedProp("Mountain0", 1, 4) + SavedProp("Mountain0", 5, 6) + SavedProp("Snow0", 5, 0));
         Enter();
         GridObject snow = At(5, 0), moved = At(5, 6);
         Player.Drag(InputScript.PointOf(snow.gameObject), Screen(1f, 3f), 10);
@@ -97,7 +69,7 @@ public class PropTests : GameTest
     [Fact]
     public void ATappedChainOpensThePanelWhoseChoiceMergesTheFourIntoOneOfTheNextLevel()
     {
-        Globe(P("Mountain0", 2, 3) + P("Mountain0B", 3, 3) + P("Mountain0", 2, 4) + P("Mountain0", 3, 4));
+        Globe(SavedProp("Mountain0", 2, 3) + SavedProp("Mountain0B", 3, 3) + SavedProp("Mountain0", 2, 4) + SavedProp("Mountain0", 3, 4));
         Enter();
         Play("tap @Mountain0B(Clone)", "wait 3", "tap @CombinePanel/CloseButton", "wait 2");
         Assert.False(SelectionManager.instance.tripleSelectionUI.combining);
@@ -122,8 +94,8 @@ public class PropTests : GameTest
     [Fact]
     public void WithNothingToChooseTheChainMergesAtOnceIntoTheMajoritysSubtypeAndALevelTwoPropIsFinal()
     {
-        Globe(P("Snow1B", 2, 3) + P("Snow1B", 4, 3) + P("Snow1", 2, 5) + P("Snow1B", 4, 5)
-            + P("Mountain2", 6, 0) + P("Mountain2", 9, 0) + P("Mountain2", 6, 3) + P("Mountain2", 9, 3), "True");
+        Globe(SavedProp("Snow1B", 2, 3) + SavedProp("Snow1B", 4, 3) + SavedProp("Snow1", 2, 5) + SavedProp("Snow1B", 4, 5)
+            + SavedProp("Mountain2", 6, 0) + SavedProp("Mountain2", 9, 0) + SavedProp("Mountain2", 6, 3) + SavedProp("Mountain2", 9, 3), "True");
         Enter();
         Play("tap @Snow1(Clone)", "wait 3");
         GridObject marshmallow = At(4, 5);
@@ -141,13 +113,13 @@ public class PropTests : GameTest
     [Fact]
     public void FourMatchingPropsThatTouchChainAndTheMergedPropMustFitOnTheirCells()
     {
-        Globe(P("Mountain0", 6, 0) + P("Mountain0", 7, 0) + P("Mountain0", 6, 1) + P("Mountain0", 7, 1) // a square
-            + P("Mountain0", 9, 0) + P("Mountain0", 10, 0) + P("Mountain0", 11, 0) + P("Mountain0", 11, 1) // an L
-            + string.Concat(Enumerable.Range(3, 5).Select(y => P("Mountain0", 11, y))) // five in a line (clear of Kristoff's zone)
-            + P("Mountain0", 0, 3) + P("Mountain0", 1, 3) + P("Mountain0", 0, 4) // three
-            + P("Mountain0", 1, 6) + P("Mountain0", 2, 6) + P("Mountain0", 3, 6) + P("Mountain0", 3, 5) + P("Snow0", 2, 5) // an L whose merged prop would cover the snow
-            + P("Mountain0", 2, 0) + P("Mountain0", 3, 0) + P("Mountain0", 2, 1) + P("Snow0", 3, 1) // another type
-            + P("Mountain0", 6, 5) + P("Mountain0", 7, 5) + P("Mountain0", 6, 6) + P("Mountain1", 7, 6), "True"); // another level
+        Globe(SavedProp("Mountain0", 6, 0) + SavedProp("Mountain0", 7, 0) + SavedProp("Mountain0", 6, 1) + SavedProp("Mountain0", 7, 1) // a square
+            + SavedProp("Mountain0", 9, 0) + SavedProp("Mountain0", 10, 0) + SavedProp("Mountain0", 11, 0) + SavedProp("Mountain0", 11, 1) // an L
+            + string.Concat(Enumerable.Range(3, 5).Select(y => SavedProp("Mountain0", 11, y))) // five in a line (clear of Kristoff's zone)
+            + SavedProp("Mountain0", 0, 3) + SavedProp("Mountain0", 1, 3) + SavedProp("Mountain0", 0, 4) // three
+            + SavedProp("Mountain0", 1, 6) + SavedProp("Mountain0", 2, 6) + SavedProp("Mountain0", 3, 6) + SavedProp("Mountain0", 3, 5) + SavedProp("Snow0", 2, 5) // an L whose merged prop would cover the snow
+            + SavedProp("Mountain0", 2, 0) + SavedProp("Mountain0", 3, 0) + SavedProp("Mountain0", 2, 1) + SavedProp("Snow0", 3, 1) // another type
+            + SavedProp("Mountain0", 6, 5) + SavedProp("Mountain0", 7, 5) + SavedProp("Mountain0", 6, 6) + SavedProp("Mountain1", 7, 6), "True"); // another level
         Enter();
         int[] chains = new[] { At(6, 0), At(9, 0), At(11, 3), At(0, 3), At(1, 6), At(2, 0), At(6, 5) }
             .Select(p => (p.GetComponent<TripleHandler>().FindNonSquareCombination() ?? new TripleGridObject[0]).Distinct().Count()).ToArray();

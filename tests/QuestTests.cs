@@ -8,15 +8,8 @@ using Xunit;
 /// </summary>
 public class QuestTests : GameTest
 {
-    private const string Turn = "<XmlQuaternion><x>0</x><y>0</y><z>0</z><w>1</w></XmlQuaternion>";
-    /// <summary>A saved hero standing at (3, 5).</summary>
-    private static string Hero(string name)
-    {
-        return "<characters><position><x>3</x><y>0.05</y><z>5</z></position>" + Turn + "<prefabName>" + name + "</prefabName></characters>";
-    }
-    /// <summary>A level-2 mountain on cells (4..5, 0..1).</summary>
-    private const string Mountain1 = "<triplers><position><x>4.5</x><y>0.05</y><z>0.5</z></position>" + Turn + "<prefabName>Mountain1</prefabName><gridLocations><x>4</x><y>0</y></gridLocations>"
-        + "<gridLocations><x>4</x><y>1</y></gridLocations><gridLocations><x>5</x><y>0</y></gridLocations><gridLocations><x>5</x><y>1</y></gridLocations></triplers>";
+    /// <summary>A saved Mountain1 prop on cells (4..5, 0..1).</summary>
+    private static readonly string Mountain1 = SavedProp("Mountain1", 4, 0);
 
     /// <summary>Enters a globe past its tutorial, waits for its request (a building's when asked) and for the hero
     /// to reach it, and taps the hero there.</summary>
@@ -48,49 +41,6 @@ public class QuestTests : GameTest
         TripleConfig.instance.levelData = new[] { mountain };
     }
 
-    /// <summary>Builds the house from the tray on cells (x - 1 .. x, z - 1 .. z), Anna dragged to its seat when asked.</summary>
-    private ProcessBuildStages Build(Vector3 at, bool hero)
-    {
-        Play("tap @BuildButton", "wait 3");
-        DragTo(InputScript.PointOf(PreviewManager.instance.previewObjects[0]), at);
-        Play("wait 5");
-        ProcessBuildStages house = Find<ProcessBuildStages>();
-        foreach (BlockLocation block in house.GetComponent<ProcessBlockHandler>().blockLocations)
-        {
-            DragFromTray(0, block.transform.position);
-            Play("wait 20");
-        }
-        Play("wait 150");
-        DragFromTray(1, ((ProcessStructureBuildStage)house.currentBuildStage).objectChoices[1].transform.position);
-        Play("wait 60");
-        DragFromTray(0, ((ProcessDecorationBuildStage)house.currentBuildStage).decorationPoints[0].transform.position);
-        if (hero)
-        {
-            Play("wait 60");
-            DragFromTray(1, ((ProcessCharacterBuildStage)house.currentBuildStage).heroAttachPoints[0].transform.position);
-            Play("wait 100");
-        }
-        return house;
-    }
-
-    /// <summary>A drag from a screen point to a point on the ground; the pointer keeps aiming there while the
-    /// camera, moved by the drag, comes to rest.</summary>
-    private void DragTo(Vector3 from, Vector3 world)
-    {
-        Player.Down(from);
-        for (int i = 1; i <= 40; i++)
-        {
-            Player.Move(Vector3.Lerp(from, Screen(world.x, world.z), i / 20f));
-        }
-        Player.Up();
-    }
-
-    private static Vector3 Screen(float x, float z)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
-        return new Vector3(p.x, p.y, 0f);
-    }
-
     private static int Snowgies
     {
         get { return Object.FindObjectsOfType<SnowgieCharacter>().Length; }
@@ -99,7 +49,7 @@ public class QuestTests : GameTest
     [Fact]
     public void ThirtySecondsInAHeroAsksWaitsBesideAFreeSeenSpotAndATapThereShowsWhatItAsks()
     {
-        Globe(Hero("Elsa"));
+        Globe(SavedCharacter("Elsa", 3, 5));
         Enter();
         Ask(true);
         Play("wait 840");
@@ -128,9 +78,9 @@ public class QuestTests : GameTest
     [Fact]
     public void BuildingTheAskedHouseOnItsCellsMovesTheHeroInAndEarnsASnowgie()
     {
-        QuestRequest request = Reveal(Hero("Elsa"), true);
+        QuestRequest request = Reveal(SavedCharacter("Elsa", 3, 5), true);
         HeroCharacter elsa = (HeroCharacter)request.character;
-        ProcessBuildStages house = Build(new Vector3(3f, 0f, 5f), false);
+        ProcessBuildStages house = BuildHouse(new Vector3(3f, 0f, 5f), -1);
         Play("wait 70");
         Assert.True(house.finishedBuild);
         Assert.All(request.gridLocations, c => Assert.Same(house.GetComponent<GridObject>(), c.Occupier));
@@ -165,8 +115,8 @@ public class QuestTests : GameTest
     [Fact]
     public void AHouseBuiltOneCellOffTheAskedCellsLeavesTheRequestOpen()
     {
-        QuestRequest request = Reveal(Hero("Elsa"), true);
-        Build(new Vector3(4f, 0f, 5f), true);
+        QuestRequest request = Reveal(SavedCharacter("Elsa", 3, 5), true);
+        BuildHouse(new Vector3(4f, 0f, 5f), 1);
         Assert.Same(request, QuestManager.instance.currentRequest);
         Assert.Equal(0, Snowgies);
         Assert.Contains("Audio: BuildingStinger", Log);
@@ -177,7 +127,7 @@ public class QuestTests : GameTest
     [InlineData(4, 6, true)]
     public void AnAskedPropEndsTheRequestOnlyWhollyInsideItsSquare(int x, int y, bool inside)
     {
-        QuestRequest request = Reveal(Hero("Elsa") + Mountain1, false);
+        QuestRequest request = Reveal(SavedCharacter("Elsa", 3, 5) + Mountain1, false);
         Assert.Equal("Mountain1", request.requestId);
         GridObject mountain = GridManager.instance.GetGridOccupier(new Vector2(4f, 0f));
         DragTo(InputScript.PointOf(mountain.gameObject), new Vector3(x, 0f, y));
@@ -191,7 +141,7 @@ public class QuestTests : GameTest
     [Fact]
     public void MovingTheHeroAwayEndsTheRequestAndANewOneComesLater()
     {
-        QuestRequest request = Reveal(Hero("Kristoff"), true);
+        QuestRequest request = Reveal(SavedCharacter("Kristoff", 3, 5), true);
         Assert.Contains("Audio: StartMissionMale", Log);
         Character kristoff = request.character;
         Player.Drag(InputScript.PointOf(kristoff.gameObject), Screen(1f, 6f), 20);

@@ -10,13 +10,8 @@ using Xunit;
 /// </summary>
 public class ShatterTests : GameTest
 {
-    private const string Turn = "<XmlQuaternion><x>0</x><y>0</y><z>0</z><w>1</w></XmlQuaternion>";
     /// <summary>A finished house on cells (1..2, 3..4), Elsa and a mountain prop on (4, 6).</summary>
-    private const string Saved = "<buildings><position><x>1.5</x><y>0.05</y><z>3.5</z></position>" + Turn + "<prefabName>House</prefabName>"
-        + "<gridLocations><x>1</x><y>3</y></gridLocations><gridLocations><x>1</x><y>4</y></gridLocations><gridLocations><x>2</x><y>3</y></gridLocations><gridLocations><x>2</x><y>4</y></gridLocations>"
-        + "<materials>0</materials><materials>1</materials><materials>2</materials><materials>3</materials><choices>1</choices><version>2</version></buildings>"
-        + "<characters><position><x>3</x><y>1.05</y><z>5</z></position>" + Turn + "<prefabName>Elsa</prefabName></characters>"
-        + "<triplers><position><x>4</x><y>0.05</y><z>6</z></position>" + Turn + "<prefabName>Mountain0</prefabName><gridLocations><x>4</x><y>6</y></gridLocations></triplers>";
+    private static readonly string Saved = SavedHouse(1, 3) + SavedCharacter("Elsa", 3, 5) + SavedProp("Mountain0", 4, 6);
     private static readonly string[] Buttons = { "BuildButton", "WorldViewButton", "ShatterButton", "MenuButton", "ShatterExitButton" };
 
     private void DragTo(string name, Vector3 world)
