@@ -75,6 +75,7 @@ public class CharacterTests : GameTest
         Assert.True(elsa.GetComponent<CharacterAI>().enabled && elsa.GetComponent<CharacterPathfinder>().enabled);
         Assert.True(Vector3.Distance(new Vector3(2f, 0f, 6f), Ground(elsa)) < 0.1f && elsa.transform.position.y < 1.1f, "landed on the cell " + elsa.transform.position);
         Assert.Equal(Ground(elsa), CharacterPathfinder.GroundVector(elsa.FindBoundsWithinAnchor(new Bounds()).center));
+        Assert.Matches("character_drag(.|\n)*move_character, Elsa", Log);
     }
 
     [Fact]

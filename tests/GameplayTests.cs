@@ -53,6 +53,7 @@ public class GameplayTests : GameTest
         Assert.False(TerrainManager.instance.rewards[1].IsUnlocked());
         ProcessBuildStages house = BuildHouse(new Vector3(2.5f, 0f, 4.5f));
         Assert.True(house.finishedBuild);
+        Assert.Matches("start_building, House(.|\n)*choose_geo, 1(.|\n)*choose_character, Elsa(.|\n)*build_time(.|\n)*finish_building, House", Log);
         Assert.True(TerrainManager.instance.rewards[1].IsUnlocked());
         Assert.Null(Named("Fence"));
         Assert.True(Cell(8, 4).IsAvailable());
