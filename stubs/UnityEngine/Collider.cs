@@ -39,17 +39,19 @@ namespace UnityEngine
         internal Bounds BoxBounds(Vector3 center, Vector3 size)
         {
             Transform t = transform;
-            Quaternion rotation = t.rotation;
-            Vector3 scale = t.lossyScale;
-            Vector3 half = Vector3.Scale(scale, size) * 0.5f;
+            return new Bounds(t.TransformPoint(center), TurnedExtents(t.rotation, Vector3.Scale(t.lossyScale, size) * 0.5f) * 2f);
+        }
+
+        /// <summary>The half size of the axis-aligned box around a box of the given half size, turned.</summary>
+        internal static Vector3 TurnedExtents(Quaternion rotation, Vector3 half)
+        {
             Vector3 x = rotation * new Vector3(half.x, 0f, 0f);
             Vector3 y = rotation * new Vector3(0f, half.y, 0f);
             Vector3 z = rotation * new Vector3(0f, 0f, half.z);
-            Vector3 extents = new Vector3(
+            return new Vector3(
                 Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x),
                 Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y),
                 Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z));
-            return new Bounds(t.TransformPoint(center), extents * 2f);
         }
 
         /// <summary>A capsule's box: radius across, height along its axis (0 = x, 1 = y, 2 = z).</summary>

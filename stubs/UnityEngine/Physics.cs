@@ -38,14 +38,7 @@ namespace UnityEngine
         /// <summary>The box is taken as the axis-aligned box around it when it is turned.</summary>
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask)
         {
-            Vector3 x = orientation * new Vector3(halfExtents.x, 0f, 0f);
-            Vector3 y = orientation * new Vector3(0f, halfExtents.y, 0f);
-            Vector3 z = orientation * new Vector3(0f, 0f, halfExtents.z);
-            Vector3 extents = new Vector3(
-                Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x),
-                Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y),
-                Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z));
-            Bounds box = new Bounds(center, extents * 2f);
+            Bounds box = new Bounds(center, Collider.TurnedExtents(orientation, halfExtents) * 2f);
             List<KeyValuePair<float, Collider>> found = new List<KeyValuePair<float, Collider>>();
             foreach (Collider c in Colliders(layerMask))
             {
