@@ -221,7 +221,8 @@ public class InputScript
         return null;
     }
 
-    /// <summary>The active scene as text: each active object with its position, and the active UI texts.</summary>
+    /// <summary>The active scene as text: each active object with its position, its rotation when turned, a light's
+    /// intensity, an audio source's clip, volume and whether it plays, and the active UI texts.</summary>
     public static string Print()
     {
         StringBuilder text = new StringBuilder("scene " + Application.loadedLevelName + ", frame " + Engine.FrameCount + "\n");
@@ -239,6 +240,21 @@ public class InputScript
             return;
         }
         text.Append(new string(' ', depth * 2)).Append(t.name).Append(' ').Append(t.position.ToString());
+        if (t.eulerAngles != Vector3.zero)
+        {
+            text.Append(" rotation ").Append(t.eulerAngles.ToString());
+        }
+        Light light = t.GetComponent<Light>();
+        if (light != null)
+        {
+            text.Append(" light ").Append(light.intensity.ToString("0.##", CultureInfo.InvariantCulture));
+        }
+        AudioSource audio = t.GetComponent<AudioSource>();
+        if (audio != null)
+        {
+            text.Append(" audio ").Append(audio.clip != null ? audio.clip.name : "none").Append(" volume ")
+                .Append(audio.volume.ToString("0.##", CultureInfo.InvariantCulture)).Append(audio.isPlaying ? " playing" : " stopped");
+        }
         Text label = t.GetComponent<Text>();
         if (label != null && label.enabled)
         {

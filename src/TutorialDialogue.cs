@@ -4,9 +4,12 @@ using UnityEngine;
 /// <summary>
 /// The tutorial's own lines, played on this object's AudioSource (the DialogueManager stays off until the
 /// tutorial is finished): one-off lines, and an idle line that repeats until the player does what it asks.
+/// They follow the narration switch as the DialogueManager's lines do.
 /// </summary>
 public class TutorialDialogue : MonoBehaviour
 {
+    private const string narrationSetting = "id_narration_on";
+
     /// <summary>
     /// One clip per Clip value, in the enum's order.
     /// </summary>
@@ -21,6 +24,24 @@ public class TutorialDialogue : MonoBehaviour
     private void Awake()
     {
         audioSource = GetComponent<AudioSource>();
+        UpdateNarrationOn(narrationSetting);
+        PlayerPrefsButton.OnSettingsChange += UpdateNarrationOn;
+    }
+
+    private void OnDestroy()
+    {
+        PlayerPrefsButton.OnSettingsChange -= UpdateNarrationOn;
+    }
+
+    /// <summary>
+    /// Narration is a plain on/off switch: volume is 1 or 0. A missing key defaults to on.
+    /// </summary>
+    private void UpdateNarrationOn(string preferenceSet)
+    {
+        if (preferenceSet == narrationSetting)
+        {
+            audioSource.volume = PlayerPrefs.GetInt(narrationSetting, 1) == 1 ? 1f : 0f;
+        }
     }
 
     public void PlayOneOff(Clip clip)

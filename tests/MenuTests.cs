@@ -100,6 +100,9 @@ public class MenuTests : GameTest
         Assert.Equal(1f, MusicManager.Instance.volume);
         Assert.Equal(1f, SoundManager.instance.volume);
         Assert.Equal(1f, DialogueManager.instance.GetComponent<AudioSource>().volume);
+
+        Play("tap @NarrationButton", "tap @SaveSlot1", "wait 40");
+        Assert.Equal(0f, Find<TutorialDialogue>().GetComponent<AudioSource>().volume);
     }
 
     [Fact]

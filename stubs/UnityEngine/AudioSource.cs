@@ -1,7 +1,10 @@
 // Stand-in for UnityEngine.AudioSource and AudioListener (Unity cannot run here): nothing is heard; what plays is
-// written to the log ("Audio: <clip name>"), and a source is playing until its clip's length has passed in game
+// written to the log ("Audio: <clip name>", with the level it plays at when that is below full, e.g.
+// "Audio: GameMusic (volume 0, mixer -80 dB)"), and a source is playing until its clip's length has passed in game
 // time (a looping clip until it is stopped).
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -46,7 +49,7 @@ namespace UnityEngine
             playStart = Time.time;
             if (clip != null)
             {
-                Debug.Log("Audio: " + clip.name);
+                Log(clip, volume, outputAudioMixerGroup);
             }
         }
 
@@ -72,7 +75,7 @@ namespace UnityEngine
                 return;
             }
             oneShotsEnd = Math.Max(oneShotsEnd, Time.time + clip.length);
-            Debug.Log("Audio: " + clip.name);
+            Log(clip, volume * volumeScale, outputAudioMixerGroup);
         }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
@@ -84,8 +87,23 @@ namespace UnityEngine
         {
             if (clip != null)
             {
-                Debug.Log("Audio: " + clip.name);
+                Log(clip, volume, null);
             }
+        }
+
+        /// <summary>Writes what plays to the log, with its volume and its mixer group's level when below full.</summary>
+        private static void Log(AudioClip clip, float level, AudioMixerGroup group)
+        {
+            List<string> below = new List<string>();
+            if (level < 1f)
+            {
+                below.Add("volume " + level.ToString("0.##;0.##;0", CultureInfo.InvariantCulture));
+            }
+            if (group != null && group.level < 0f)
+            {
+                below.Add("mixer " + group.level.ToString("0.#", CultureInfo.InvariantCulture) + " dB");
+            }
+            Debug.Log("Audio: " + clip.name + (below.Count > 0 ? " (" + string.Join(", ", below) + ")" : ""));
         }
 
         private void OnDisable()
