@@ -34,7 +34,9 @@ public static partial class GameplayScene
     /// <summary>
     /// The world view, off until the world-view button turns it on: the entry's world camera (the main camera while
     /// the map shows) with WorldCamera, its fog, its idle line, and the map canvas: a tap anywhere on it moves the
-    /// camera (MapNavigationHandler), the icons, and the drone button that shows with more than one building.
+    /// camera (MapNavigationHandler), the icons, and the drone button that shows with more than one building. While
+    /// shown, it is reported as a page and timed. Until its package is bought, each store zone shows the package's
+    /// hero beside a blank building, in a blank locked texture.
     /// </summary>
     static void WorldView(EnterSceneController enter, Camera main)
     {
@@ -67,8 +69,14 @@ public static partial class GameplayScene
         foreach (PropGridOccupier region in worldCamera.iapRegions)
         {
             region.regionMapIcon = SceneKit.Sprite(region.iap + "Region");
+            region.iapLink = true;
+            region.lockedCharacter = managers.GetComponent<CreationConfig>().characterPrefabs.Find(h => h.name == region.iap.ToString());
+            region.lockedBuilding = Prefab(region.iap + "Building");
+            region.lockedTexture = new Texture2D(4, 4) { name = "Locked" };
         }
         view.SetActive(false);
+        SceneKit.Add<PageAnalyticsOnEnable>(view, p => p.location = "map_screen");
+        SceneKit.Add<TimedEventOnActiveToggle>(view, t => t.eventName = "map_time");
     }
 
     /// <summary>A map icon that pops in when it is made, and lets taps through to the map.</summary>

@@ -211,8 +211,8 @@ public static partial class GameplayScene
 
     /// <summary>
     /// The HUD: SelectionManager's buttons (menu, shatter and its exit, world view), the loading screen that
-    /// covers the entry and the IAP popup that every sixth entry shows, whose store button leaves for the
-    /// store.
+    /// covers the entry (with a spinner) and the IAP popup that every sixth entry shows, whose store button leaves
+    /// for the store and reports the press as an ad's.
     /// </summary>
     static void Hud()
     {
@@ -230,12 +230,13 @@ public static partial class GameplayScene
 
         Transform popup = SceneKit.Canvas("IapPopup", 2).transform;
         SceneKit.Ui("Background", popup, 512f, 384f, 600f, 400f, typeof(Image));
-        MenuButton("StoreButton", popup, 412f, 250f, true);
+        SceneKit.Add<AdAnalyticsOnPress>(MenuButton("StoreButton", popup, 412f, 250f, true), a => { a.creative = "iap_popup"; a.placement = "snowglobe_entry"; a.type = "click"; });
         SceneKit.Add<SetActiveOnClick>(SceneKit.Ui("CloseButton", popup, 612f, 250f, 120f, 60f, typeof(Image)), c => c.target = popup.gameObject);
         popup.gameObject.SetActive(false);
 
         Transform loading = SceneKit.Canvas("LoadingScreen", 3).transform;
         SceneKit.Ui("Background", loading, 512f, 384f, 1024f, 768f, typeof(Image));
+        SceneKit.Add<RotateOnEnable>(SceneKit.Ui("Spinner", loading, 512f, 200f, 60f, 60f, typeof(Image)), r => r.zRot = -180f);
         SceneKit.Add<LoadLevelFade>(loading.gameObject);
         EnterSceneController enter = managers.GetComponent<EnterSceneController>();
         enter.iapPopup = popup.gameObject;

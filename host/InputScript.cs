@@ -66,6 +66,10 @@ public class InputScript
                 Vector3 at = Point(rest, 0, out used);
                 Press(at, Number(rest, used, 1));
                 break;
+            case "type":
+                Vector3 field = Point(rest, 0, out used);
+                Type(field, string.Join(" ", rest.Skip(used)));
+                break;
             case "scroll": Input.SetScroll(Number(rest, 0, 0)); Wait(1); break;
             case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest[0], true)); Wait(1); break;
             case "pause": Engine.Broadcast("OnApplicationPause", rest.Length == 0 || rest[0] != "off"); Wait(1); break;
@@ -167,6 +171,21 @@ public class InputScript
             Wait(1);
         }
         Input.SetTouches();
+        Wait(1);
+    }
+
+    /// <summary>What the touch keyboard does on the text field at a point: sets its text and ends the edit. A field
+    /// that cannot be used takes nothing.</summary>
+    public void Type(Vector3 at, string text)
+    {
+        List<RaycastResult> hits = new List<RaycastResult>();
+        EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = at }, hits);
+        InputField field = hits.Count > 0 ? hits[0].gameObject.GetComponentInParent<InputField>() : null;
+        if (field != null && field.isActiveAndEnabled && field.IsInteractable())
+        {
+            field.text = text;
+            field.onEndEdit.Invoke(text);
+        }
         Wait(1);
     }
 

@@ -23,7 +23,8 @@ public static class MainMenuScene
     /// <summary>
     /// The small components of the menu: its lone camera clears to a colour and keeps the aspect; the first start
     /// marks the intro movie played (the movie itself ships with the iOS edition), the rating prompt and the ad
-    /// wait their time; the movie button is an iPhone one, and the website button has nothing to show there.
+    /// wait their time; the movie button is an iPhone one, and the website button has nothing to show there and
+    /// reports its press.
     /// </summary>
     private static void SmallComponents(Camera camera, Transform menu, GameObject website)
     {
@@ -35,6 +36,7 @@ public static class MainMenuScene
         managers.AddComponent<PromptForRatingThenDestroy>();
         managers.AddComponent<ShowAddAfterTime>();
         SceneKit.Ui("MovieButton", menu, 220f, 30f, 120f, 40f, typeof(Image), typeof(ShowMovieOnClick));
+        SceneKit.Add<GameActionOnPress>(website, g => { g.context = "home_screen"; g.action = "website"; });
         SceneKit.Add<PerPlatformObjectDestroyer>(website, p => { p.supportedPlatform = RuntimePlatform.IPhonePlayer; p.invert = true; });
     }
 
@@ -73,7 +75,8 @@ public static class MainMenuScene
         Setting(menu, "MusicButton", "id_music_and_sound_on", 890f);
         Setting(menu, "NarrationButton", "id_narration_on", 960f);
         mainMenu.storeMenu = StoreMenu(menu.gameObject);
-        SceneKit.Button("StoreButton", menu, 90f, 710f, 140f, 60f, mainMenu.storeMenu.Open);
+        GameObject storeButton = SceneKit.Button("StoreButton", menu, 90f, 710f, 140f, 60f, mainMenu.storeMenu.Open).gameObject;
+        SceneKit.Add<NavigationAnalyticOnPress>(storeButton, n => { n.fromLoc = "home_screen"; n.buttonPressed = "store"; n.toLoc = "store_screen"; });
     }
 
     private static void Setting(Transform menu, string name, string key, float x)
@@ -116,8 +119,9 @@ public static class MainMenuScene
     }
 
     /// <summary>
-    /// The store, in front of the menu it covers, with its popups and a row of buy buttons, one per package, that
-    /// scrolls and keeps the package nearest its first place there, and goes back to its start when the store shuts.
+    /// The store, in front of the menu it covers, with its popups, a restore button and a row of buy buttons, one per
+    /// package, that scrolls and keeps the package nearest its first place there, and goes back to its start when the
+    /// store shuts. While shown, it is reported as a page and timed.
     /// </summary>
     private static CanvasMenu StoreMenu(GameObject coveredMenu)
     {
@@ -142,10 +146,13 @@ public static class MainMenuScene
         GameObject restoring = SceneKit.Label("RestoringPopup", store, 512f, 160f, "Restoring").gameObject;
         StoreCanvasMenu menu = SceneKit.Add<StoreCanvasMenu>(store.gameObject, m => { m.coveredMenu = coveredMenu; m.allBought = allBought; m.purchasingPopup = purchasing; m.restoringPopup = restoring; });
         SceneKit.Button("CloseButton", store, 960f, 710f, 60f, 60f, menu.Close);
+        SceneKit.Button("RestoreButton", store, 512f, 80f, 200f, 60f, () => StoreManager.Instance.RestorePurchases());
         foreach (GameObject go in new[] { allBought, purchasing, restoring, store.gameObject })
         {
             go.SetActive(false);
         }
+        SceneKit.Add<PageAnalyticsOnEnable>(store.gameObject, p => p.location = "store_screen");
+        SceneKit.Add<TimedEventOnActiveToggle>(store.gameObject, t => t.eventName = "store_time");
         return menu;
     }
 }

@@ -58,6 +58,7 @@ public class AmbienceTests : GameTest
         Play("tap @WorldViewButton", "wait 40");
         Camera world = Named("WorldView/WorldCamera").GetComponent<Camera>();
         Assert.Same(world, Camera.main);
+        Assert.Contains("Analytics PageView: map_screen", Log);
         Assert.False(Named("Hud").GetComponent<Canvas>().enabled);
         Assert.True(RenderSettings.fog);
         Assert.Equal(hero, Named("DroneButton") != null);
@@ -74,6 +75,7 @@ public class AmbienceTests : GameTest
         Player.Tap(world.WorldToScreenPoint(spot));
         Play("wait 40");
         Assert.Null(Named("WorldView"));
+        Assert.Contains("Analytics TimedEvent: map_time", Log);
         Assert.True(MainCameraController.instance.cam.enabled && Named("Hud").GetComponent<Canvas>().enabled);
         Assert.False(RenderSettings.fog);
         Assert.Equal(spot.x, MainCameraController.instance.transform.position.x, 1);

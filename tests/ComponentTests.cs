@@ -70,6 +70,7 @@ public class ComponentTests : GameTest
         Play("drag 304 400 96 400", "wait 2");
         Assert.Equal("BuyKristoff", Find<HorizontalScrollSnap>().centeredObject.name);
         Play("tap @Store/CloseButton", "tap @StoreButton", "wait 2");
+        Assert.All(new[] { "NavigationAction: home_screen, store, store_screen", "PageView: store_screen", "TimedEvent: store_time" }, e => Assert.Contains("Analytics " + e, Log));
         Assert.Equal(200f, row.position.x);
         Play("tap @Store/CloseButton");
         Enter();

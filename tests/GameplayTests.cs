@@ -21,6 +21,7 @@ public class GameplayTests : GameTest
         Assert.True(LevelDataManager.instance.levelFinishedLoading);
         float alpha = Named("LoadingScreen/Background").GetComponent<Image>().color.a;
         Assert.InRange(alpha, 0.01f, 0.99f);
+        Assert.NotEqual(0f, Named("LoadingScreen/Spinner").transform.eulerAngles.z);
         Play("wait 30", "pause");
         Assert.Null(Named("LoadingScreen"));
         Assert.Equal(12 * 10, GridManager.instance.grid.Length);
@@ -115,9 +116,11 @@ public class GameplayTests : GameTest
         Enter();
         Assert.NotNull(Named("IapPopup"));
         Assert.True(Cell(1, 1).iapLocked);
+        Assert.NotNull(Named("AnnaBuilding(Clone)"));
 
         Play("tap @IapPopup/StoreButton", "wait 40");
         Assert.NotNull(Named("Store"));
+        Assert.Contains("Analytics AdAction: iap_popup, snowglobe_entry, click", Log);
         Billing.MarkOwnedForTest("anna");
         Play("tap @BuyAnna", "tap @Store/CloseButton", "wait 2");
         Assert.Contains("Audio: IapPurchase", Log);
@@ -126,6 +129,7 @@ public class GameplayTests : GameTest
         Assert.Null(Named("IapPopup"));
         Assert.Equal(new Vector3(0.5f, 0f, 0.5f), MainCameraController.instance.transform.position);
         Assert.False(Cell(1, 1).iapLocked);
+        Assert.Null(Named("AnnaBuilding(Clone)"));
         Assert.Contains("Audio: EnterGameAfterIapPurchase", Log);
     }
 

@@ -50,7 +50,7 @@ public class MenuTests : GameTest
     public void EditingTheNameRenamesTheGlobe(string typed, string name)
     {
         MakeGlobe(1);
-        Named("SaveSlot1/Name").GetComponent<InputField>().onEndEdit.Invoke(typed);
+        Play("type @SaveSlot1/Name " + typed);
         Restart();
         Play("wait 2");
         Assert.Equal(name, NameShown(1));

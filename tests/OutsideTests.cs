@@ -23,6 +23,7 @@ public class OutsideTests : GameTest
         Application.internetReachability = network;
         Play("tap @WebsiteButton");
         Assert.Equal(alert, Assert.Single(Log.Split('\n'), line => line.StartsWith("Alert")));
+        Assert.Contains("Analytics GameAction: home_screen, website", Log);
     }
 
     [Theory]
