@@ -24,10 +24,6 @@ public class CharacterData : SerializedGameObject
     public override GameObject ConstructGameObject(Dictionary<string, GameObject> referenceMap)
     {
         GameObject constructed = base.ConstructGameObject(referenceMap);
-        if (constructed == null)
-        {
-            return null;
-        }
         constructed.GetComponent<Character>().placedBefore = true;
         CreationManager.instance.AttemptAddType(CreationManager.ObjectType.Character);
         if(constructed.GetComponent<HeroCharacter>() != null)

@@ -84,13 +84,11 @@ public class ProcessObjectData : SerializedGameObject
 	}
 
 	/// <summary>
-	/// A prefab name that is not in the map builds nothing and returns null.
+	/// Returns null from the base when the prefab name is not in the map, so every component lookup
+	/// below needs that name to resolve.
 	/// </summary>
 	public override GameObject ConstructGameObject(Dictionary<string, GameObject> referenceMap) {
 		GameObject gameObject = base.ConstructGameObject(referenceMap);
-		if (gameObject == null) {
-			return null;
-		}
 
 		// The target rotation is taken from the spawned transform's yaw so the grid object does
 		// not rotate back to a default.

@@ -35,9 +35,6 @@ public class TripleObjectData : SerializedGameObject
 
 	public override GameObject ConstructGameObject(Dictionary<string, GameObject> referenceMap) {
 		GameObject gameObject = base.ConstructGameObject(referenceMap);
-		if (gameObject == null) {
-			return null;
-		}
 
 		Vector2[] newLocations = ConstructNewLocation();
 

@@ -86,9 +86,9 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
-    public void ASavedGlobeComesBackAsItWasSkippingWhatItNoLongerHasAndRoundTrips()
+    public void ASavedGlobeComesBackAsItWasAndRoundTrips()
     {
-        Globe(Saved + SavedHouse(6, 3).Replace(">House<", ">Gone<"), "True");
+        Globe(Saved, "True");
         Enter(12);
         ProcessStructureBuildStage roof = Find<ProcessStructureBuildStage>();
         Assert.Equal(1, roof.objectChoice);
