@@ -54,7 +54,7 @@ public class PreviewCanvas : MonoBehaviour {
 	/// A strip whose items all fit has nothing to scroll.
 	/// </summary>
 	public bool CanScroll () {
-		return scrollRect.content.screenRect.width > ((RectTransform)scrollRect.transform).screenRect.width;
+		return scrollRect.content.rect.width > ((RectTransform)scrollRect.transform).rect.width;
 	}
 
 	/// <summary>

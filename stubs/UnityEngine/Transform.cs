@@ -271,7 +271,7 @@ namespace UnityEngine
         }
 
         /// <summary>The rectangle this covers on the screen, in pixels.</summary>
-        public Rect screenRect
+        internal Rect screenRect
         {
             get
             {
