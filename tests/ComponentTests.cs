@@ -99,7 +99,7 @@ public class ComponentTests : GameTest
         Play("wait 2");
         Assert.Null(Named("MovieButton"));
         Assert.Null(Named("IntroMovie"));
-        Assert.Equal(1, PlayerPrefs.GetInt("introMoviePlayed"));
+        Assert.Equal(1, PlayerPrefs.GetInt("introMoviePlayed", 0));
         Assert.NotNull(Named("WebsiteButton"));
         Assert.Equal(CameraClearFlags.SolidColor, Camera.main.clearFlags);
         Assert.Equal(16f / 9f, Camera.main.rect.height, 3);

@@ -70,7 +70,7 @@ public class MenuTests : GameTest
         Play("tap @SaveSlot1/DeleteButton", "wait 1", "tap @DeletePanel/YesButton", "wait 2");
         Assert.DoesNotContain(Directory.GetFileSystemEntries(DataFolder), f => f.Contains("levelData1"));
         Assert.Empty(SaveSlotManager.GetExistingSaveSlots());
-        Assert.False(PlayerPrefs.HasKey("id_levelData1_name"));
+        Assert.Null(PlayerPrefs.GetString("id_levelData1_name", null));
         Assert.Equal("Create New Snow Globe", NameShown(1));
         Assert.Null(Named("SaveSlot1/DeleteButton"));
     }
@@ -96,7 +96,7 @@ public class MenuTests : GameTest
         Assert.Equal("Off", Named("MusicButton").GetComponent<Image>().sprite.name);
 
         Play("tap @MusicButton", "tap @NarrationButton");
-        Assert.Equal(1, PlayerPrefs.GetInt("id_music_and_sound_on"));
+        Assert.Equal(1, PlayerPrefs.GetInt("id_music_and_sound_on", 0));
         Assert.Equal(1f, MusicManager.Instance.volume);
         Assert.Equal(1f, SoundManager.instance.volume);
         Assert.Equal(1f, DialogueManager.instance.GetComponent<AudioSource>().volume);

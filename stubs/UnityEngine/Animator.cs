@@ -93,31 +93,14 @@ namespace UnityEngine
             }
         }
 
-        public void ResetTrigger(string name)
-        {
-            bools[name] = false;
-        }
-
         public void SetBool(string name, bool value)
         {
             bools[name] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            bool value;
-            return bools.TryGetValue(name, out value) && value;
-        }
-
         public void SetFloat(string name, float value)
         {
             floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            float value;
-            return floats.TryGetValue(name, out value) ? value : 0f;
         }
 
         public static int StringToHash(string name)

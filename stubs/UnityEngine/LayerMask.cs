@@ -44,11 +44,6 @@ namespace UnityEngine
             s_LayerNames[layer] = name;
         }
 
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? s_LayerNames[layer] ?? "" : "";
-        }
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName))

@@ -25,11 +25,6 @@ namespace UnityEngine
             destroyed = false;
         }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         private static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.destroyed;

@@ -10,10 +10,6 @@ namespace UnityEngine
         {
             get { return time; }
         }
-        public static int frameCount
-        {
-            get { return Engine.FrameCount; }
-        }
 
         internal static void Advance(float step)
         {

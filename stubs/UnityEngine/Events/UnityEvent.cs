@@ -47,11 +47,6 @@ namespace UnityEngine.Events
         {
             return calls.ConvertAll(c => c.Bound());
         }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
-        }
     }
 
     public class UnityEvent : UnityEventBase
