@@ -105,7 +105,8 @@ public class MenuTests : GameTest
     [Fact]
     public void ARefusedPurchaseOrRestoreLeavesEveryPackageLocked()
     {
-        Action start = () => Debug.Log("start"), finish = () => Debug.Log("finish");
+        int started = 0, finished = 0;
+        Action start = () => started++, finish = () => finished++;
         StoreManager.OnStartPurchase += start;
         StoreManager.OnFinishPurchase += finish;
         StoreManager.OnStartRestore += start;
@@ -122,8 +123,7 @@ public class MenuTests : GameTest
             StoreManager.OnStartRestore -= start;
             StoreManager.OnFinishRestore -= finish;
         }
-        Assert.Contains("start\nBilling: purchase of anna not paid\nfinish\n", Log.Replace("\r", ""));
-        Assert.Contains("start\nBilling: restore\nfinish\n", Log.Replace("\r", ""));
+        Assert.Equal(new[] { 5, 5 }, new[] { started, finished });
         foreach (StoreManager.StoreItem item in StoreManager.Instance.inventory)
         {
             Assert.False(StoreManager.Instance.IsProductPurchased(item.iap) || item.Unlocked() || item.justUnlocked);
