@@ -116,8 +116,7 @@ public class MenuTests : GameTest
         StoreManager.OnFinishRestore += finish;
         try
         {
-            Play("wait 2", "tap @StoreButton", "wait 1", "tap @BuyAnna", "tap @BuyKristoff", "tap @BuyOlaf", "tap @BuyAll");
-            StoreManager.Instance.RestorePurchases();
+            Play("wait 2", "tap @StoreButton", "wait 1", "tap @BuyAnna", "tap @BuyKristoff", "tap @BuyOlaf", "tap @BuyAll", "tap @RestoreButton");
         }
         finally
         {
