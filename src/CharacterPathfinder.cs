@@ -107,9 +107,7 @@ public class CharacterPathfinder : AIPath {
 			    || GetComponent<CharacterAI>().currentDesire == Desire.Type.Quest) {
 				transform.localRotation = Quaternion.Euler(0, 150, 0);
 			} else {
-				// The direction points from the target to the character, so RotateTowards makes it
-				// face away from the target.
-				RotateTowards(transform.position - target.transform.position);
+				RotateTowards(target.transform.position - transform.position);
 			}
 		}
 	}

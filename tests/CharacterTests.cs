@@ -127,10 +127,10 @@ public class CharacterTests : GameTest
         Assert.Contains("Audio: SnowgieBother", Log);
         SnowgieCharacter snowgie = Find<SnowgieCharacter>();
         DragTo(snowgie, Cell(2, 4).transform.position);
-        Play("wait 20");
+        Play("wait 5");
         Assert.Null(GridManager.instance.GetGridLocationAtWorldPoint(snowgie.transform.position).Occupier);
-        // A hero dropped onto it.
-        DragTo(kristoff, snowgie.transform.position);
+        // A hero dropped onto it before, up from its own landing, it walks off.
+        DragTo(kristoff, Ground(snowgie));
         Play("wait 20");
         Assert.Equal("Oof", snowgie.GetComponentInChildren<Animator>().currentState);
     }
@@ -157,8 +157,14 @@ public class CharacterTests : GameTest
         Assert.Equal(new[] { Character.State.Walking, Character.State.Walking, Character.State.Walking },
             new DesireSatisfier[] { sven, party, lookout }.Select(s => s.DetermineReactionState(anna)));
 
-        anna.transform.rotation = Quaternion.identity;
         CharacterPathfinder facing = anna.GetComponent<CharacterPathfinder>();
+        // Stopped by an animation, a hero turns toward its target.
+        anna.transform.position = lookout.transform.position + Vector3.right * 3f;
+        anna.GetComponentInChildren<Animator>().Play("Look");
+        facing.SetTarget(lookout);
+        Play("wait 15");
+        Assert.True(facing.CheckFacing(-Vector3.right, 20), "faces its target");
+        anna.transform.rotation = Quaternion.identity;
         Assert.True(facing.CheckFacing(Quaternion.Euler(0f, 15f, 0f) * Vector3.forward, 20));
         Assert.False(facing.CheckFacing(Quaternion.Euler(0f, -25f, 0f) * Vector3.forward, 20));
         anna.state = Character.State.Running;
