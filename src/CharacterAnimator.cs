@@ -116,7 +116,7 @@ public class CharacterAnimator : MonoBehaviour {
     } else if (desire == Desire.Type.Wander) {
       IdleAnimation idleAnim = idleAnims[Random.Range(0, idleAnims.Length)];
       animator.Play(idleAnim.animName);
-    } else if (desire == Desire.Type.Ride && target != null && target.GetComponent<SvenRide>() != null && target.GetComponent<SvenRide>().rider == null && target.GetComponent<CharacterAI>().currentDesire != Desire.Type.Quest && target.GetComponent<HeroCharacter>().home == null) {
+    } else if (desire == Desire.Type.Ride && target != null && target.GetComponent<SvenRide>() != null && target.GetComponent<SvenRide>().rider == null && target.GetComponent<CharacterAI>().currentDesire != Desire.Type.Quest && target.GetComponent<HeroCharacter>().home == null && !target.GetComponent<HeroCharacter>().pickedUp) {
       // The rider picks its next target before mounting, and the mount's path target is cleared so
       // it waits where it is.
       GetComponent<CharacterAI>().DetermineTarget();

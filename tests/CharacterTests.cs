@@ -175,7 +175,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void AHeldCharacterIsNoSatisfierAndIsLetGoAtItsTopSpeedAtMost()
     {
-        Globe(SavedCharacter("Anna", 2, 4) + SavedCharacter("Elsa", 3, 4));
+        Globe(SavedCharacter("Anna", 2, 4) + SavedCharacter("Elsa", 3, 4) + SavedCharacter("Sven", 5, 6));
         Enter();
         HeroCharacter anna = Hero(Character.Type.Anna);
         CharacterSensor sensor = Hero(Character.Type.Elsa).GetComponent<CharacterSensor>();
@@ -190,6 +190,13 @@ public class CharacterTests : GameTest
         Player.Up();
         Assert.Equal(CharacterConfig.instance.maxHeroVelocity, anna.GetComponent<Rigidbody>().velocity.magnitude, 3);
         Assert.Contains(anna.GetComponent<DesireSatisfier>(), sensor.GetSatisfactionNearby());
+
+        // Nor is a held mount ridden, though its rider still wants to ride it.
+        SvenRide sven = Find<SvenRide>();
+        anna.GetComponent<CharacterAnimator>().PlayAnimationForDesire(Desire.Type.Ride, sven.GetComponent<DesireSatisfier>());
+        anna.GetComponent<CharacterAI>().ForceTarget(Desire.Type.Ride, sven.GetComponent<DesireSatisfier>());
+        Player.Drag(InputScript.PointOf(sven.gameObject), Screen(5f, 3f), 10);
+        Assert.Null(sven.rider);
     }
 
     [Fact]
