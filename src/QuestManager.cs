@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -145,7 +146,8 @@ public class QuestManager : MonoBehaviour
     private GameObject ChooseRequestPrefab()
     {
         List<GameObject> buildings = new List<GameObject>();
-        foreach (GameObject option in CreationConfig.instance.GetAvailable())
+        // Only what the player has: a group included by default or bought.
+        foreach (GameObject option in CreationConfig.instance.creationOptions.Where(g => g.isDefaultIncluded || StoreManager.Instance.IsProductPurchased(g.iap)).SelectMany(g => g.unlockables))
         {
             if (option.GetComponent<ProcessGridObject>() != null)
             {

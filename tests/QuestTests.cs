@@ -31,11 +31,12 @@ public class QuestTests : GameTest
         return request;
     }
 
-    /// <summary>Has the next request ask for the house (not Kristoff's troll house) or else a level-2 mountain.</summary>
+    /// <summary>Has the next request ask for a building: the house, or, with only Kristoff's unbought troll house left, a
+    /// level-2 mountain instead.</summary>
     private static void Ask(bool building)
     {
-        QuestManager.instance.buildingRequestChance = building ? 1f : 0f;
-        CreationConfig.instance.creationOptions.RemoveAll(g => !g.isDefaultIncluded);
+        QuestManager.instance.buildingRequestChance = 1f;
+        CreationConfig.instance.creationOptions.RemoveAll(g => g.isDefaultIncluded != building);
         TripleLevelData mountain = TripleConfig.instance.levelData[0];
         mountain.level2Objects = mountain.level3Objects = mountain.level2Objects.Take(1).ToArray();
         TripleConfig.instance.levelData = new[] { mountain };
