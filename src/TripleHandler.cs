@@ -134,7 +134,7 @@ public class TripleHandler : MonoBehaviour {
                 GridLocation tarLoc = GridManager.instance.GetGridLocation(gridLoc);
                 // Cells that are held by the chain itself count as free, because those pieces are
                 // removed in the merge.
-                if (tarLoc != null && tarLoc.IsOccupied(null) && !tripleChain.Contains(tarLoc.Occupier)) {
+                if (tarLoc != null && ((tarLoc.IsOccupied(null) && !tripleChain.Contains(tarLoc.Occupier)) || !tarLoc.IsAvailable())) {
                     DialogueManager.instance.PlayDialogue(DialogueManager.Type.FailedMatchSpace);
                     Debug.Log("Cancelling the triple because some spaces are occupied");
                     return null;
@@ -188,7 +188,7 @@ public class TripleHandler : MonoBehaviour {
 
         foreach (Vector2 gridLoc in gridLocs) {
             GridLocation tarLoc = GridManager.instance.GetGridLocation(gridLoc);
-            if (tarLoc != null && tarLoc.IsOccupied(null) && !square.Contains(tarLoc.Occupier)) {
+            if (tarLoc != null && ((tarLoc.IsOccupied(null) && !square.Contains(tarLoc.Occupier)) || !tarLoc.IsAvailable())) {
                 Debug.Log("Cancelling the triple because some spaces are occupied");
                 return null;
             }

@@ -119,11 +119,12 @@ public class PropTests : GameTest
             + SavedProp("Mountain0", 0, 3) + SavedProp("Mountain0", 1, 3) + SavedProp("Mountain0", 0, 4) // three
             + SavedProp("Mountain0", 1, 6) + SavedProp("Mountain0", 2, 6) + SavedProp("Mountain0", 3, 6) + SavedProp("Mountain0", 3, 5) + SavedProp("Snow0", 2, 5) // an L whose merged prop would cover the snow
             + SavedProp("Mountain0", 2, 0) + SavedProp("Mountain0", 3, 0) + SavedProp("Mountain0", 2, 1) + SavedProp("Snow0", 3, 1) // another type
-            + SavedProp("Mountain0", 6, 5) + SavedProp("Mountain0", 7, 5) + SavedProp("Mountain0", 6, 6) + SavedProp("Mountain1", 7, 6), "True"); // another level
+            + SavedProp("Mountain0", 6, 5) + SavedProp("Mountain0", 7, 5) + SavedProp("Mountain0", 6, 6) + SavedProp("Mountain1", 7, 6) // another level
+            + SavedProp("Snow0", 4, 3) + SavedProp("Snow0", 5, 3) + SavedProp("Snow0", 5, 2) + SavedProp("Snow0", 5, 1), "True"); // an L whose merged prop would cover the rock
         Enter();
-        int[] chains = new[] { At(6, 0), At(9, 0), At(11, 3), At(0, 3), At(1, 6), At(2, 0), At(6, 5) }
+        int[] chains = new[] { At(6, 0), At(9, 0), At(11, 3), At(0, 3), At(1, 6), At(2, 0), At(6, 5), At(4, 3) }
             .Select(p => (p.GetComponent<TripleHandler>().FindNonSquareCombination() ?? new TripleGridObject[0]).Distinct().Count()).ToArray();
-        Assert.Equal(new[] { 4, 4, 4, 0, 0, 0, 0 }, chains);
+        Assert.Equal(new[] { 4, 4, 4, 0, 0, 0, 0, 0 }, chains);
         Play("wait 2");
         Assert.Contains("Audio: FailedMatchSpace", Log);
     }
