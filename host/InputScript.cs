@@ -273,7 +273,7 @@ public class InputScript
         if (audio != null)
         {
             text.Append(" audio ").Append(audio.clip != null ? audio.clip.name : "none").Append(" volume ")
-                .Append(audio.volume.ToString("0.##", CultureInfo.InvariantCulture)).Append(audio.isPlaying ? " playing" : " stopped");
+                .Append(audio.volume.ToString("0.##;0.##;0", CultureInfo.InvariantCulture)).Append(audio.isPlaying ? " playing" : " stopped");
         }
         Text label = t.GetComponent<Text>();
         if (label != null && label.enabled)
