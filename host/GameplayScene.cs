@@ -183,7 +183,7 @@ public static partial class GameplayScene
     static void Managers()
     {
         GameObject music = SceneKit.Obj("MusicManager", null, typeof(AudioSource));
-        music.GetComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = new AudioMixer(), volumeParameter = "MusicVolume" };
+        music.GetComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = Scenes.Mixer, volumeParameter = "MusicVolume" };
         SceneKit.Add<MusicManager>(music, m => { m.menuMusic = SceneKit.Clip("MenuMusic", 60f); m.gameMusic = SceneKit.Clip("GameMusic", 60f); m.questStinger = SceneKit.Clip("QuestStinger"); m.buildingStinger = SceneKit.Clip("BuildingStinger"); });
         SceneKit.Add<SoundManager>(SceneKit.Obj("SoundManager", null, typeof(AudioSource)));
         SceneKit.Add<SoundConfig>(managers, s =>

@@ -47,7 +47,7 @@ public static class MainMenuScene
     private static void SnowglobesSettingsAndStore()
     {
         GameObject music = SceneKit.Obj("MusicManager", null, typeof(AudioSource));
-        music.GetComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = new AudioMixer(), volumeParameter = "MusicVolume" };
+        music.GetComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = Scenes.Mixer, volumeParameter = "MusicVolume" };
         SceneKit.Add<MusicManager>(music, m => { m.menuMusic = SceneKit.Clip("MenuMusic", 60f); m.gameMusic = SceneKit.Clip("GameMusic", 60f); m.questStinger = SceneKit.Clip("QuestStinger"); m.buildingStinger = SceneKit.Clip("BuildingStinger"); });
         SceneKit.Add<SoundManager>(SceneKit.Obj("SoundManager", null, typeof(AudioSource)));
         SceneKit.Add<DialogueManager>(SceneKit.Obj("DialogueManager", null, typeof(AudioSource)), d => d.entries = new[]
