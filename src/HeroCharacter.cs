@@ -21,8 +21,8 @@ public class HeroCharacter : Character {
 		// Clamps the given bounds toward the anchor, giving bounds centred on the anchor with size
 		// from the limits chosen here.
 		var boundsMaxX = Mathf.Min(anchor.x + CharacterConfig.instance.anchorDistance, existingBounds.max.x);
-		var boundsMinX = Mathf.Min(anchor.x - CharacterConfig.instance.anchorDistance, existingBounds.min.x);
-		var boundsMaxZ = Mathf.Max(anchor.z + CharacterConfig.instance.anchorDistance, existingBounds.max.z);
+		var boundsMinX = Mathf.Max(anchor.x - CharacterConfig.instance.anchorDistance, existingBounds.min.x);
+		var boundsMaxZ = Mathf.Min(anchor.z + CharacterConfig.instance.anchorDistance, existingBounds.max.z);
 		var boundsMinZ = Mathf.Max(anchor.z - CharacterConfig.instance.anchorDistance, existingBounds.min.z);
 
 		var newBounds = new Bounds(anchor, new Vector3(boundsMaxX - boundsMinX, 0, boundsMaxZ - boundsMinZ));

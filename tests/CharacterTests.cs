@@ -74,7 +74,9 @@ public class CharacterTests : GameTest
         Assert.False(elsa.pickedUp);
         Assert.True(elsa.GetComponent<CharacterAI>().enabled && elsa.GetComponent<CharacterPathfinder>().enabled);
         Assert.True(Vector3.Distance(new Vector3(2f, 0f, 6f), Ground(elsa)) < 0.1f && elsa.transform.position.y < 1.1f, "landed on the cell " + elsa.transform.position);
-        Assert.Equal(Ground(elsa), CharacterPathfinder.GroundVector(elsa.FindBoundsWithinAnchor(new Bounds()).center));
+        Bounds wander = elsa.FindBoundsWithinAnchor(GridManager.instance.gridPlane.GetComponent<Collider>().bounds);
+        Assert.Equal(Ground(elsa), CharacterPathfinder.GroundVector(wander.center));
+        Assert.True(Mathf.Abs(wander.size.x - 4f) < 0.1f && Mathf.Abs(wander.size.z - 4f) < 0.1f, "two either side of the anchor, within the grid: " + wander.size);
         Assert.Matches("character_drag(.|\n)*move_character, Elsa", Log);
     }
 
