@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 
 /// <summary>
@@ -182,10 +181,7 @@ public static partial class GameplayScene
     /// <summary>The managers that hold the level, its sound, narration, effects, quests and shatter mode.</summary>
     static void Managers()
     {
-        GameObject music = SceneKit.Obj("MusicManager", null, typeof(AudioSource));
-        music.GetComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = Scenes.Mixer, volumeParameter = "MusicVolume" };
-        SceneKit.Add<MusicManager>(music, m => { m.menuMusic = SceneKit.Clip("MenuMusic", 60f); m.gameMusic = SceneKit.Clip("GameMusic", 60f); m.questStinger = SceneKit.Clip("QuestStinger"); m.buildingStinger = SceneKit.Clip("BuildingStinger"); });
-        SceneKit.Add<SoundManager>(SceneKit.Obj("SoundManager", null, typeof(AudioSource)));
+        Scenes.MusicAndSound();
         SceneKit.Add<SoundConfig>(managers, s =>
         {
             s.dropSounds = s.dropBlockSounds = s.buildingCompleteSounds = s.pickupSounds = s.pickupBuildingSounds = s.decorationSounds = s.consumeCrystalSounds = new[] { SceneKit.Clip("Sound") };

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 
 /// <summary>
@@ -46,10 +45,7 @@ public static class MainMenuScene
     /// </summary>
     private static void SnowglobesSettingsAndStore()
     {
-        GameObject music = SceneKit.Obj("MusicManager", null, typeof(AudioSource));
-        music.GetComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = Scenes.Mixer, volumeParameter = "MusicVolume" };
-        SceneKit.Add<MusicManager>(music, m => { m.menuMusic = SceneKit.Clip("MenuMusic", 60f); m.gameMusic = SceneKit.Clip("GameMusic", 60f); m.questStinger = SceneKit.Clip("QuestStinger"); m.buildingStinger = SceneKit.Clip("BuildingStinger"); });
-        SceneKit.Add<SoundManager>(SceneKit.Obj("SoundManager", null, typeof(AudioSource)));
+        Scenes.MusicAndSound();
         SceneKit.Add<DialogueManager>(SceneKit.Obj("DialogueManager", null, typeof(AudioSource)), d => d.entries = new[]
         {
             Line(DialogueManager.Type.MainMenuReturn), Line(DialogueManager.Type.EditSnowglobe),

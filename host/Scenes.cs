@@ -25,4 +25,13 @@ public static class Scenes
         Engine.RegisterScene(Gameplay, GameplayScene.Build);
         Engine.LoadScene(MainMenu);
     }
+
+    /// <summary>The music and sound managers that each scene holds (one prefab in Unity), the music through the game's one mixer.</summary>
+    public static void MusicAndSound()
+    {
+        GameObject music = SceneKit.Obj("MusicManager", null, typeof(AudioSource));
+        music.GetComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { audioMixer = Mixer, volumeParameter = "MusicVolume" };
+        SceneKit.Add<MusicManager>(music, m => { m.menuMusic = SceneKit.Clip("MenuMusic", 60f); m.gameMusic = SceneKit.Clip("GameMusic", 60f); m.questStinger = SceneKit.Clip("QuestStinger"); m.buildingStinger = SceneKit.Clip("BuildingStinger"); });
+        SceneKit.Add<SoundManager>(SceneKit.Obj("SoundManager", null, typeof(AudioSource)));
+    }
 }
