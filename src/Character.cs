@@ -190,11 +190,11 @@ public class Character : MovableObject
     /// </summary>
     public bool CanInteractWith(DesireSatisfier satisfier)
     {
-        return (satisfactionGenerator != null &&
+        return (satisfier != null &&
                 state != State.Walking &&
                 state != State.Running &&
-                satisfactionGenerator.WithinSatisfactionArea(this) &&
-                pathfinder.CheckFacing((satisfactionGenerator.transform.position - transform.position).normalized, 20));
+                satisfier.WithinSatisfactionArea(this) &&
+                pathfinder.CheckFacing((satisfier.transform.position - transform.position).normalized, 20));
     }
 
     public IEnumerator ZoomOnCharacter ()

@@ -38,10 +38,10 @@ public class CharacterAI : MonoBehaviour {
     while (true) {
       if (eligibleForNewTarget == true && anim.swimming == false) {
         yield return new WaitForSeconds(5f);
-        DetermineTarget();
-        // Cleared after the re-think; DetermineTarget sets it back to true only if it picks Wander
+        // Cleared before the re-think; DetermineTarget sets it back to true only if it picks Wander
         // again.
         eligibleForNewTarget = false;
+        DetermineTarget();
       }
       yield return null;
     }

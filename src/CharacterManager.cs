@@ -27,10 +27,13 @@ public class CharacterManager : MonoBehaviour
     public void AddCharacter(Character character)
     {
         // One character per type: a newcomer replaces the stored one and the old GameObject is
-        // destroyed.
+        // destroyed, unless the stored one is this character.
         if (characterDict.ContainsKey(character.characterType))
         {
-            Destroy(characterDict[character.characterType].gameObject);
+            if (characterDict[character.characterType] != character)
+            {
+                Destroy(characterDict[character.characterType].gameObject);
+            }
             characterDict[character.characterType] = character;
         }
         else

@@ -91,7 +91,7 @@ public class DragCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IPoi
         {
             return;
         }
-        Vector2 drag = (TouchPixelHelper.ConvertToScreenPercent(touchZero.position - touchZero.deltaPosition) + TouchPixelHelper.ConvertToScreenPercent(touchOne.position - touchOne.deltaPosition)) / 2f;
+        Vector2 drag = (TouchPixelHelper.ConvertToScreenPercent(touchZero.deltaPosition) + TouchPixelHelper.ConvertToScreenPercent(touchOne.deltaPosition)) / 2f;
         MainCameraController.instance.Move(drag);
     }
 

@@ -137,8 +137,8 @@ public class EnterSceneController : MonoBehaviour {
 	void StartNormalGame() {
 		iapPopup.SetActive (false);
 		DialogueManager.instance.SetActivated (true);
-		// Only return the entry dialogue from the IAP we just bought, otherwise stay silent
-		if (entryType == DialogueManager.Type.EnterGameAfterIapPurchase) {
+		// Only return the entry dialogue from the IAP we just bought, or the idle line of a normal entry
+		if (entryType == DialogueManager.Type.EnterGameAfterIapPurchase || entryType == DialogueManager.Type.InGameIdle) {
 			DialogueManager.instance.PlayDialogue (entryType, subType);
 		}
 		MainCameraController.instance.GetComponent<ScriptedCameraController>().SetCameraPos(cameraPos, cameraRot, cameraFOV);
@@ -190,12 +190,13 @@ public class EnterSceneController : MonoBehaviour {
 			}
 		}
 		if (justUnlocked.Count > 0) {
-			// The idle dialogue plays only on an entry with no new purchase; the purchase dialogue
-			// is deferred to StartNormalGame.
+			// The idle dialogue plays only on an entry with no new purchase; both are deferred to
+			// StartNormalGame, as the dialogue manager is not activated yet.
 			return HandleUnlockedNewArea (unlocked, justUnlocked);
 		} else {
 			// What to do if we are entering a level the normal way?
-			DialogueManager.instance.PlayDialogue (DialogueManager.Type.InGameIdle, DialogueManager.SubType.None);
+			entryType = DialogueManager.Type.InGameIdle;
+			subType = DialogueManager.SubType.None;
 		}
 		return startingPos.transform.position;
 	}

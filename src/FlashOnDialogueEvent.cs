@@ -19,12 +19,13 @@ public class FlashOnDialogueEvent : MonoBehaviour
     private Vector3 startScale;
     private float currentFlashTime;
     private bool flashing;
-    private Color startColor = Color.white;
+    private Color startColor;
 
     private void Awake()
     {
         DialogueManager.OnDialoguePlay += new Action<DialogueManager.Type, DialogueManager.SubType>(this.CheckFlash);
         this.startScale = base.transform.localScale;
+        this.startColor = this.GetComponent<Image>().color;
     }
 
     private void OnDestroy()
@@ -48,7 +49,7 @@ public class FlashOnDialogueEvent : MonoBehaviour
     private void CheckFlash(DialogueManager.Type usedType, DialogueManager.SubType usedSubType)
     {
         // A coroutine cannot be started on an inactive GameObject.
-        if (!base.gameObject.activeSelf)
+        if (!base.gameObject.activeInHierarchy)
         {
             return;
         }

@@ -77,8 +77,8 @@ public class GenericPreviewObject : PreviewObject, IDragHandler, IEndDragHandler
         if (canAdd)
         {
             Instantiate(prefabToSpawn, touchedObject.transform.position, touchedObject.transform.rotation);
-            PreviewManager.instance.CheckFinishedPreview(touchedObject);
         }
+        PreviewManager.instance.CheckFinishedPreview(touchedObject);
 
         Destroy(touchedObject);
     }

@@ -63,9 +63,8 @@ public class GridLocation : MonoBehaviour, IComparable<GridLocation> {
         // raycasting.
         yield return null;
         CheckOverValidGround();
-        // Must run after CheckOverValidGround: both reset available to false, so this order leaves
-        // a tile available only when no locked zone is hit and the ground checks passed again
-        // later.
+        // A tile under a locked zone is marked iapLocked, which IsAvailable reads on top of the
+        // ground check.
         CheckOverIAP();
 	}
 
@@ -207,7 +206,6 @@ public class GridLocation : MonoBehaviour, IComparable<GridLocation> {
 	} 
 
 	public void CheckOverIAP() {
-		available = false;
 		Ray center = new Ray (new Vector3(bounds.center.x, bounds.max.y + 1f, bounds.center.z), Vector3.down);
 		RaycastHit hit;
 		if (Physics.Raycast(center, out hit, Mathf.Infinity, GridLocationConfig.instance.iapZones) &&

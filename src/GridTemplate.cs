@@ -26,10 +26,10 @@ public class GridTemplate : ScriptableObject
   }
 
   /// <summary>
-  /// Row x starts at x * width. For example, width 5 puts (2, 3) at index 13.
+  /// Row x starts at x * height. For example, height 5 puts (2, 3) at index 13.
   /// </summary>
   public int GetIndex(int x, int y)
   {
-    return x * width + y;
+    return x * height + y;
   }
 }

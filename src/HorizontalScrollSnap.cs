@@ -104,7 +104,7 @@ public class HorizontalScrollSnap : MonoBehaviour
                 // Snapping begins once the flick slows below 1000 units per second or the row
                 // leaves the first-to-last range; inertia is switched off so it triggers only once
                 // per release.
-                if (Mathf.Abs(scroll.velocity.x) < 1000 || panel.anchoredPosition.x > maxX || panel.anchoredPosition.x < minX)
+                if (Mathf.Abs(scroll.velocity.x) < 1000 || panel.anchoredPosition.x > -minX || panel.anchoredPosition.x < -maxX)
                 {
                     scroll.inertia = false;
                     StartCoroutine("CenterOnClosest");

@@ -24,6 +24,7 @@ public class IdleDialogueOnEnable : MonoBehaviour
 
     private void OnDisable()
     {
+        base.StopAllCoroutines();
         DialogueManager.OnDialoguePlay -= new System.Action<DialogueManager.Type, DialogueManager.SubType>(this.ResetCountdown);
     }
 

@@ -53,7 +53,7 @@ public class MainCameraController : MonoBehaviour
 
         targetCamPosition = cam.transform.localPosition;
 
-        startingFOV = cam.fieldOfView + cameraFOVOffset;
+        startingFOV = cam.fieldOfView;
 
         scriptedCamera = GetComponent<ScriptedCameraController>();
 
@@ -340,7 +340,7 @@ public class MainCameraController : MonoBehaviour
 
         targetCamPosition = Vector3.Lerp(targetCamPosition, toFollow.GetPosition() + cameraHeightOffset * Vector3.up, toFollow.followSpeed * Time.fixedDeltaTime);
 
-        currentZoom = Mathf.Lerp(0, currentZoom, Time.deltaTime);
+        currentZoom = Mathf.Lerp(currentZoom, 0, Time.deltaTime);
     }
 
     void RotateCamera()

@@ -34,6 +34,7 @@ public class MusicManager : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
 
         audio = GetComponent<AudioSource>();

@@ -32,13 +32,14 @@ public class ParticleShell : MonoBehaviour {
 		particleSystemComp.Emit(particlesCount);
 		int count = particleSystemComp.GetParticles(particlesCreated);
 
-		// Samples every incr-th vertex, e.g. 900 vertices and 300 particles use every third.
-		int incr = verts.Count / particlesCount;
+		// Samples every incr-th vertex, e.g. 900 vertices and 300 particles use every third; with
+		// fewer vertices than particles, vertices are shared.
+		float incr = (float)verts.Count / particlesCount;
 
 		for (int i = 0; i < count; i++) {
 			particlesCreated[i].remainingLifetime = 3;
 			// Positions are scaled by the x scale only and made relative to this object.
-			particlesCreated[i].position = objectToShell.transform.TransformPoint(verts[i * incr])*scale - transform.position;
+			particlesCreated[i].position = objectToShell.transform.TransformPoint(verts[(int)(i * incr)])*scale - transform.position;
 		}
 		particleSystemComp.SetParticles(particlesCreated, particlesCount);
 	}

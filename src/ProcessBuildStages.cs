@@ -201,11 +201,11 @@ public class ProcessBuildStages : MonoBehaviour {
 	}
 
 	public static Vector3 NextTargetPosition () {
-		if (activeProcessBuild == null || activeProcessBuild.finishedBuild) {
+		// currentBuildStage is set only once the block phase ends.
+		if (activeProcessBuild == null || activeProcessBuild.finishedBuild || activeProcessBuild.currentBuildStage == null) {
 			return Vector3.zero;
 		}
 
-		// Assumes currentBuildStage is set, which only happens once the block phase ends.
 		return activeProcessBuild.currentBuildStage.GetTargetPosition();
 	}
 

@@ -144,9 +144,6 @@ public class ProcessObjectData : SerializedGameObject
 			}
 			else if( stage is ProcessDecorationBuildStage ) {
 				((ProcessDecorationBuildStage)stage).LoadValues(decorations);
-				// Decoration stages also advance the choice index although they read no choice;
-				// the save side adds no choice for them.
-				choiceIndex++;
 			}
 			else {
 				stage.LoadValues();

@@ -42,9 +42,9 @@ public class QuestRequest
 
     public bool Completes(GameObject newlyConstructed)
     {
-        // The null check looks in children but the id is read from the root, so a build whose
-        // SaveableObject sits only on a child throws here.
-        if (newlyConstructed.GetComponentInChildren<SaveableObject>() != null && newlyConstructed.GetComponent<SaveableObject>().saveId == requestId)
+        // The id is read where the constructor reads it, from the first SaveableObject in the
+        // build or its children.
+        if (newlyConstructed.GetComponentInChildren<SaveableObject>() != null && newlyConstructed.GetComponentInChildren<SaveableObject>().saveId == requestId)
         {
             return QuestHelper.CheckOverlaps(newlyConstructed.GetComponent<GridObject>(), gridLocations);
         }

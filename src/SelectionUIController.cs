@@ -17,10 +17,10 @@ public abstract class SelectionUIController : MonoBehaviour, IUIController {
 
     public void Select(GameObject selection) {
         if (CanSelect(selection)) {
-            Selection = selection;
-            // Registering first closes any other panel, which also clears camera follow, before
-            // this panel's follow is set.
+            // Registering first closes any other panel, or this one with its old selection, which
+            // also clears camera follow, before this panel's follow is set.
             SelectionManager.instance.SetCurrentSelectionUI(this);
+            Selection = selection;
             gameObject.SetActive(true);
             HandleSelect(selection);
             if (selection.GetComponent<CameraTransformParameters>() != null) {

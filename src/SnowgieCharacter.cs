@@ -74,13 +74,20 @@ public class SnowgieCharacter : Character
 
         if (CameraHelper.CanSeeQuick(transform.position, MainCameraController.instance.cam))
             DialogueManager.instance.PlayDialogue(DialogueManager.Type.SnowgieBother, DialogueManager.SubType.None);
-        // Ends when the hero is gone or no longer available to irritate, when the target is
-        // cleared, or when the snowgie is picked up. The AI components are then re-enabled.
+        // The AI is off while the snowgie orbits the hero. The loop ends when the hero is gone or
+        // no longer available to irritate, when the target is cleared, or when the snowgie is
+        // picked up. The AI components are then re-enabled.
+        EnableCharacterIntelligence(false);
         while(targetHero != null && targetHero.AvailableToIrritate() && !pickedUp)
         {
+            // Hops up to a quarter unit, twice a second, as it circles.
+            time += Time.deltaTime;
+            HandleBother(Mathf.PingPong(time, 0.25f));
+
             // A taunt starts only from idle and within 2 units, so a taunt already playing is not
-            // restarted every frame.
-            if (GetComponent<CharacterPathfinder>().currentAnimHash == Animator.StringToHash("Base.Idle"))
+            // restarted every frame. The state is read from the animator, as the pathfinder that
+            // tracks it is off.
+            if (GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash("Base.Idle"))
             {
                 float dist = Vector3.Distance(targetHero.transform.position, transform.position);
                 if (dist < 2)
@@ -109,7 +116,7 @@ public class SnowgieCharacter : Character
         if (rb == null)
             return;
         float vel = rb.velocity.magnitude;
-        Vector3 upConstraint = Vector3.up * vel * 0.2f; 
+        Vector3 upConstraint = Vector3.down * vel * 0.2f; 
         rb.velocity = rb.velocity + upConstraint;
         //control the snowgie from flying too high into the air
         if(rb.velocity.magnitude > GetMaxVelocity())

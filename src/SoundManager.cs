@@ -69,11 +69,11 @@ public class SoundManager : MonoBehaviour
     {
         if (isEnabled)
         {
-            AudioListener.volume = 0f;
-            PlayerPrefs.SetFloat(SoundManager.soundSettingsSave, 0f);
+            AudioListener.volume = 1f;
+            PlayerPrefs.SetInt(SoundManager.soundSettingsSave, 1);
             return;
         }
-        AudioListener.volume = 1f;
-        PlayerPrefs.SetFloat(SoundManager.soundSettingsSave, 1f);
+        AudioListener.volume = 0f;
+        PlayerPrefs.SetInt(SoundManager.soundSettingsSave, 0);
     }
 }

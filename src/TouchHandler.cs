@@ -67,6 +67,7 @@ public abstract class TouchHandler : MonoBehaviour, IDragHandler, IEndDragHandle
 		{
 			// Drops through a fresh GetTouchable call rather than the cached one.
 			GetTouchable ().Drop ();
+			pickedUp = false;
 		}
 	}
 

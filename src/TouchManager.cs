@@ -48,8 +48,8 @@ public class TouchManager : MonoBehaviour {
     public bool IsIPad() {
         float minTabletInches = 5.0f;
         // Screen height in inches; 5 or more counts as a tablet. dpi can be 0 on some devices,
-        // making this infinite.
-        bool isTablet = (Screen.height / Screen.dpi) >= minTabletInches;
+        // which are not counted as tablets.
+        bool isTablet = Screen.dpi > 0 && (Screen.height / Screen.dpi) >= minTabletInches;
         return isTablet;
     }
 

@@ -129,6 +129,10 @@ public class TripleHandler : MonoBehaviour {
             // Uses the next tier's footprint, not this piece's, to test the target cells for the
             // merged piece.
             GameObject prefab = TripleConfig.instance.GetPrefab(type, level + 1, subType);
+            // The last level has no next tier to merge into.
+            if (prefab == null) {
+                return null;
+            }
             Vector2[] gridLocs = prefab.GetComponent<TripleGridObject>().GetGridPlacement(location);
             foreach (Vector2 gridLoc in gridLocs) {
                 GridLocation tarLoc = GridManager.instance.GetGridLocation(gridLoc);

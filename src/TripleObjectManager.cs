@@ -104,9 +104,8 @@ public class TripleObjectManager : MonoBehaviour {
             }
         }
 
-        // The count ignores percent, so every call tries to place autoSpawn + spawnMax objects,
-        // limited only by the free cells found.
-        int numToSpawn = autoSpawn + spawnMax;
+        // autoSpawn objects always, plus percent of spawnMax, limited only by the free cells found.
+        int numToSpawn = autoSpawn + (int)(spawnMax * percent);
 
         StartCoroutine(Spawn(possibleLocations, numToSpawn, TripleConfig.instance.GetRandomStartingTriple()));
     }

@@ -94,7 +94,7 @@ public class AmbienceTests : GameTest
         Play("wait 2");
         Assert.Contains("Audio: BuildingSuccess", Log);
         Assert.DoesNotContain("Audio: PlacedBuilding", Log);
-        Play("wait 60");
+        Play("wait 61"); // the entry's idle line gave way first
         Assert.Contains("Audio: PlacedBuilding", Log);
         narration.PlayDialogue(DialogueManager.Type.BuildingSuccess);
         Play("wait 125");

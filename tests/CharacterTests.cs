@@ -128,6 +128,12 @@ public class CharacterTests : GameTest
         }
         Assert.Contains("Audio: SnowgieBother", Log);
         SnowgieCharacter snowgie = Find<SnowgieCharacter>();
+        Play("wait 2");
+        Assert.False(snowgie.GetComponent<CharacterAI>().enabled, "its AI is off while it circles a hero");
+        Vector3 before = Ground(snowgie);
+        Play("wait 15");
+        Assert.True(Vector3.Distance(before, Ground(snowgie)) > 0.1f, "it circles");
+        Assert.Contains(heroes, h => Mathf.Abs(Vector3.Distance(Ground(h), Ground(snowgie)) - snowgie.anchorDistance) < 0.01f);
         DragTo(snowgie, Cell(2, 4).transform.position);
         Play("wait 5");
         Assert.Null(GridManager.instance.GetGridLocationAtWorldPoint(snowgie.transform.position).Occupier);
@@ -192,6 +198,17 @@ public class CharacterTests : GameTest
         Player.Up();
         Assert.Equal(CharacterConfig.instance.maxHeroVelocity, anna.GetComponent<Rigidbody>().velocity.magnitude, 3);
         Assert.Contains(anna.GetComponent<DesireSatisfier>(), sensor.GetSatisfactionNearby());
+        // A snowgie let go is held down, not lifted.
+        CharacterManager.instance.SpawnSnowgie(new Vector3(4f, 0f, 2f));
+        Play("wait 40");
+        SnowgieCharacter snowgie = Find<SnowgieCharacter>();
+        from = InputScript.PointOf(snowgie.gameObject);
+        Player.Down(from);
+        Player.Move(from + new Vector3(30f, 0f, 0f));
+        Play("wait 10");
+        snowgie.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 10f);
+        Player.Up();
+        Assert.True(snowgie.GetComponent<Rigidbody>().velocity.y < 0f, "a snowgie let go is held down");
 
         // Nor is a held mount ridden, though its rider still wants to ride it.
         SvenRide sven = Find<SvenRide>();
@@ -210,5 +227,8 @@ public class CharacterTests : GameTest
         Assert.Equal(new Vector3(4f, 0.05f, 5f), elsa.FindBoundsWithinAnchor(new Bounds()).center);
         Assert.Equal(elsa, CharacterManager.instance.characterDict[Character.Type.Elsa]);
         Assert.Equal(2, CharacterManager.instance.characterDict.Count);
+        CharacterManager.instance.AddCharacter(elsa);
+        Play("wait 1");
+        Assert.True(elsa != null, "a character added again is kept");
     }
 }

@@ -36,6 +36,7 @@ public class GameplayTests : GameTest
     {
         Play("wait 2", "tap @SaveSlot1", "wait 60");
         Cell(1, 9).CheckOverValidGround();
+        Cell(2, 4).CheckOverIAP(); // as each cell's start does after its ground check
         Assert.True(Cell(2, 4).IsAvailable() && Cell(5, 8).IsAvailable());
         Assert.False(Cell(6, 4).IsAvailable(), "a locked area");
         Assert.False(Cell(1, 9).IsAvailable(), "outside the ground");
@@ -75,6 +76,7 @@ public class GameplayTests : GameTest
         File.Delete(SaveFile);
         Play("wait 1790");
         Assert.False(File.Exists(SaveFile));
+        Assert.Contains("Audio: InGameIdle", Log); // the entry's idle line
         Play("wait 30");
         Assert.True(File.Exists(SaveFile));
 

@@ -103,6 +103,12 @@ public class MenuTests : GameTest
 
         Play("tap @NarrationButton", "tap @SaveSlot1", "wait 40");
         Assert.Equal(0f, Find<TutorialDialogue>().GetComponent<AudioSource>().volume);
+
+        SoundManager.instance.ToggleSound(false);
+        Assert.Equal(0f, AudioListener.volume);
+        Restart();
+        Play("wait 2");
+        Assert.Equal(0f, SoundManager.instance.volume);
     }
 
     [Fact]

@@ -150,7 +150,7 @@ public class QuestTests : GameTest
         Assert.Null(QuestManager.instance.currentRequest);
         Assert.Null(Named("House(Clone)"));
         Assert.Null(Named("QuestAttachPoint"));
-        Assert.Equal(Desire.Type.Wander, kristoff.GetComponent<CharacterAI>().currentDesire);
+        Assert.NotEqual(Desire.Type.Quest, kristoff.GetComponent<CharacterAI>().currentDesire); // let go to a fresh random desire
         Play("wait 900");
         Assert.NotNull(QuestManager.instance.currentRequest);
     }

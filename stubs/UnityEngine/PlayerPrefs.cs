@@ -54,7 +54,6 @@ namespace UnityEngine
                 switch (parts[0])
                 {
                     case "i": values[key] = int.Parse(text, CultureInfo.InvariantCulture); break;
-                    case "f": values[key] = float.Parse(text, CultureInfo.InvariantCulture); break;
                     default: values[key] = text; break;
                 }
             }
@@ -64,7 +63,7 @@ namespace UnityEngine
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
             File.WriteAllLines(FilePath, Values.Select(pair =>
-                (pair.Value is int ? "i" : pair.Value is float ? "f" : "s") + "\t" + Escape(pair.Key) + "\t" +
+                (pair.Value is int ? "i" : "s") + "\t" + Escape(pair.Key) + "\t" +
                 Escape(System.Convert.ToString(pair.Value, CultureInfo.InvariantCulture))));
         }
 
@@ -93,7 +92,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
 
         public static void DeleteKey(string key)
