@@ -28,6 +28,7 @@ public class ParticleShell : MonoBehaviour {
 	}
 
 	void SetParticles() {
+		if (verts.Count == 0) return; // a shell with no vertices has nowhere to put its particles
 		// Emits, then reads the live particles back so their positions can be rewritten.
 		particleSystemComp.Emit(particlesCount);
 		int count = particleSystemComp.GetParticles(particlesCreated);
