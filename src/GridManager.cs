@@ -195,9 +195,9 @@ public class GridManager : MonoBehaviour
 
     if (isFree)
     {
-      foreach (var vector in toOccupy)
+      foreach (var cell in toOccupy)
       {
-        grid[(int)vector.x, (int)vector.y].Occupy(gridObject);
+        grid[(int)cell.x, (int)cell.y].Occupy(gridObject);
       }
       gridObject.HandleSuccessfulPlace(toOccupy, reverse);
     }
@@ -213,9 +213,9 @@ public class GridManager : MonoBehaviour
   {
     bool isFree = true;
     // Stops at the first tile that is out of bounds or taken.
-    foreach (var vector in toOccupy)
+    foreach (var cell in toOccupy)
     {
-      if (CheckGridLocationOpen((int)vector.x, (int)vector.y, gridObject) != GridState.Empty)
+      if (CheckGridLocationOpen((int)cell.x, (int)cell.y, gridObject) != GridState.Empty)
       {
         isFree = false;
         break;
