@@ -76,9 +76,9 @@ public class GridObject : MonoBehaviour, ITouchable
     {
         if (currentLocation != null)
         {
-            foreach (Vector2 pos2 in currentLocation)
+            foreach (Vector2 pos in currentLocation)
             {
-                GridManager.instance.ReleaseLocation((int)pos2.x, (int)pos2.y);
+                GridManager.instance.ReleaseLocation((int)pos.x, (int)pos.y);
             }
             currentLocation = null;
         }
@@ -100,9 +100,9 @@ public class GridObject : MonoBehaviour, ITouchable
         return GridManager.instance.GetGridLocations(currentLocation);
     }
 
-    public virtual Vector2[] GetGridPlacement(Vector2 loci)
+    public virtual Vector2[] GetGridPlacement(Vector2 gridCoord)
     {
-        return GridPlacementHelper.FindPlacementLocation(loci, width, height, GridManager.instance);
+        return GridPlacementHelper.FindPlacementLocation(gridCoord, width, height, GridManager.instance);
     }
 
     public virtual void UpdateFromAdjaceny()
@@ -279,8 +279,8 @@ public class GridObject : MonoBehaviour, ITouchable
 	/// 0.1.
 	/// </summary>
 	public virtual Vector3 GetCharacterPosition(Character character) {
-        Vector3 offset = GetComponent<Collider>().bounds.center;
-        offset.y = GetComponent<Collider>().bounds.max.y + character.GetComponent<Collider>().bounds.extents.y + 0.1f;
-        return offset;
+        Vector3 pos = GetComponent<Collider>().bounds.center;
+        pos.y = GetComponent<Collider>().bounds.max.y + character.GetComponent<Collider>().bounds.extents.y + 0.1f;
+        return pos;
     }
 }
