@@ -19,7 +19,7 @@ public class GridObjectHelper
         RaycastHit hit;
         Ray ray = Camera.main.ScreenPointToRay(position);
         // Only the building layer is tested, so other colliders cannot block the hit.
-        if (Physics.Raycast(ray, out hit, Mathf.Infinity, (int)TouchManager.instance.buildingLayer))
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity, TouchManager.instance.buildingLayer))
         {
             Debug.Log(hit.collider.gameObject.name);
             return (hit.collider.gameObject == target);
