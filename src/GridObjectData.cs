@@ -18,11 +18,11 @@ public class GridObjectData : SerializedGameObject
         SetGameObjectValues(gameObject);
 
         // Every tile the object covers is stored, so multi-tile objects keep their full footprint.
-        GridLocation[] grids = gameObject.GetComponent<GridObject>().GetGridLocation();
+        GridLocation[] gridLocs = gameObject.GetComponent<GridObject>().GetGridLocation();
         gridLocations = new List<XmlVector2>();
-        foreach (GridLocation grid in grids)
+        foreach (GridLocation loc in gridLocs)
         {
-            gridLocations.Add(new XmlVector2(grid.GridCoord));
+            gridLocations.Add(new XmlVector2(loc.GridCoord));
         }
     }
     #endregion
@@ -50,7 +50,7 @@ public class GridObjectData : SerializedGameObject
         Vector2[] locations = new Vector2[gridLocations.Count];
         for (int i = 0; i < locations.Length; i++)
         {
-            locations[i] = (Vector2)gridLocations[i].GetVector2();
+            locations[i] = gridLocations[i].GetVector2();
         }
 
         return locations;
