@@ -35,18 +35,18 @@ public class GridObjectAutoPlace : MonoBehaviour {
 			ResizeToObjectFootprint(gridObj, maxLocation, minLocation);
 		}
 
-		Vector2[] grids = new Vector2[gridObj.height * gridObj.width];
+		Vector2[] cells = new Vector2[gridObj.height * gridObj.width];
 		int count = 0;
 		// Fills from the lower corner by width and height, so with resize off a stale size can
 		// differ from the collider's span.
 		for (int x = Mathf.Min(maxLocation.X, minLocation.X); x < Mathf.Min(maxLocation.X, minLocation.X) + gridObj.width; x++) {
 			for (int y = Mathf.Min(maxLocation.Y, minLocation.Y); y < Mathf.Min(maxLocation.Y, minLocation.Y) + gridObj.height; y++) {
-				grids[count] = new Vector2(x, y);
+				cells[count] = new Vector2(x, y);
 				count++;
 			}
 		}
 
-		grid.AttemptPlaceGridObject(gridObj, grids, false);
+		grid.AttemptPlaceGridObject(gridObj, cells, false);
 	}
 
 
