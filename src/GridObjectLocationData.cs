@@ -30,15 +30,15 @@ public class GridObjectLocationData {
 	/// the list, and ties past faceSize are dropped. Unfilled slots stay at (0,0).
 	/// </summary>
 	private Vector2[] FindFace(Direction dir, Vector2[] locData, int faceSize) {
-		float start = (dir == Direction.North || dir == Direction.East) ? float.MinValue : float.MaxValue;
+		float best = (dir == Direction.North || dir == Direction.East) ? float.MinValue : float.MaxValue;
 		int count = 0;
 		Vector2[] toReturn = new Vector2[faceSize];
 		foreach (Vector2 loc in locData) {
 			float newValue = DetermineValue(loc, dir);
-			Result result = DetermineResult(start, newValue, dir);
+			Result result = DetermineResult(best, newValue, dir);
 			if (result == Result.Better) {
 				count = 0;
-				start = newValue;
+				best = newValue;
 				toReturn[count] = loc;
 			}
 
@@ -91,17 +91,17 @@ public class GridObjectLocationData {
 		float minY = (southWestCorner[0].y - radius);
 		float maxY = (northEastCorner[0].y + radius);
 
-		Vector2[] valid = new Vector2[Mathf.FloorToInt(((maxX - minX) + 1) * ((maxY - minY) + 1))];
+		Vector2[] box = new Vector2[Mathf.FloorToInt(((maxX - minX) + 1) * ((maxY - minY) + 1))];
 
 		int count = 0;
 		for (float x = minX; x <= maxX; x++) {
 			for (float y = minY; y <= maxY; y++) {
-				valid[count] = new Vector2(x, y);
+				box[count] = new Vector2(x, y);
 				count++;
 			}
 		}
 
-		return valid;
+		return box;
 	}
 	private enum Direction {
 		West = 0,
