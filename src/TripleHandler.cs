@@ -68,16 +68,15 @@ public class TripleHandler : MonoBehaviour {
     /// This will show any squares that you can find if you construct in them.
     /// </summary>
     public void ShowChainAvailable() {
-        bool showNone = false;
-        // showNone ends up true if any quadrant forms a valid square. The name reads inverted: in
-        // that case the pieces are highlighted, and they are only cleared when no quadrant is
-        // valid.
-        showNone = ShowValidSquare(TripleLogic.QuadSpot.NorthEast) ? true : showNone;
-        showNone = ShowValidSquare(TripleLogic.QuadSpot.NorthWest) ? true : showNone;
-        showNone = ShowValidSquare(TripleLogic.QuadSpot.SouthEast) ? true : showNone;
-        showNone = ShowValidSquare(TripleLogic.QuadSpot.SouthWest) ? true : showNone;
+        bool anyValid = false;
+        // anyValid ends up true if any quadrant forms a valid square. In that case the pieces are
+        // highlighted, and they are only cleared when no quadrant is valid.
+        anyValid = ShowValidSquare(TripleLogic.QuadSpot.NorthEast) ? true : anyValid;
+        anyValid = ShowValidSquare(TripleLogic.QuadSpot.NorthWest) ? true : anyValid;
+        anyValid = ShowValidSquare(TripleLogic.QuadSpot.SouthEast) ? true : anyValid;
+        anyValid = ShowValidSquare(TripleLogic.QuadSpot.SouthWest) ? true : anyValid;
 
-        if (!showNone) {
+        if (!anyValid) {
             gridObject.ShowAvailable(false);
         }
     }
