@@ -87,10 +87,10 @@ public class TripleHandler : MonoBehaviour {
     public GameObject FindAndCombine(GameObject prefab = null) {
         // Uses the flood-fill chain rather than the fixed squares checked by FindValidCombination.
         Debug.Log("FindAndCombine");
-        TripleGridObject[] square = FindNonSquareCombination();
+        TripleGridObject[] chain = FindNonSquareCombination();
         GameObject newObj = null;
-        if (square != null) {
-            newObj = CombineChain(square, prefab);
+        if (chain != null) {
+            newObj = CombineChain(chain, prefab);
         }
         return newObj;
     }
@@ -121,7 +121,7 @@ public class TripleHandler : MonoBehaviour {
             }
             // The centre is rounded up on each axis. For example, cells (2,3),(3,3),(2,4),(3,4)
             // average to (2.5,3.5), which becomes (3,4).
-            location /= (float)tripleChain.Length;
+            location /= tripleChain.Length;
             location.x = Mathf.CeilToInt(location.x);
             location.y = Mathf.CeilToInt(location.y);
             int subType = TripleConfig.GetSubType(tripleChain);
@@ -173,16 +173,16 @@ public class TripleHandler : MonoBehaviour {
         return false;
     }
 
-    private GameObject CombineChain(TripleGridObject[] square, GameObject prefab = null) {
+    private GameObject CombineChain(TripleGridObject[] chain, GameObject prefab = null) {
         //determine the average position
         Vector2 location = new Vector2();
-        int subType = TripleConfig.GetSubType(square);
-        foreach (TripleGridObject chainMember in square) {
+        int subType = TripleConfig.GetSubType(chain);
+        foreach (TripleGridObject chainMember in chain) {
             location += chainMember.GetAverageGridCoord();
         }
         // Same rounded-up centre as FindNonSquareCombination. The two must agree so the check
         // there matches the placement here.
-        location /= (float)square.Length;
+        location /= chain.Length;
         location.x = Mathf.CeilToInt(location.x);
         location.y = Mathf.CeilToInt(location.y);
         // The footprint here comes from this piece's own TripleGridObject, while the creation step
@@ -191,13 +191,13 @@ public class TripleHandler : MonoBehaviour {
 
         foreach (Vector2 gridLoc in gridLocs) {
             GridLocation tarLoc = GridManager.instance.GetGridLocation(gridLoc);
-            if (tarLoc != null && ((tarLoc.IsOccupied(null) && !square.Contains(tarLoc.Occupier)) || !tarLoc.IsAvailable())) {
+            if (tarLoc != null && ((tarLoc.IsOccupied(null) && !chain.Contains(tarLoc.Occupier)) || !tarLoc.IsAvailable())) {
                 Debug.Log("Cancelling the triple because some spaces are occupied");
                 return null;
             }
         }
 
-        foreach (TripleGridObject obj in square) {
+        foreach (TripleGridObject obj in chain) {
             // The cell is released before Destroy because Destroy only takes effect at the end of
             // the frame, and the new piece is placed in the same frame.
             obj.ReleaseCurrentLocation();
