@@ -128,8 +128,7 @@ public class TripleObjectManager : MonoBehaviour {
             // same x, the third on the same y, and the fourth near them but not touching.
             Vector2[] spawnLoc = { DetermineBestRandomPosition(possibleLocations, placedLocations) };
             placedLocations.Add(spawnLoc[0]);
-            GameObject prefab = TripleConfig.instance.rewardObject;
-            GameObject spawned = Instantiate(prefab) as GameObject;
+            GameObject spawned = Instantiate(TripleConfig.instance.rewardObject);
             spawned.GetComponent<RewardObjectTouchHandler>().type = type;
             GridManager.instance.AttemptPlaceGridObject(spawned.GetComponent<GridObject>(), spawnLoc, false);
             // update a* grid
@@ -299,12 +298,12 @@ public class TripleObjectManager : MonoBehaviour {
         return score;
     }
 
-    public void AddTripleObject(GameObject gameObject) {
-        availableTriples.Add(gameObject);
+    public void AddTripleObject(GameObject triple) {
+        availableTriples.Add(triple);
     }
 
-    public void RemoveTripleObject(GameObject gameObject) {
-        availableTriples.Remove(gameObject);
+    public void RemoveTripleObject(GameObject triple) {
+        availableTriples.Remove(triple);
     }
 
     public List<GameObject> FindAllTriplesOfType(TripleHandler handler) {
