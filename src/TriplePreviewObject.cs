@@ -4,9 +4,9 @@ using UnityEngine.EventSystems;
 public class TriplePreviewObject : TouchablePreviewObject {
     protected override void CreateObject(PointerEventData eventData) {
         // get color
-        Material color = GetComponentInChildren<Renderer>().material;
-        Debug.Log("Color used: " + color.color);
-        SelectionManager.instance.tripleSelectionUI.SetSelectedMaterial(color);
+        Material material = GetComponentInChildren<Renderer>().material;
+        Debug.Log("Color used: " + material.color);
+        SelectionManager.instance.tripleSelectionUI.SetSelectedMaterial(material);
         SelectionManager.instance.tripleSelectionUI.SetSubTypeChoice(gameObject);
 
         // analytics
