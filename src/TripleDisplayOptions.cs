@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class TripleDisplayOptions : MonoBehaviour {
     private bool displaying;
-    private GameObject tripleDisplayPrefab;
+    private GameObject ghost;
     private GridLocation currentTarget;
     /// <summary>
     /// Starts to show the ghost object. It will look for the best place to situate the triple.
@@ -25,7 +25,7 @@ public class TripleDisplayOptions : MonoBehaviour {
     /// </summary>
     private System.Collections.IEnumerator Display() {
         GridLocation[] gridLocations = new GridLocation[0];
-        tripleDisplayPrefab = GameObject.Instantiate(TripleConfig.instance.tripleSelectionHighlightPrefab);
+        ghost = GameObject.Instantiate(TripleConfig.instance.tripleSelectionHighlightPrefab);
         // The loop runs while the piece is held. Once it is released or destroyed, the loop ends
         // and the ghost is cleaned up.
         while (GetComponentInChildren<TripleGridObject>() != null && GetComponentInChildren<TripleGridObject>().pickedUp) {
@@ -54,10 +54,10 @@ public class TripleDisplayOptions : MonoBehaviour {
                     toHighlight.Add(tarLoc);
                 }
                 if (tarLoc == null) {
-                    tripleDisplayPrefab.SetActive(false);
+                    ghost.SetActive(false);
                 } else {
-                    tripleDisplayPrefab.SetActive(true);
-                    tripleDisplayPrefab.transform.position = tarLoc.transform.position + Vector3.up * .2f;
+                    ghost.SetActive(true);
+                    ghost.transform.position = tarLoc.transform.position + Vector3.up * .2f;
                 }
                 currentTarget = tarLoc;
             } else if (tripleHandler.level == 1) {
@@ -92,7 +92,7 @@ public class TripleDisplayOptions : MonoBehaviour {
                 }
                 if (toHighlightArray != null) {
                     toHighlight.AddRange(toHighlightArray.ToList());
-                    tripleDisplayPrefab.SetActive(true);
+                    ghost.SetActive(true);
                     Vector3 position = Vector3.zero;
                     Vector2 gridSum = Vector2.zero;
                     foreach (GridLocation loc in toHighlightArray) {
@@ -103,12 +103,12 @@ public class TripleDisplayOptions : MonoBehaviour {
                     // cells.
                     position /= 4f;
                     gridSum /= 4f;
-                    tripleDisplayPrefab.transform.position = position + Vector3.up * .2f;
+                    ghost.transform.position = position + Vector3.up * .2f;
                     // The 0.5 offset moves the averaged corner coordinate onto the cell that the
                     // snap logic targets.
                     currentTarget = GridManager.instance.GetGridLocation(gridSum + new Vector2(.5f, .5f));
                 } else {
-                    tripleDisplayPrefab.SetActive(false);
+                    ghost.SetActive(false);
                     currentTarget = null;
                 }
             }
@@ -118,8 +118,8 @@ public class TripleDisplayOptions : MonoBehaviour {
         }
         // Level 2 pieces fall through both branches, so only the highlights update and the ghost
         // keeps its earlier state.
-        if (tripleDisplayPrefab != null) {
-            Destroy(tripleDisplayPrefab);
+        if (ghost != null) {
+            Destroy(ghost);
         }
     }
     /// <summary>
@@ -141,8 +141,8 @@ public class TripleDisplayOptions : MonoBehaviour {
     }
 
     private void OnDestroy() {
-        if (tripleDisplayPrefab != null) {
-            Destroy(tripleDisplayPrefab);
+        if (ghost != null) {
+            Destroy(ghost);
         }
     }
 
