@@ -69,7 +69,7 @@ public class BlockLocation : MonoBehaviour {
 		Vector3 newPosition = processObject.transform.position + (Vector3.right * xPer * xSize) + (Vector3.forward * yPer * ySize);
 		// Slots sit at a fixed height just above the ground.
 		newPosition.y = 0.06f;
-		GameObject newLocation = Instantiate(ProcessConfig.instance.blockLocationPrefab, newPosition, ProcessConfig.instance.blockLocationPrefab.transform.rotation) as GameObject;
+		GameObject newLocation = Instantiate(ProcessConfig.instance.blockLocationPrefab, newPosition, ProcessConfig.instance.blockLocationPrefab.transform.rotation);
 		newLocation.transform.localScale = new Vector3(xSize * 0.5f, ySize * 0.5f, 0.01f);
 		return newLocation.GetComponent<BlockLocation>();
 	}
