@@ -146,21 +146,21 @@ public class Decoration : MovableObject
     {
         // Works on the offset point (feet for characters) so the clamp below limits that point,
         // then converts back to the transform position.
-        Vector3 targetPos = transform.position + offset;
-        if (Vector3.Distance(targetPos, targetLocation) < MAX_LERP_DISTANCE)
+        Vector3 offsetPoint = transform.position + offset;
+        if (Vector3.Distance(offsetPoint, targetLocation) < MAX_LERP_DISTANCE)
         {
             // Covers fixedDeltaTime times SPEED of the remaining gap per step, e.g. 0.02 x 5 = 10
             // percent.
-            targetPos = Vector3.Lerp(targetPos, targetLocation, Time.fixedDeltaTime * SPEED);
+            offsetPoint = Vector3.Lerp(offsetPoint, targetLocation, Time.fixedDeltaTime * SPEED);
         }
         else
         {
-            targetPos = targetLocation;
+            offsetPoint = targetLocation;
         }
 
         // Keeps the offset point from sinking below minDecorationY.
-        targetPos.y = Mathf.Max(ProcessConfig.instance.minDecorationY, targetPos.y);
-        transform.position = targetPos - offset;
+        offsetPoint.y = Mathf.Max(ProcessConfig.instance.minDecorationY, offsetPoint.y);
+        transform.position = offsetPoint - offset;
     }
 
 
