@@ -69,11 +69,11 @@ public class DecorationTouchHandler : TouchHandler
         }
     }
 
-    private bool MovingAway(Vector3 targetLocation, Vector3 planePosition)
+    private bool MovingAway(Vector3 targetLocation, Vector3 touchPosInMap)
     {
         // True when the new point is more than 5 percent farther from the target than the last
         // drag point.
-        return Vector3.Distance(targetLocation, planePosition) > Vector3.Distance(targetLocation, lastPos) * 1.05f;
+        return Vector3.Distance(targetLocation, touchPosInMap) > Vector3.Distance(targetLocation, lastPos) * 1.05f;
     }
 
     protected override void SelectObject()
