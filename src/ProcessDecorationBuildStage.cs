@@ -73,11 +73,11 @@ public class ProcessDecorationBuildStage : ProcessBuildStage {
 		foreach (DecorationIndex index in decorationMap.Values) {
 			if (index.target != null) {
 				index.LoadRendererMap();
-				ColorChoice materialChoice = index.CheckUsesChoice(this);
-				if (materialChoice != null) {
+				ColorChoice colorChoice = index.CheckUsesChoice(this);
+				if (colorChoice != null) {
 					// LoadRendererMap is called a second time here, after CheckUsesChoice.
 					index.LoadRendererMap();
-					ApplyMaterial(index.target, materialChoice);
+					ApplyMaterial(index.target, colorChoice);
 					toAnimate.Add(index.target);
 				}
 			}
