@@ -169,14 +169,14 @@ public class Character : MovableObject
     {
         // Expects an occupied grid cell under the touch; with none, grid or Occupier is null here.
         GridLocation grid = TouchManager.instance.GetGridLocation();
-        HeroCharacterAttachPoint hero = grid.Occupier.GetComponentInChildren<HeroCharacterAttachPoint>();
-        if (hero == null)
+        HeroCharacterAttachPoint attachPoint = grid.Occupier.GetComponentInChildren<HeroCharacterAttachPoint>();
+        if (attachPoint == null)
         {
             Bounds bounds = grid.Occupier.GetComponentInChildren<Collider>().bounds;
             // Without an attach point, hovers 10% above the top of the occupant's collider bounds.
             return bounds.center + bounds.extents.y * Vector3.up * 1.1f;
         }
-        return hero.transform.position;
+        return attachPoint.transform.position;
     }
 
     public void SetMoveTarget(Vector3 target)
