@@ -69,10 +69,10 @@ public class CharacterManager : MonoBehaviour
 
     public static void EnableCharacter(GameObject obj, ProcessGridObject toAttach = null)
     {
-        List<MonoBehaviour> list = obj.GetComponents<MonoBehaviour>().ToList();
-        for (int i = 0; i < list.Count; i++)
+        List<MonoBehaviour> behaviours = obj.GetComponents<MonoBehaviour>().ToList();
+        for (int i = 0; i < behaviours.Count; i++)
         {
-            list[i].enabled = true;
+            behaviours[i].enabled = true;
         }
 
         obj.AddComponent<CharacterTouchHandler>();
@@ -88,10 +88,10 @@ public class CharacterManager : MonoBehaviour
 
     public static void SetupCharacterForDecoration(GameObject obj)
     {
-        List<MonoBehaviour> list = obj.GetComponents<MonoBehaviour>().ToList();
-        for (int i = 0; i < list.Count; i++)
+        List<MonoBehaviour> behaviours = obj.GetComponents<MonoBehaviour>().ToList();
+        for (int i = 0; i < behaviours.Count; i++)
         {
-            list[i].enabled = false;
+            behaviours[i].enabled = false;
         }
 
         Destroy(obj.GetComponent<CharacterTouchHandler>());
