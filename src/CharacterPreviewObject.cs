@@ -12,7 +12,7 @@ public class CharacterPreviewObject : TouchablePreviewObject
 	{
         // Moves the tray icon far out of view while its character is dragged.
         transform.localPosition = startingPosition + Vector3.up * 1000;
-		touchedObject = Instantiate(prefabToSpawn) as GameObject;
+		touchedObject = Instantiate(prefabToSpawn);
 		CharacterManager.SetupCharacterForDecoration(touchedObject);
 
 		PreviewManager.instance.previewObjects.Add(touchedObject);

@@ -65,7 +65,7 @@ public class PartyDesireSatisfier : DesireSatisfier {
 		// = 3.
 		center /= partyGoers.Count;
 		center.y = 0;
-		var partyGO = (GameObject)Instantiate(CharacterConfig.instance.partyPrefab, center, Quaternion.identity);
+		var partyGO = Instantiate(CharacterConfig.instance.partyPrefab, center, Quaternion.identity);
 
 		foreach (var goer in partyGoers) {
 			partyGO.GetComponent<PartyDesireSatisfier>().SetToPartying(goer);
