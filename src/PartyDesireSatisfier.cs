@@ -20,9 +20,9 @@ public class PartyDesireSatisfier : DesireSatisfier {
 
 	void UpdateParty () {
 		var removed = new List<HeroCharacter>();
-		foreach (var char1 in partying) {
-			if (char1.GetComponent<CharacterAI>().userSetSatisfier != this) {
-				removed.Add(char1);
+		foreach (var hero in partying) {
+			if (hero.GetComponent<CharacterAI>().userSetSatisfier != this) {
+				removed.Add(hero);
 			}
 		}
 
