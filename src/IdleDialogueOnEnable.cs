@@ -55,9 +55,9 @@ public class IdleDialogueOnEnable : MonoBehaviour
 
     private bool CheckSuppressed()
     {
-        foreach (GameObject gameObject in this.suppressors)
+        foreach (GameObject suppressor in this.suppressors)
         {
-            if (gameObject.activeSelf)
+            if (suppressor.activeSelf)
             {
                 return true;
             }
