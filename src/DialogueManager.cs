@@ -81,8 +81,7 @@ public class DialogueManager : MonoBehaviour
             return;
         }
         // Throws KeyNotFoundException if entries has no entry for this type.
-        DialogueEntry d = this.entryDict[type];
-        this.queue.Add(new DialogueInstance(d, subType, this.audioSource));
+        this.queue.Add(new DialogueInstance(this.entryDict[type], subType, this.audioSource));
     }
 
     private void Update()
