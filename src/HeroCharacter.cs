@@ -95,9 +95,9 @@ public class HeroCharacter : Character {
 	}
 
 	void CheckAttach () {
-		GridLocation closestAttach = TouchManager.instance.GetGridLocation();
-		if (closestAttach != null && closestAttach.IsOccupied()) {
-			AttachToGridObject(closestAttach.Occupier);
+		GridLocation location = TouchManager.instance.GetGridLocation();
+		if (location != null && location.IsOccupied()) {
+			AttachToGridObject(location.Occupier);
 		}
 	}
 
@@ -132,13 +132,13 @@ public class HeroCharacter : Character {
 	public static HeroCharacterAttachPoint FindClosestAttach (GridObject gridObject, Vector3 pos) {
 		float minDist = float.MaxValue;
 		HeroCharacterAttachPoint closest = null;
-		var groundedThing = pos;
-		groundedThing.y = 0;
+		var groundedPos = pos;
+		groundedPos.y = 0;
 		foreach (var attach in gridObject.GetComponentsInChildren<HeroCharacterAttachPoint>()) {
 			var groundedAttach = attach.transform.position;
 			groundedAttach.y = 0;
-			if (Vector3.Distance(groundedAttach, groundedThing) < minDist) {
-				minDist = Vector3.Distance(groundedAttach, groundedThing);
+			if (Vector3.Distance(groundedAttach, groundedPos) < minDist) {
+				minDist = Vector3.Distance(groundedAttach, groundedPos);
 				closest = attach;
 			}
 		}
