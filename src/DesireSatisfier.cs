@@ -75,8 +75,7 @@ public class DesireSatisfier : MonoBehaviour {
 	}
 
 	public virtual bool WithinSatisfactionArea (Character character) {
-		var result = Vector3.Distance(GetSatisfactionPoint(character), character.transform.position) <= satisfactionRange;
-		return result;
+		return Vector3.Distance(GetSatisfactionPoint(character), character.transform.position) <= satisfactionRange;
 	}
 
 	public IList<Desire.Type> GetDesires () {
@@ -106,15 +105,15 @@ public class DesireSatisfier : MonoBehaviour {
 		// when exactly on the spot.
 		var attachGO = new GameObject("QuestAttachPoint");
 		attachGO.transform.position = position;
-		var desire = attachGO.AddComponent<DesireSatisfier>();
-		desire.AddDesire(Desire.Type.Quest, 0);
-		desire.satisfactionRange = 0;
+		var satisfier = attachGO.AddComponent<DesireSatisfier>();
+		satisfier.AddDesire(Desire.Type.Quest, 0);
+		satisfier.satisfactionRange = 0;
 		var satiation = new DesireSatiation(Desire.Type.Quest, 0);
 		// setupDesires is filled after Awake has already run, so GetDesiredType works even though
 		// the dictionary was built empty.
-		desire.setupDesires = new DesireSatiation[] {satiation};
+		satisfier.setupDesires = new DesireSatiation[] {satiation};
 
-		character.GetComponent<CharacterAI>().ForceTarget(Desire.Type.Quest, desire);
+		character.GetComponent<CharacterAI>().ForceTarget(Desire.Type.Quest, satisfier);
 		// Idle is forced so the pathfinder's animation check lets the character start moving
 		// toward the quest.
 		character.GetComponentInChildren<Animator>().Play("Idle");
