@@ -85,7 +85,7 @@ public class WanderGridDesireSatisfier : DesireSatisfier
 
   public override float GetInertia()
   {
-    return 10.0f;
+    return INERTIA_VALUE;
   }
 
   public override bool CanSatisfy(Character character)
