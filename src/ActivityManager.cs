@@ -60,9 +60,9 @@ public class ActivityManager : MonoBehaviour {
     private void CheckProps () {
         // Marked checked even when no hint plays, so the cycle moves on to the idle line.
         checkedProps = true;
-        bool snowflakesCheck = CheckSnowflakes();
+        bool snowflakeInView = CheckSnowflakes();
         List<DialogueManager.SubType> typesSeen = CheckSeenProps();
-        if (snowflakesCheck) {
+        if (snowflakeInView) {
             DialogueManager.instance.PlayDialogue(DialogueManager.Type.TapSnowflake, DialogueManager.SubType.None);
         }
         else if (typesSeen.Count > 0) {
@@ -111,8 +111,8 @@ public class ActivityManager : MonoBehaviour {
             var handler = triple.GetComponent<TripleHandler>();
             DialogueManager.SubType type = handler.dialogueType;
             // Trees qualify at level 1, every other type at level 0.
-            bool check = (type == DialogueManager.SubType.Tree) ? (handler.level == 1) : (handler.level == 0);
-            if (check && !typesSeen.Contains(type)) {
+            bool qualifies = (type == DialogueManager.SubType.Tree) ? (handler.level == 1) : (handler.level == 0);
+            if (qualifies && !typesSeen.Contains(type)) {
                 typesSeen.Add(type);
             }
         }
