@@ -8,7 +8,7 @@ using System.Collections;
 public class CharacterAnalyticsHandler : MonoBehaviour
 {
     private Character character;
-    private float dropTime;
+    private float dragTime;
 
     void Awake()
     {
@@ -42,7 +42,7 @@ public class CharacterAnalyticsHandler : MonoBehaviour
 
     private void OnDrop()
     {
-        Analytics.DMOAnalyticsTimedEvent("character_drag", dropTime);
+        Analytics.DMOAnalyticsTimedEvent("character_drag", dragTime);
 
         Analytics.DMOAnalyticsGameAction("character",
                                     "move_character",
@@ -50,7 +50,7 @@ public class CharacterAnalyticsHandler : MonoBehaviour
                                     string.Empty);
         
         // Reset so the next report starts from a new pick-up.
-        dropTime = 0.0f;
+        dragTime = 0.0f;
     }
 
     private void OnAttached()
@@ -65,14 +65,14 @@ public class CharacterAnalyticsHandler : MonoBehaviour
             buildingId = attachPoint.GetComponentInParent<ProcessGridObject>().GetComponent<SaveableObject>().saveId;
         }
 
-        Analytics.DMOAnalyticsTimedEvent("character_attach", dropTime);
+        Analytics.DMOAnalyticsTimedEvent("character_attach", dragTime);
 
         Analytics.DMOAnalyticsGameAction("character",
                                     "attach_character",
                                     buildingId,
                                     character.characterType.ToString());
         
-        dropTime = 0.0f;
+        dragTime = 0.0f;
     }
 
     private void OnPickedUp()
@@ -81,16 +81,16 @@ public class CharacterAnalyticsHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds frame time to dropTime while the character stays picked up. The count stops if this
+    /// Adds frame time to dragTime while the character stays picked up. The count stops if this
     /// object is disabled.
     /// </summary>
     private IEnumerator WatchPickedUp()
     {
-        dropTime = 0f;
+        dragTime = 0f;
 
         while (character.pickedUp)
         {
-            dropTime += Time.deltaTime;
+            dragTime += Time.deltaTime;
             yield return null;
         }
     }
