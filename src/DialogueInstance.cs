@@ -79,15 +79,15 @@ public class DialogueInstance
 
         // Short-circuit: GetChance, which records the sub type, is only called when sub type clips
         // exist.
-        bool subClip = entry.subTypeClips.Length > 0 && chanceRoll < entry.GetChance(subType);
+        bool useSubClip = entry.subTypeClips.Length > 0 && chanceRoll < entry.GetChance(subType);
         // The roll is shifted by subTypeClipPercent. With 0.3 and a primary percent of 1, a roll
         // of 0.5 gives 0.2 < 1, so a primary clip is allowed. With no sub type clips and a primary
         // percent of 0, the primary is forced.
-        bool primaryClip = ((entry.clips.Length > 0 &&
+        bool usePrimaryClip = ((entry.clips.Length > 0 &&
                                 chanceRoll - entry.subTypeClipPercent < entry.primaryClipPercent) ||
                               (entry.subTypeClips.Length == 0 && entry.primaryClipPercent == 0f));
 
-        if (subClip)
+        if (useSubClip)
         {
             usedSubType = true;
             usedClip = entry.GetClip(subType);
@@ -95,11 +95,11 @@ public class DialogueInstance
             // If no clip matches the sub type, the primary pick still stands as a fallback.
             if (usedClip != null)
             {
-                primaryClip = false;
+                usePrimaryClip = false;
             }
         }
 
-        if (primaryClip)
+        if (usePrimaryClip)
         {
             usedSubType = false;
 
