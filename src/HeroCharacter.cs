@@ -29,8 +29,8 @@ public class HeroCharacter : Character {
 		return newBounds;
 	}
 
-	public void SetAnchor (Vector3 attachPoint) {
-		anchor = attachPoint;
+	public void SetAnchor (Vector3 position) {
+		anchor = position;
 		anchored = true;
 	}
 
