@@ -19,26 +19,26 @@ public class CameraHelper
     /// </summary>
     public static float AtEdgeOfScreen(Vector2 screenPos)
     {
-        float pixelHeight = (float)Camera.main.pixelHeight;
-        float pixelWidth = (float)Camera.main.pixelWidth;
-        float num = 0f;
-        if (screenPos.x / pixelWidth < 0.2f)
+        float pixelHeight = Camera.main.pixelHeight;
+        float pixelWidth = Camera.main.pixelWidth;
+        float overshoot = 0f;
+        if (screenPos.x / pixelWidth < HORZ_EDGE_THRESHOLD)
         {
-            num += 0.2f - screenPos.x / pixelWidth;
+            overshoot += HORZ_EDGE_THRESHOLD - screenPos.x / pixelWidth;
         }
         else if (screenPos.x / pixelWidth > 0.8f)
         {
-            num += 0.2f + screenPos.x / pixelWidth - 1f;
+            overshoot += HORZ_EDGE_THRESHOLD + screenPos.x / pixelWidth - 1f;
         }
-        if (screenPos.y / pixelHeight < 0.2f)
+        if (screenPos.y / pixelHeight < VERT_EDGE_THRESHOLD)
         {
-            num += 0.2f - screenPos.y / pixelHeight;
+            overshoot += VERT_EDGE_THRESHOLD - screenPos.y / pixelHeight;
         }
         else if (screenPos.y / pixelHeight > 0.8f)
         {
-            num += 0.2f + screenPos.y / pixelHeight - 1f;
+            overshoot += VERT_EDGE_THRESHOLD + screenPos.y / pixelHeight - 1f;
         }
-        return num * 0.2f;
+        return overshoot * CAMERA_DRAG_SPEED;
     }
 
     public static bool CanSeeQuick(Bounds b, Camera camToCheck)
@@ -53,10 +53,10 @@ public class CameraHelper
         {
             return false;
         }
-        Vector3 vector = camToCheck.WorldToViewportPoint(pos);
+        Vector3 viewportPos = camToCheck.WorldToViewportPoint(pos);
         // z>0 rejects points behind the camera. Only the inner 84% of the viewport counts. The
         // Bounds overload tests only the centre, so a large, partly visible object can return
         // false.
-        return vector.z > 0f && vector.x >= 0.08f && vector.x <= 0.92f && vector.y >= 0.08f && vector.y <= 0.92f;
+        return viewportPos.z > 0f && viewportPos.x >= VIEW_HORZ_EDGE_THRESHOLD && viewportPos.x <= 0.92f && viewportPos.y >= VIEW_VERT_EDGE_THRESHOLD && viewportPos.y <= 0.92f;
     }
 }
