@@ -48,29 +48,29 @@ public class TerrainManager : MonoBehaviour
             return endLoc;
         }
         Vector3 result = endLoc;
-        bool flag = false;
-        float num = float.MaxValue;
+        bool insideArea = false;
+        float nearestDistance = float.MaxValue;
         // Stays zero-sized only if no area is nearer than float.MaxValue, which the loop prevents
         // once there is any area.
-        Bounds bounds = new Bounds();
+        Bounds nearestArea = new Bounds();
         foreach (Bounds cameraConstraint in cameraConstraints)
         {
             if (WithinBounds(cameraConstraint, result))
             {
-                flag = true;
+                insideArea = true;
                 break;
             }
-            float num2 = Distance(cameraConstraint, result);
-            if (num2 < num)
+            float distance = Distance(cameraConstraint, result);
+            if (distance < nearestDistance)
             {
-                num = num2;
-                bounds = cameraConstraint;
+                nearestDistance = distance;
+                nearestArea = cameraConstraint;
             }
         }
-        if (!flag)
+        if (!insideArea)
         {
-            result.x = Mathf.Clamp(result.x, bounds.min.x, bounds.max.x);
-            result.z = Mathf.Clamp(result.z, bounds.min.z, bounds.max.z);
+            result.x = Mathf.Clamp(result.x, nearestArea.min.x, nearestArea.max.x);
+            result.z = Mathf.Clamp(result.z, nearestArea.min.z, nearestArea.max.z);
         }
         return result;
     }
@@ -90,9 +90,9 @@ public class TerrainManager : MonoBehaviour
 
     public void AddCameraConstraint(Collider col, float boundsMod)
     {
-        Bounds item = col.bounds;
+        Bounds area = col.bounds;
         // boundsMod grows each side by half its value, so 4 adds 2 units on each side.
-        item.Expand(Vector3.one * boundsMod);
-        cameraConstraints.Add(item);
+        area.Expand(Vector3.one * boundsMod);
+        cameraConstraints.Add(area);
     }
 }
