@@ -16,13 +16,13 @@ public class MapNavigationHandler : MonoBehaviour, IPointerClickHandler, IEventS
 		RaycastHit hitInfo;
 		Ray ray = cam.ScreenPointToRay(Input.mousePosition);
 		// Only hits on layersToHit move the camera.
-		if (Physics.Raycast(ray, out hitInfo, float.PositiveInfinity, (int)layersToHit))
+		if (Physics.Raycast(ray, out hitInfo, float.PositiveInfinity, layersToHit))
 		{
 			Vector3 point = hitInfo.point;
-			Vector3 vector = TerrainManager.instance.ConstrainedMoveCamera(point);
+			Vector3 constrained = TerrainManager.instance.ConstrainedMoveCamera(point);
 			// A point outside every camera area comes back clamped and so differs; such taps, and
 			// taps during a transition, are ignored.
-			if (vector == point && !worldCamera.isTransitioning)
+			if (constrained == point && !worldCamera.isTransitioning)
 			{
 				MainCameraController.instance.SetMove(point, true);
 				Debug.Log("setting target to: " + point);
