@@ -51,22 +51,22 @@ public class DayNightController : MonoBehaviour
     {
         // Pitch is -90° at time 0, 0° (horizon) at 0.25, 90° at 0.5 and 180° at 0.75.
         this.sun.transform.localRotation = Quaternion.Euler(this.currentTimeOfDay * 360f - 90f, 17.7f, 0f);
-        float num = 1f;
+        float intensityFactor = 1f;
         // Intensity is 0 until 0.23 and rises linearly to full by 0.25 (0.02 × 50 = 1). It stays
         // full until 0.73, then falls to 0 by 0.75. Example: 0.24 gives half intensity.
         if (this.currentTimeOfDay <= 0.23f || this.currentTimeOfDay >= 0.75f)
         {
-            num = 0f;
+            intensityFactor = 0f;
         }
         else if (this.currentTimeOfDay <= 0.25f)
         {
-            num = Mathf.Clamp01((this.currentTimeOfDay - 0.23f) * 50f);
+            intensityFactor = Mathf.Clamp01((this.currentTimeOfDay - 0.23f) * 50f);
         }
         else if (this.currentTimeOfDay >= 0.73f)
         {
-            num = Mathf.Clamp01(1f - (this.currentTimeOfDay - 0.73f) * 50f);
+            intensityFactor = Mathf.Clamp01(1f - (this.currentTimeOfDay - 0.73f) * 50f);
         }
-        this.sun.intensity = this.sunInitialIntensity * num;
+        this.sun.intensity = this.sunInitialIntensity * intensityFactor;
         RenderSettings.ambientIntensity = this.ambientIntensity.Evaluate(this.currentTimeOfDay);
         // Refreshes environment lighting so the new ambient intensity shows the same frame.
         DynamicGI.UpdateEnvironment();
