@@ -66,12 +66,12 @@ public class DragCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IPoi
     {
         // The distance between the previous positions minus the current distance is positive when
         // the fingers close. Example: from 0.5 apart to 0.4 apart gives 0.1 × 30 = Zoom(3).
-        Vector2 vector = TouchPixelHelper.ConvertToScreenPercent(touchZero.position - touchZero.deltaPosition);
-        Vector2 vector2 = TouchPixelHelper.ConvertToScreenPercent(touchOne.position - touchOne.deltaPosition);
-        float magnitude = (vector - vector2).magnitude;
-        float magnitude2 = TouchPixelHelper.ConvertToScreenPercent(touchZero.position - touchOne.position).magnitude;
-        float d = magnitude - magnitude2;
-        Camera.main.GetComponentInParent<MainCameraController>().Zoom(d * DragCamera.perspectiveZoomSpeed, true);
+        Vector2 touchZeroPrevPos = TouchPixelHelper.ConvertToScreenPercent(touchZero.position - touchZero.deltaPosition);
+        Vector2 touchOnePrevPos = TouchPixelHelper.ConvertToScreenPercent(touchOne.position - touchOne.deltaPosition);
+        float prevMagnitude = (touchZeroPrevPos - touchOnePrevPos).magnitude;
+        float currentMagnitude = TouchPixelHelper.ConvertToScreenPercent(touchZero.position - touchOne.position).magnitude;
+        float difference = prevMagnitude - currentMagnitude;
+        Camera.main.GetComponentInParent<MainCameraController>().Zoom(difference * DragCamera.perspectiveZoomSpeed, true);
     }
 
     private void HandleDragRotate(Touch touchZero, Touch touchOne)
@@ -99,7 +99,6 @@ public class DragCamera : MonoBehaviour, IDragHandler, IPointerDownHandler, IPoi
     {
         // A dot product ≤ 0 means the fingers move in opposite directions or one is still, which
         // is read as a zoom. Example: (1,0) and (-1,0) give -1. Same-direction movement pans.
-        float num = Vector2.Dot(touchZero.deltaPosition, touchOne.deltaPosition);
-        return num <= 0f;
+        return Vector2.Dot(touchZero.deltaPosition, touchOne.deltaPosition) <= 0f;
     }
 }
