@@ -32,9 +32,9 @@ public class PreviewObject : MonoBehaviour {
 		// Throws if no child has a Renderer; the combined bounds start from the first renderer and
 		// take in every other one.
 		Bounds bd = GetComponentInChildren<Renderer>().bounds;
-		foreach (var random in GetComponentsInChildren<Renderer>()) {
-			if (random != GetComponentInChildren<Renderer>()) {
-				bd.Encapsulate(random.bounds);
+		foreach (var rend in GetComponentsInChildren<Renderer>()) {
+			if (rend != GetComponentInChildren<Renderer>()) {
+				bd.Encapsulate(rend.bounds);
 			}
 		}
 		float xySize = Mathf.Max(bd.size.x, bd.size.y);
@@ -54,18 +54,18 @@ public class PreviewObject : MonoBehaviour {
 	/// Skips empty entries, this object and its parent, so only the other tray items are tinted.
 	/// </summary>
 	protected void GreyOtherPreviewObjects(float percent) {
-		foreach (var random in PreviewManager.instance.previewObjects) {
-			if (random == null) {
+		foreach (var item in PreviewManager.instance.previewObjects) {
+			if (item == null) {
 				continue;
 			}
-			if (random == gameObject) {
+			if (item == gameObject) {
 				continue;
 			}
-			if (random == transform.parent.gameObject) {
+			if (item == transform.parent.gameObject) {
 				continue;
 			}
-			if (random.GetComponentInChildren<PreviewObject>() != null) {
-				random.GetComponentInChildren<PreviewObject>().ApplyGrey(percent);
+			if (item.GetComponentInChildren<PreviewObject>() != null) {
+				item.GetComponentInChildren<PreviewObject>().ApplyGrey(percent);
 			}
 		}
 	}
@@ -74,9 +74,8 @@ public class PreviewObject : MonoBehaviour {
 	/// A percent of 0 gives white and 1 gives full grey, so 0.5 is halfway between.
 	/// </summary>
 	public void ApplyGrey(float percent) {
-		foreach (var random in GetComponentsInChildren<Renderer>()) {
-			Color newcolor = Color.grey;
-			MaterialHelper.ApplyColorToRenderer(random, Color.Lerp(Color.white, newcolor, percent));
+		foreach (var rend in GetComponentsInChildren<Renderer>()) {
+			MaterialHelper.ApplyColorToRenderer(rend, Color.Lerp(Color.white, Color.grey, percent));
 		}
 	}
 }
