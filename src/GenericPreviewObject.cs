@@ -60,7 +60,7 @@ public class GenericPreviewObject : PreviewObject, IDragHandler, IEndDragHandler
     {
         // The dragged copy is a clone of this preview, not the prefab, scaled to match the
         // prefab's size.
-        touchedObject = Instantiate(this.gameObject) as GameObject;
+        touchedObject = Instantiate(this.gameObject);
         touchedObject.transform.localScale = prefabToSpawn.transform.localScale;
 
         touchedObject.GetComponent<GenericPreviewObject>().pickedUp = true;

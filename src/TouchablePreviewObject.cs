@@ -112,16 +112,16 @@ public class TouchablePreviewObject : PreviewObject, IDragHandler, IEndDragHandl
   protected virtual void CreateObject(PointerEventData eventData) {
     transform.localPosition = startingPosition + Vector3.up*1000f;
     Debug.Log("Instantiating touchable: "+prefabToSpawn.name);
-    touchedObject = Instantiate(prefabToSpawn) as GameObject;
+    touchedObject = Instantiate(prefabToSpawn);
     touchedObject.transform.position = Vector3.back*-1000f;
     SetupColors(touchedObject);
     // Decorations and components take the active build's scale and rotation, and their children
     // are reset to unit scale so that scale is not applied twice.
     if (previewType == PreviewObjectData.PreviewType.Decoration || previewType == PreviewObjectData.PreviewType.ModelComponent) {
       touchedObject.transform.localScale = Vector3.one*ProcessBuildStages.activeProcessBuild.currentBuildStage.GetComponentScale();
-      foreach(var obj in touchedObject.GetComponentsInChildren<Transform>()) {
-        if (obj != touchedObject.transform) {
-          obj.localScale = Vector3.one;
+      foreach(var child in touchedObject.GetComponentsInChildren<Transform>()) {
+        if (child != touchedObject.transform) {
+          child.localScale = Vector3.one;
         }
       }
       touchedObject.transform.rotation = ProcessBuildStages.activeProcessBuild.transform.rotation;
