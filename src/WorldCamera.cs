@@ -59,15 +59,15 @@ public class WorldCamera : MonoBehaviour
 	IEnumerator MapCameraTransitionOut()
 	{
 		isTransitioning = true;
-		Vector3 targetPos =  Camera.main.transform.position;
-		Quaternion targetRot = Camera.main.transform.rotation;
-		float targetFOV = Camera.main.fieldOfView;
+		Vector3 startPos =  Camera.main.transform.position;
+		Quaternion startRot = Camera.main.transform.rotation;
+		float startFOV = Camera.main.fieldOfView;
 
 		float timer = 0.0f;
 		// Snaps to the play camera's pose first, so the zoom-out starts without a jump.
-		transform.position = targetPos;
-		transform.rotation = targetRot;
-		thisCamera.fieldOfView = targetFOV;
+		transform.position = startPos;
+		transform.rotation = startRot;
+		thisCamera.fieldOfView = startFOV;
 
 		while(timer < 1.0f)
 		{
@@ -77,9 +77,9 @@ public class WorldCamera : MonoBehaviour
 
 			// The timer is the lerp factor, so the move takes about one second. Lerp clamps above
 			// 1, so the last frame lands exactly on the overview pose.
-			transform.position = Vector3.Lerp(targetPos, worldPos, timer);
-			transform.rotation = Quaternion.Lerp(targetRot, worldRot, timer);
-			thisCamera.fieldOfView = Mathf.Lerp(targetFOV, worldFOV, timer);
+			transform.position = Vector3.Lerp(startPos, worldPos, timer);
+			transform.rotation = Quaternion.Lerp(startRot, worldRot, timer);
+			thisCamera.fieldOfView = Mathf.Lerp(startFOV, worldFOV, timer);
 			yield return null;
 		}
 		isTransitioning = false;
@@ -120,13 +120,13 @@ public class WorldCamera : MonoBehaviour
 
 				// Offsets the lock icon 15 units along -x and 5 along -z from the region
 				// renderer's bounds center.
-				Vector3 screenPos = thisCamera.WorldToViewportPoint(o.GetComponent<Renderer>().bounds.center + (Vector3.right * -15.0f) + (Vector3.forward * -5.0f));
+				Vector3 viewportPos = thisCamera.WorldToViewportPoint(o.GetComponent<Renderer>().bounds.center + (Vector3.right * -15.0f) + (Vector3.forward * -5.0f));
 				RectTransform rectTransform = newLockedIcon.GetComponent<RectTransform>();
 
 				// Both anchors sit on the viewport point, so (0.5, 0.5) pins the icon at the
 				// centre of its parent.
-				rectTransform.anchorMax = screenPos;
-				rectTransform.anchorMin = screenPos;
+				rectTransform.anchorMax = viewportPos;
+				rectTransform.anchorMin = viewportPos;
 				rectTransform.localRotation = Quaternion.identity;
 			}
 		}
@@ -189,11 +189,11 @@ public class WorldCamera : MonoBehaviour
 
 	void PositionHeroIcon(int index)
 	{
-		Vector3 screenPos = thisCamera.WorldToViewportPoint(heros[index].transform.position);
+		Vector3 viewportPos = thisCamera.WorldToViewportPoint(heros[index].transform.position);
 		RectTransform rectTransform = heroIcons[index].GetComponent<RectTransform>();
 
-		rectTransform.anchorMax = screenPos;
-		rectTransform.anchorMin = screenPos;
+		rectTransform.anchorMax = viewportPos;
+		rectTransform.anchorMin = viewportPos;
 		rectTransform.localRotation = Quaternion.identity;
 	}
 
