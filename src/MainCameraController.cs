@@ -354,8 +354,8 @@ public class MainCameraController : MonoBehaviour
         Vector3 targetCamLocalPosition = camBasePosition * zoomPosCurve.Evaluate(currentZoom);
         targetCamPosition = Vector3.Lerp(targetCamPosition, targetCamLocalPosition + cameraHeightOffset * Vector3.up, Time.fixedDeltaTime * cameraZoomSpeed);
 
-        Quaternion targetRotation = Quaternion.Euler(camBaseRotation.eulerAngles + (Vector3.right * cameraTiltOffset));
-        cam.transform.localRotation = Quaternion.Slerp(cam.transform.localRotation, targetRotation, Time.fixedDeltaTime);
+        Quaternion targetCamLocalRotation = Quaternion.Euler(camBaseRotation.eulerAngles + (Vector3.right * cameraTiltOffset));
+        cam.transform.localRotation = Quaternion.Slerp(cam.transform.localRotation, targetCamLocalRotation, Time.fixedDeltaTime);
     }
 
 
