@@ -52,13 +52,12 @@ public class LevelReward : MonoBehaviour
 	{
 		unlocked = true;
 		base.gameObject.layer = LayerMask.NameToLayer("PlayerArea");
-		GameObject[] array = boundariesToDestroy;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject boundary in boundariesToDestroy)
 		{
 			// The graph update waits a frame so it runs after Destroy has removed the boundary
 			// collider; the bounds are read now because the object is then gone.
-			StartCoroutine(UpdateBoundsAfterDelay(gameObject.GetComponent<Collider>().bounds));
-			Object.Destroy(gameObject);
+			StartCoroutine(UpdateBoundsAfterDelay(boundary.GetComponent<Collider>().bounds));
+			Object.Destroy(boundary);
 		}
 		TerrainManager.instance.AddCameraConstraint(GetComponent<Collider>(), cameraBoundsMod);
 		// Also waits a frame, so grid ground checks no longer see the destroyed boundaries.
@@ -81,11 +80,11 @@ public class LevelReward : MonoBehaviour
 	{
 		Bounds bounds = GetComponentInChildren<Collider>().bounds;
 		GridLocation[,] grid = GridManager.instance.grid;
-		int length = grid.GetLength(0);
-		int length2 = grid.GetLength(1);
-		for (int i = 0; i < length; i++)
+		int width = grid.GetLength(0);
+		int height = grid.GetLength(1);
+		for (int i = 0; i < width; i++)
 		{
-			for (int j = 0; j < length2; j++)
+			for (int j = 0; j < height; j++)
 			{
 				GridLocation gridLocation = grid[i, j];
 				// Only grid cells within 0.2 units of this area's collider are checked again.
