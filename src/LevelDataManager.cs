@@ -179,8 +179,7 @@ public class LevelDataManager : MonoBehaviour
             path = string.Empty;
         }
 
-        LevelData loadedLevel = LoadLevelData(path);
-        StartCoroutine(ConstructLevel(loadedLevel));
+        StartCoroutine(ConstructLevel(LoadLevelData(path)));
     }
     #endregion
 
@@ -216,11 +215,11 @@ public class LevelDataManager : MonoBehaviour
         //if either the save information or data we want does not exist, default to the default level.
         if(LevelDataHolder.instance != null && LevelDataHolder.instance.useDrone)
         {
-            string tmp = LevelDataHolder.instance.LoadDrone();
+            string droneXml = LevelDataHolder.instance.LoadDrone();
             
-            if (tmp != string.Empty)
+            if (droneXml != string.Empty)
             {
-                return tmp;
+                return droneXml;
             }
         }
         if (!File.Exists(filePath))
