@@ -68,14 +68,14 @@ public class LevelDataHolder : MonoBehaviour
     public string LoadDrone()
     {
         // Looks up a bundled text resource by the slot name. An empty string means none exists.
-        TextAsset tmp = Resources.Load(levelSaveName) as TextAsset;
+        TextAsset droneAsset = Resources.Load(levelSaveName) as TextAsset;
 
-        if (tmp == null)
+        if (droneAsset == null)
         {
             return string.Empty;
         }
 
-        return tmp.text;
+        return droneAsset.text;
     }
 
     public string GetPaintFileLocation()
