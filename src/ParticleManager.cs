@@ -20,7 +20,7 @@ public class ParticleManager : MonoBehaviour {
     // called by Character when it is picked up
     public void PickupCharacter(Character character)
     {
-        GameObject spawnedPickup = Instantiate(ParticleConfig.instance.pickedUpCharacterPrefab, character.transform.position, Quaternion.identity) as GameObject;
+        GameObject spawnedPickup = Instantiate(ParticleConfig.instance.pickedUpCharacterPrefab, character.transform.position, Quaternion.identity);
         spawnedPickup.GetComponent<TouchableParticleFollower>().Init(character);
     }
 
@@ -29,17 +29,17 @@ public class ParticleManager : MonoBehaviour {
     /// </summary>
     public void DropObject(Vector3 target)
     {
-        GameObject dropHighlight = Instantiate(ParticleConfig.instance.droppedPrefab, target, Quaternion.identity) as GameObject;
+        Instantiate(ParticleConfig.instance.droppedPrefab, target, Quaternion.identity);
     }
     
     public void DestroyObject(Vector3 target)
     {
-        GameObject destroyed = Instantiate(ParticleConfig.instance.destroyedPrefab, target, Quaternion.identity) as GameObject;
+        Instantiate(ParticleConfig.instance.destroyedPrefab, target, Quaternion.identity);
     }
 
     public void PickupPreview(ITouchable touchable)
     {
-        GameObject spawnedPickup = Instantiate(ParticleConfig.instance.pickedUpCharacterPrefab, touchable.GetTransform().position, Quaternion.identity) as GameObject;
+        GameObject spawnedPickup = Instantiate(ParticleConfig.instance.pickedUpCharacterPrefab, touchable.GetTransform().position, Quaternion.identity);
         spawnedPickup.GetComponent<TouchableParticleFollower>().Init( touchable );
     }
 
@@ -48,7 +48,7 @@ public class ParticleManager : MonoBehaviour {
     /// </summary>
     public GameObject HighlightLocation(GridLocationHighlight highlight)
     {
-        GameObject locationHighlight = Instantiate(ParticleConfig.instance.locationHighlightPrefab, highlight.transform.position, Quaternion.identity) as GameObject;
+        GameObject locationHighlight = Instantiate(ParticleConfig.instance.locationHighlightPrefab, highlight.transform.position, Quaternion.identity);
         locationHighlight.GetComponent<ParticleGridHighlight>().Init(highlight);
 
         return locationHighlight;
@@ -56,11 +56,11 @@ public class ParticleManager : MonoBehaviour {
 
     public void RewardReveal(Vector3 position)
     {
-        GameObject reveal = Instantiate(ParticleConfig.instance.revealRewardPrefab, position, Quaternion.identity) as GameObject;
+        Instantiate(ParticleConfig.instance.revealRewardPrefab, position, Quaternion.identity);
     }
 
     public void QuestCompleted(Vector3 position)
     {
-        GameObject completed = Instantiate(ParticleConfig.instance.questCompletedPrefab, position, Quaternion.identity) as GameObject;
+        Instantiate(ParticleConfig.instance.questCompletedPrefab, position, Quaternion.identity);
     }
 }
