@@ -23,7 +23,7 @@ public class RevealParticles : MonoBehaviour {
 	IEnumerator Reveal() {
 		float startTime = Time.realtimeSinceStartup;
 		int pointsTriggered = 0;
-		particles = GameObject.Instantiate(ProcessConfig.instance.revealParticlePrefab, this.transform.position, Quaternion.Euler(-90, 0, 0)) as GameObject;
+		particles = GameObject.Instantiate(ProcessConfig.instance.revealParticlePrefab, this.transform.position, Quaternion.Euler(-90, 0, 0));
 		while (pointsTriggered < cachedPoints.points.Length) {
 			// Advances 100 points per real-time second, ignoring timeScale: 250 points take 2.5
 			// seconds; long frames skip points.

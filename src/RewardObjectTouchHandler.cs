@@ -47,7 +47,7 @@ public class RewardObjectTouchHandler : MonoBehaviour, IPointerDownHandler {
 		}
 		// The cell is released first so the new triple can be placed there.
 		GridManager.instance.ReleaseLocation(loc.X, loc.Y);
-		GameObject newTriple = GameObject.Instantiate(triple) as GameObject;
+		GameObject newTriple = GameObject.Instantiate(triple);
 		newTriple.GetComponent<GridObjectHighlight>().SetDefaultColor(Color.white);
 		Vector2[] pos = new Vector2[] {new Vector2(loc.X, loc.Y)};
 		GridManager.instance.AttemptPlaceGridObject(newTriple.GetComponent<GridObject>(), pos, false);

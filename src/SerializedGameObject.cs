@@ -35,7 +35,7 @@ public class SerializedGameObject {
 		/// </summary>
 		protected GameObject CreateGameObject( GameObject prefabToSpawn ) {
 			// instantiate new object
-			return GameObject.Instantiate(prefabToSpawn, GetSpawnLocation(), rotation.GetQuaternion()) as GameObject;
+			return GameObject.Instantiate(prefabToSpawn, GetSpawnLocation(), rotation.GetQuaternion());
 		}
 
 		protected virtual Vector3 GetSpawnLocation() {
