@@ -14,7 +14,7 @@ public class PingPongRotate : MonoBehaviour {
     void Update() {
         // Yaw offset runs from -limit to +limit; with limit 30 and speed 10, each 60-degree sweep
         // takes six seconds.
-        float sineVal = Mathf.PingPong(Time.time * speed, ProcessConfig.instance.previewRotationLimit * 2f) - ProcessConfig.instance.previewRotationLimit;
-        transform.rotation = Quaternion.Euler(new Vector3(startingEuler.x, startingEuler.y + sineVal, startingEuler.z));
+        float yawOffset = Mathf.PingPong(Time.time * speed, ProcessConfig.instance.previewRotationLimit * 2f) - ProcessConfig.instance.previewRotationLimit;
+        transform.rotation = Quaternion.Euler(new Vector3(startingEuler.x, startingEuler.y + yawOffset, startingEuler.z));
     }
 }
