@@ -122,11 +122,7 @@ public class XmlVector2
         [XmlElement("y")]
         public float y { get; set; }
 		
-		/// <summary>
-		/// Returns a Vector3 with z of 0 built from the 2D value; callers assigning to Vector2 drop
-		/// z again.
-		/// </summary>
-		public Vector3 GetVector2() {
+		public Vector2 GetVector2() {
 				return new Vector2(x, y);
 		}
 }
