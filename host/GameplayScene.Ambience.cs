@@ -54,7 +54,6 @@ public static partial class GameplayScene
         {
             w.mapUIParent = icons;
             w.heroIcons = new GameObject[0];
-            w.rotationRate = AnimationCurve.Linear(0f, 0f, 1f, 1f);
             w.iapRegions = Object.FindObjectsOfType<PropGridOccupier>();
             w.zoomClips = new[] { SceneKit.Clip("MapZoom") };
             w.droneCamButton = drone;

@@ -101,7 +101,6 @@ public class CharacterAI : MonoBehaviour {
     IList<DesireSatisfier> options = sensors.GetSatisfactionNearby();
     float bestValue = float.MinValue;
     DesireSatisfier bestTarget = null;
-    float timeSinceLastThought = 0;
 
     // Talk and Dance are always followed by Wander, so two characters do not keep chaining social
     // actions.

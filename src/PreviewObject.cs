@@ -37,7 +37,6 @@ public class PreviewObject : MonoBehaviour {
 				bd.Encapsulate(rend.bounds);
 			}
 		}
-		float xySize = Mathf.Max(bd.size.x, bd.size.y);
 		// Offset from the pivot to the visual center of the combined bounds, measured after
 		// scaling.
 		offset = transform.position - bd.center;

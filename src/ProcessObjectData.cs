@@ -130,7 +130,6 @@ public class ProcessObjectData : SerializedGameObject
 	/// choices list throws.
 	/// </summary>
 	private void UnloadStageValues( GameObject processObject ) {
-		int index = 0;
 		int choiceIndex = 0;
 
 		processObject.GetComponent<ProcessBuildStages>().ApplySelectedChoices( materials.ToArray() );
@@ -148,8 +147,6 @@ public class ProcessObjectData : SerializedGameObject
 			else {
 				stage.LoadValues();
 			}
-
-			index++;
 		}
 
 		// Runs after every stage has its values, so it sees the fully restored building.

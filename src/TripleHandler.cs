@@ -97,11 +97,6 @@ public class TripleHandler : MonoBehaviour {
 
     public TripleGridObject[] FindNonSquareCombination() {
         TripleGridObject[] tripleChain = TripleLogic.GetAdjacentMatches(GetComponent<TripleGridObject>(), new TripleGridObject[0]);
-        string chainlocs = string.Empty;
-
-        foreach (TripleGridObject go in tripleChain) {
-            chainlocs += " " + go.gameObject.transform.position.ToString();
-        }
 
         // When more than four pieces connect, the first four found are kept, in flood-fill order.
         // These four need not form a square.

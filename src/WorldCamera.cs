@@ -73,8 +73,6 @@ public class WorldCamera : MonoBehaviour
 		{
 			timer += Time.deltaTime;
 
-			float rotationPercent = rotationRate.Evaluate(timer);
-
 			// The timer is the lerp factor, so the move takes about one second. Lerp clamps above
 			// 1, so the last frame lands exactly on the overview pose.
 			transform.position = Vector3.Lerp(startPos, worldPos, timer);
@@ -164,7 +162,6 @@ public class WorldCamera : MonoBehaviour
 		{
 			timer += Time.deltaTime;
 
-			float rotationPercent = rotationRate.Evaluate(timer);
 			transform.position = Vector3.Lerp(worldPos, targetPos, timer);
 			transform.rotation = Quaternion.Lerp(worldRot, targetRot, timer);
 			thisCamera.fieldOfView = Mathf.Lerp(worldFOV, targetFOV, timer);
