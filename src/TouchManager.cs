@@ -100,7 +100,7 @@ public class TouchManager : MonoBehaviour {
         touchState = TouchState.Determining;
         // Waits 0.1 s so a second finger landing a little late still counts as a two-finger
         // gesture.
-        yield return new WaitForSeconds(0.1f);
+        yield return new WaitForSeconds(TouchHandler.TIME_TO_WAIT_FOR_MULTI);
         if (Input.touches.Length >= 2) {
             touchState = TouchState.DoubleTouch;
         }
