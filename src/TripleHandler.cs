@@ -110,7 +110,7 @@ public class TripleHandler : MonoBehaviour {
 
         // Exactly four pieces are needed. Fewer returns null.
         if (tripleChain.Length == 4) {
-            Vector2 location = new Vector3();
+            Vector2 location = new Vector2();
             foreach (TripleGridObject chainMember in tripleChain) {
                 location += chainMember.GetAverageGridCoord();
             }
