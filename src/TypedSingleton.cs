@@ -16,7 +16,7 @@ public class TypedSingleton<T> : MonoBehaviour where T : MonoBehaviour
 					Debug.Log("An instance of " + typeof(T) + " is needed in the scene, but there is none.");
 				}
 			}
-			return TypedSingleton<T>.instance; ;
+			return TypedSingleton<T>.instance;
 		}
     }
 }
