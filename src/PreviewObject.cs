@@ -26,7 +26,7 @@ public class PreviewObject : MonoBehaviour {
 	/// both tall and wide screens.
 	/// </summary>
 	public virtual void UpdateTransform() {
-		float scaleValue = PreviewManager.instance.aspectRatioScaler.Evaluate((float)Screen.width/(float)Screen.height);
+		float scaleValue = PreviewManager.instance.aspectRatioScaler.Evaluate((float)Screen.width/Screen.height);
 		transform.localScale = Vector3.one * scale * scaleValue;
 
 		// Throws if no child has a Renderer; the combined bounds start from the first renderer and

@@ -7,7 +7,7 @@ public class ScaleCameraBasedOnAspectRatio : MonoBehaviour {
 
 	void OnEnable () {
 		// Same factor as ScaleBasedOnAspectRatio: 1 at a 4:3 height-to-width ratio.
-		float aspectNormalization = ((4.0f/3.0f)/((float)Screen.height/(float)Screen.width));
+		float aspectNormalization = ((4.0f/3.0f)/((float)Screen.height/Screen.width));
 		if (gameObject.GetComponent<Camera>().orthographic) {
 			transform.localPosition *= aspectNormalization;
 			if (scaleSize) {
