@@ -31,7 +31,7 @@ public class PropGridOccupier : MonoBehaviour {
 			if(!StoreManager.Instance.IsProductPurchased(iap)){
 				Vector3 pos = this.GetComponent<Renderer>().bounds.center;
 				pos = new Vector3(pos.x, 0, pos.z);
-				GameObject instantiatedChar = GameObject.Instantiate (lockedCharacter, pos - Vector3.forward * 3 , Quaternion.Euler(0, 150, 0)) as GameObject; 
+				GameObject instantiatedChar = GameObject.Instantiate (lockedCharacter, pos - Vector3.forward * 3 , Quaternion.Euler(0, 150, 0)); 
 				// Strips every root component except Transform so the character is only a visual;
 				// Destroy is deferred, so the collider below is still readable.
 				foreach (Component c in instantiatedChar.GetComponents(typeof(Component))) {
@@ -42,7 +42,7 @@ public class PropGridOccupier : MonoBehaviour {
 				instantiatedChar.transform.position += Vector3.up * instantiatedChar.GetComponentInChildren<Collider>().bounds.extents.y;
 
 				instantiatedChar.GetComponentInChildren<Animator>().Play("Quest");
-				GameObject instantiated = GameObject.Instantiate (lockedBuilding, pos, lockedBuilding.transform.rotation) as GameObject; 
+				GameObject.Instantiate (lockedBuilding, pos, lockedBuilding.transform.rotation); 
 				foreach(MeshRenderer mr in GetComponentsInChildren<MeshRenderer>())
 				{
 					// Accessing material gives each renderer its own instance with the locked
