@@ -206,8 +206,7 @@ public class InputScript
         RectTransform rect = go.transform as RectTransform;
         if (rect != null)
         {
-            Vector2 centre = rect.rect.center;
-            return new Vector3(rect.position.x + centre.x * rect.lossyScale.x, rect.position.y + centre.y * rect.lossyScale.y, 0f);
+            return rect.screenRect.center;
         }
         PhysicsRaycaster raycaster = (PhysicsRaycaster)UnityEngine.Object.FindObjectOfType(typeof(PhysicsRaycaster));
         Camera camera = raycaster != null && raycaster.eventCamera != null ? raycaster.eventCamera : Camera.main;
