@@ -11,7 +11,7 @@ public class DialogueManager : MonoBehaviour
 {
     public static DialogueManager instance;
 
-    private const string dialogueSettingsSave = "id_narration_on";
+    public const string dialogueSettingsSave = "id_narration_on";
 
     public float delayForFirstPrompt;
     public DialogueEntry[] entries;

@@ -8,8 +8,6 @@ using UnityEngine;
 /// </summary>
 public class TutorialDialogue : MonoBehaviour
 {
-    private const string narrationSetting = "id_narration_on";
-
     /// <summary>
     /// One clip per Clip value, in the enum's order.
     /// </summary>
@@ -24,7 +22,7 @@ public class TutorialDialogue : MonoBehaviour
     private void Awake()
     {
         audioSource = GetComponent<AudioSource>();
-        UpdateNarrationOn(narrationSetting);
+        UpdateNarrationOn(DialogueManager.dialogueSettingsSave);
         PlayerPrefsButton.OnSettingsChange += UpdateNarrationOn;
     }
 
@@ -38,9 +36,9 @@ public class TutorialDialogue : MonoBehaviour
     /// </summary>
     private void UpdateNarrationOn(string preferenceSet)
     {
-        if (preferenceSet == narrationSetting)
+        if (preferenceSet == DialogueManager.dialogueSettingsSave)
         {
-            audioSource.volume = PlayerPrefs.GetInt(narrationSetting, 1) == 1 ? 1f : 0f;
+            audioSource.volume = PlayerPrefs.GetInt(DialogueManager.dialogueSettingsSave, 1) == 1 ? 1f : 0f;
         }
     }
 
